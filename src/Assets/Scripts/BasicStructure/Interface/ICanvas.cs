@@ -1,0 +1,5 @@
+public interface ICanvas
+{
+    void EnableCanvas();
+    void DisableCanvas();
+}

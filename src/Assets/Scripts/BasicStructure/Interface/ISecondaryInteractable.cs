@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ISecondaryInteractable
+{ 
+    public ESecondaryInteractionType InteractionType { get; }
+    public void Interact();
+}

@@ -1,0 +1,6 @@
+public interface IShowable
+{
+    public void Show();
+
+    public void Hide();
+}

@@ -1,0 +1,4 @@
+public interface ITwitchCommandHandler
+{
+    void HandleCommmand(TwitchCommandData data);
+}

@@ -1,0 +1,7 @@
+using Mirror;
+using UnityEngine;
+
+public struct GameStatsArray : NetworkMessage
+{
+    public GameStats[] gameStats;
+}

@@ -1,0 +1,7 @@
+using Mirror;
+using UnityEngine;
+
+public struct HighlightsArray : NetworkMessage
+{
+    public Highlight[] highlights;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public enum ETargetTransformType
+{
+    SHOWING,
+    HIDDEN
+}
+
+public struct TargetTransformStruct
+{
+    public Vector3 targetPos;
+    public Quaternion targetRot;
+
+    public ETargetTransformType type;
+}

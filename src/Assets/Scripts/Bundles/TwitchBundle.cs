@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public struct TwitchCommandData
+{
+    public string Author;
+
+    public string Message;
+}

@@ -1,0 +1,6 @@
+public struct TwitchCredentials
+{
+    public string ChannelName;
+    public string Username;
+    public string Password;
+}

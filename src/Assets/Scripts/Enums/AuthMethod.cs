@@ -1,0 +1,6 @@
+public enum AUTH_METHOD
+{
+    ANONYMOUS,
+    STEAM,
+    USER,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum ECardType
+{
+    None = -1, Temoin, Object, Situation, Custom
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum ELobbyState
+{
+    Default
+    , Connecting
+    , Lobby
+    , InMatch
+    , Disconnecting
+    , Ending
+};

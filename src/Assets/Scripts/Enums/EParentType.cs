@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum EPARENT_TYPE
+{
+    BODY,
+    HAND,
+    REST,
+    NONE
+}

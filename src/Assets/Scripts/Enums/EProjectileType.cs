@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum EPROJECTILE_TYPE
+{
+    BALL,
+    PLANE,
+}

@@ -1,0 +1,5 @@
+public enum ESecondaryInteractionType
+{
+    None,
+    Board,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum EUSABLE
+{
+    NONE,
+    USABLE,
+    NOTUSABLE,
+    EMOTE,
+    USABLESWITCH
+}

@@ -1,0 +1,6 @@
+public enum GFX_TYPE
+{
+    HIGH,
+    MEDIUM,
+    LOW
+}

@@ -1,0 +1,5 @@
+public enum SCREEN_TYPE
+{
+    FULL_SCREEN,
+    WINDOWED
+}
