@@ -240,7 +240,6 @@ namespace Mirror
 
         public virtual void OnServerReady(NetworkConnectionToClient conn)
         {
-            if (conn.identity == null) Debug.Log($"Ready with no player object: {conn}");
             NetworkServer.SetClientReady(conn);
         }
 
