@@ -23,7 +23,7 @@ namespace Mirror
         private void SendToOthers(string call, string triggerName)
         {
             if (!isServer) return;
-            foreach (var conn in NetworkServer.connections.Values)
+            foreach (var conn in netIdentity.observers)
             {
                 if (!conn.isLocal && conn.isReady && conn != connectionToClient) conn.Record(new Received(call, this, new object[] { triggerName }, null));
             }

@@ -38,11 +38,12 @@ namespace Mirror
         public virtual void OnStartAuthority() { }
         public virtual void OnStopAuthority() { }
 
-        public void WeaverSetSyncVar<T>(ref T field, T value, string hook)
+        public void WeaverSetSyncVar<T>(ref T field, T value, string name, string hook)
         {
             if (EqualityComparer<T>.Default.Equals(field, value)) return;
             T old = field;
             field = value;
+            if (isServer) SyncToRemotes(name, value);
             if (hook == null || !NetworkServer.activeHost || !hooksRunning.Add(hook)) return;
             try
             {
@@ -57,6 +58,22 @@ namespace Mirror
             finally
             {
                 hooksRunning.Remove(hook);
+            }
+        }
+
+        private void SyncToRemotes<T>(string name, T value)
+        {
+            foreach (var conn in netIdentity.observers.ToArray())
+            {
+                if (conn.isLocal || !conn.isReady) continue;
+                try
+                {
+                    conn.Record(new Received(name, this, new object[] { NetworkWriter.Copy(value) }, null));
+                }
+                catch (Exception e)
+                {
+                    EngineLoop.Report(e);
+                }
             }
         }
 
@@ -110,7 +127,7 @@ namespace Mirror
             else
             {
                 bool includeOwner = m.GetCustomAttribute<ClientRpcAttribute>().includeOwner;
-                foreach (var conn in NetworkServer.connections.Values.ToArray())
+                foreach (var conn in b.netIdentity.observers.ToArray())
                 {
                     if (conn.isReady && (includeOwner || conn != b.connectionToClient)) conn.ReceiveRpc(b, m, args);
                 }

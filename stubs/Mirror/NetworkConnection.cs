@@ -98,6 +98,7 @@ namespace Mirror
 
         internal void Show(NetworkIdentity ni)
         {
+            if (!ni.observers.Contains(this)) ni.observers.Add(this);
             if (isLocal)
             {
                 ni.StartClient();
@@ -126,7 +127,7 @@ namespace Mirror
         internal void OwnerChanged(NetworkIdentity ni)
         {
             if (isLocal) ni.NotifyAuthority();
-            else if (isReady) Send(new ChangeOwnerMessage { netId = ni.netId, isOwner = ni.connectionToClient == this, isLocalPlayer = identity == ni });
+            else if (ni.observers.Contains(this)) Send(new ChangeOwnerMessage { netId = ni.netId, isOwner = ni.connectionToClient == this, isLocalPlayer = identity == ni });
         }
     }
 }

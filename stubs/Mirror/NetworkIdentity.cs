@@ -1,5 +1,6 @@
 // Stands in for Mirror: NetworkIdentity, an object's net id, owner and its server / host client state and callbacks.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Mirror
@@ -8,6 +9,7 @@ namespace Mirror
     {
         [NonSerialized] private NetworkConnectionToClient owner;
         [NonSerialized] internal bool clientStarted;
+        [NonSerialized] internal readonly List<NetworkConnectionToClient> observers = new List<NetworkConnectionToClient>();
 
         [field: NonSerialized] public uint netId { get; internal set; }
         [field: NonSerialized] public ulong sceneId { get; internal set; }

@@ -101,7 +101,7 @@ namespace Mirror
                 return;
             }
             conn.isConnected = false;
-            conn.isReady = false;
+            SetClientNotReady(conn);
             connections.Remove(conn.connectionId);
             if (NetworkManager.singleton) NetworkManager.singleton.OnServerDisconnect(conn);
             else DestroyPlayerForConnection(conn);
@@ -155,10 +155,11 @@ namespace Mirror
         internal static void Despawn(NetworkIdentity identity, bool destroy)
         {
             spawned.Remove(identity.netId);
-            foreach (var conn in connections.Values.ToArray())
+            foreach (var conn in identity.observers.ToArray())
             {
                 if (!conn.isLocal && conn.isReady) conn.Send(new ObjectDestroyMessage { netId = identity.netId });
             }
+            identity.observers.Clear();
             identity.StopClient();
             if (identity.isServer) identity.Each(b => b.OnStopServer());
             if (NetworkClient.localPlayer == identity) NetworkClient.localPlayer = null;
@@ -235,6 +236,7 @@ namespace Mirror
         {
             if (!conn.isReady) return;
             conn.isReady = false;
+            foreach (var identity in spawned.Values) identity.observers.Remove(conn);
             conn.Send(new NotReadyMessage());
         }
 

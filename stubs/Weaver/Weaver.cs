@@ -38,6 +38,7 @@ public static class Weaver
             il.Emit(OpCodes.Ldarg_0);
             il.Emit(OpCodes.Ldflda, field);
             il.Emit(OpCodes.Ldarg_1);
+            il.Emit(OpCodes.Ldstr, field.Name);
             il.Append(hook == null ? il.Create(OpCodes.Ldnull) : il.Create(OpCodes.Ldstr, hook));
             il.Emit(OpCodes.Call, call);
             il.Emit(OpCodes.Ret);
