@@ -191,7 +191,7 @@ namespace UnityEngine
                     return null;
                 }
             }
-            if (type.Assembly != engine && type.IsSerializable && !type.IsValueType && depth < 5 && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsSerializable && !type.IsValueType && depth < 5 && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 var instance = Activator.CreateInstance(type);
                 foreach (var f in Fields(type))

@@ -150,6 +150,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.ResetScenes();
             PlayerPrefs.Reload();
+            Random.InitState(0);
             OnReset?.Invoke();
         }
 
