@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
 
 namespace DG.Tweening
 {
@@ -21,7 +22,7 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal LoopType loopType;
-        internal bool unscaled, started;
+        internal bool started, paused;
         internal Action startup;
         internal Action<float> apply;
         internal TweenCallback onComplete;
@@ -36,7 +37,8 @@ namespace DG.Tweening
                 Stop(false);
                 return;
             }
-            elapsed += unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
+            if (paused) return;
+            elapsed += Time.deltaTime;
             int loop = duration > 0 ? (int)(elapsed / duration) : int.MaxValue;
             bool done = loops >= 0 && loop >= loops;
             float p = done ? 1f : (elapsed - loop * duration) / duration;
@@ -131,9 +133,15 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        public static T Play<T>(this T t) where T : Tween
         {
-            t.unscaled = isIndependentUpdate;
+            if (t != null) t.paused = false;
+            return t;
+        }
+
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null) t.paused = true;
             return t;
         }
 

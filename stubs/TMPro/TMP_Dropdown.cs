@@ -24,11 +24,10 @@ namespace TMPro
 
         [SerializeField] private RectTransform m_Template;
         [SerializeField] private TMP_Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-        private GameObject m_Dropdown;
+        [System.NonSerialized] private GameObject m_Dropdown;
 
         public RectTransform template { get => m_Template; set => m_Template = value; }
         public TMP_Text captionText { get => m_CaptionText; set => m_CaptionText = value; }
@@ -36,8 +35,6 @@ namespace TMPro
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public int value { get => m_Value; set => SetValue(value, true); }
         public bool IsExpanded => m_Dropdown != null;
-
-        public void SetValueWithoutNotify(int input) => SetValue(input, false);
 
         private void SetValue(int input, bool sendCallback)
         {
@@ -51,7 +48,6 @@ namespace TMPro
         {
             var data = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value] : new OptionData();
             if (m_CaptionText != null) m_CaptionText.text = data.text ?? "";
-            if (m_CaptionImage != null) m_CaptionImage.sprite = data.image;
         }
 
         public void AddOptions(List<OptionData> options)

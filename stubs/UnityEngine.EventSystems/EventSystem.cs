@@ -18,7 +18,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> systems = new List<EventSystem>();
-        private GameObject selected;
+        [System.NonSerialized] private GameObject selected;
 
         static EventSystem() => EngineLoop.OnReset += systems.Clear;
 

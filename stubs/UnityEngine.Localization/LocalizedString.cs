@@ -65,8 +65,6 @@ namespace UnityEngine.Localization.SmartFormat.PersistentVariables
             set => variables[name] = value;
         }
 
-        public void Add(string name, IVariable variable) => variables[name] = variable;
-
         public bool TryGetValue(string name, out IVariable value) => variables.TryGetValue(name, out value);
     }
 }
@@ -120,7 +118,7 @@ namespace UnityEngine.Localization
         public delegate void ChangeHandler(string value);
 
         private readonly Dictionary<string, IVariable> variables = new Dictionary<string, IVariable>();
-        private ChangeHandler handlers;
+        [NonSerialized] private ChangeHandler handlers;
 
         public LocalizedString() { }
 
@@ -140,8 +138,6 @@ namespace UnityEngine.Localization
             get => variables.TryGetValue(name, out var v) ? v : variables[name] = new StringVariable();
             set => variables[name] = value;
         }
-
-        public void Add(string name, IVariable variable) => variables[name] = variable;
 
         public bool TryGetValue(string name, out IVariable value) => variables.TryGetValue(name, out value);
 

@@ -1,12 +1,9 @@
-// Stands in for Unity: UnityEvent and UnityAction, the events that UI components raise.
+// Stands in for Unity: UnityEvent, the events that UI components raise.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     [Serializable]
     public abstract class UnityEventBase
     {
