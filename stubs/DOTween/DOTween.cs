@@ -40,11 +40,13 @@ namespace DG.Tweening
             if (paused) return;
             elapsed += Time.deltaTime;
             int loop = duration > 0 ? (int)(elapsed / duration) : int.MaxValue;
-            bool done = loops >= 0 && loop >= loops;
-            float p = done ? 1f : (elapsed - loop * duration) / duration;
-            bool back = loopType == LoopType.Yoyo && (done ? loops % 2 == 0 : loop % 2 == 1);
-            Apply(back ? 1f - p : p);
-            if (done) Stop(true);
+            if (loop == int.MaxValue || loops >= 0 && loop >= loops)
+            {
+                Stop(true);
+                return;
+            }
+            float p = (elapsed - loop * duration) / duration;
+            Apply(loopType == LoopType.Yoyo && loop % 2 == 1 ? 1f - p : p);
         }
 
         private void Apply(float p)
@@ -60,7 +62,7 @@ namespace DG.Tweening
         internal void Stop(bool complete)
         {
             if (!active) return;
-            if (complete && loops >= 0) Apply(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
+            if (complete) Apply(loopType == LoopType.Yoyo && loops % 2 == 0 ? 0f : 1f);
             active = false;
             if (complete) onComplete?.Invoke();
         }

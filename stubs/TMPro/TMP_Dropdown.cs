@@ -15,11 +15,8 @@ namespace TMPro
         {
             public OptionData() { }
             public OptionData(string text) => this.text = text;
-            public OptionData(Sprite image) => this.image = image;
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
             public string text;
-            public Sprite image;
         }
 
         [SerializeField] private RectTransform m_Template;
@@ -55,8 +52,6 @@ namespace TMPro
             m_Options.AddRange(options);
             RefreshShownValue();
         }
-
-        public void AddOptions(List<string> options) => AddOptions(options.ConvertAll(t => new OptionData(t)));
 
         public void ClearOptions()
         {
