@@ -51,7 +51,15 @@ namespace Steamworks
             {
                 foreach (Action<object> handler in Steam.Handlers.ToArray())
                 {
-                    if (Steam.Handlers.Contains(handler)) handler(payload);
+                    if (!Steam.Handlers.Contains(handler)) continue;
+                    try
+                    {
+                        handler(payload);
+                    }
+                    catch (Exception e)
+                    {
+                        EngineLoop.Report(e);
+                    }
                 }
             }
         }
