@@ -177,7 +177,7 @@ namespace UnityEngine
         }
 
         static int BE(byte[] d, int p) => d[p] << 24 | d[p + 1] << 16 | d[p + 2] << 8 | d[p + 3];
-        static void BE(Span<byte> d, int v)
+        static void Put32(Span<byte> d, int v)
         {
             d[0] = (byte)(v >> 24);
             d[1] = (byte)(v >> 16);
@@ -188,10 +188,10 @@ namespace UnityEngine
         static void Chunk(Stream o, string type, byte[] body)
         {
             var b = new byte[body.Length + 12];
-            BE(b, body.Length);
+            Put32(b, body.Length);
             Encoding.ASCII.GetBytes(type, 0, 4, b, 4);
             body.CopyTo(b, 8);
-            BE(b.AsSpan(b.Length - 4), (int)Crc(b.AsSpan(4, body.Length + 4)));
+            Put32(b.AsSpan(b.Length - 4), (int)Crc(b.AsSpan(4, body.Length + 4)));
             o.Write(b);
         }
 
@@ -217,8 +217,8 @@ namespace UnityEngine
                 }
             }
             var ihdr = new byte[13];
-            BE(ihdr, w);
-            BE(ihdr.AsSpan(4), h);
+            Put32(ihdr, w);
+            Put32(ihdr.AsSpan(4), h);
             ihdr[8] = 8;
             ihdr[9] = (byte)(ch == 4 ? 6 : 2);
             var png = new MemoryStream();
