@@ -138,7 +138,6 @@ namespace UnityEngine
         public Vector3 linearVelocity, angularVelocity;
         public float mass = 1, linearDamping, angularDamping = 0.05f;
         public bool isKinematic, useGravity = true;
-        bool sleeping;
         Vector3 force, impulse;
 
         static Rigidbody() => EngineLoop.OnFixedStep += Physics.Simulate;
@@ -147,15 +146,8 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
-        public void Sleep() => sleeping = true;
-        public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
-        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(f), mode);
-        public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) => angularVelocity += mode is ForceMode.Force or ForceMode.Impulse ? t / mass * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1) : t * (mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1);
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
         {
-            sleeping = false;
             switch (mode)
             {
                 case ForceMode.Force: force += f / mass; break;
@@ -167,7 +159,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (isKinematic || sleeping)
+            if (isKinematic)
             {
                 force = impulse = Vector3.zero;
                 return;
@@ -269,21 +261,21 @@ namespace UnityEngine
             foreach (var rb in Object.FindObjectsByType<Rigidbody>(FindObjectsSortMode.None))
                 rb.Step(dt);
             var cs = Colliders();
+            var rbs = cs.ConvertAll(c => c.attachedRigidbody);
+            var bs = cs.ConvertAll(c => c.bounds);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cs.Count; i++)
                 for (int j = i + 1; j < cs.Count; j++)
                 {
                     Collider a = cs[i], b = cs[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = rbs[i], rb = rbs[j];
                     if (ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynA = ra && !ra.isKinematic, dynB = rb && !rb.isKinematic;
-                    if (!(trigger ? ra || rb : dynA || dynB)) continue;
-                    Bounds ba = a.bounds, bb = b.bounds;
-                    if (!ba.Intersects(bb)) continue;
+                    if (!(trigger ? ra || rb : dynA || dynB) || !bs[i].Intersects(bs[j])) continue;
                     var pair = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     now.Add(pair);
-                    if (!trigger) Separate(dynA ? ra : rb, dynA ? ba : bb, dynA ? bb : ba);
+                    if (!trigger) Separate(dynA ? ra : rb, dynA ? bs[i] : bs[j], dynA ? bs[j] : bs[i]);
                     if (!touching.Contains(pair)) Send(a, b, trigger, "Enter");
                 }
             foreach (var p in touching)
