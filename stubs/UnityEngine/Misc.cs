@@ -1,4 +1,4 @@
-// Stands in for Unity: Debug, Application, PlayerPrefs, the old Input keys, attributes and UnityAction.
+// Stands in for Unity: Debug, Application, PlayerPrefs, the microphone list, the old Input keys, attributes and UnityAction.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,6 +81,11 @@ namespace UnityEngine
         {
             if (Values.Remove(key)) Save();
         }
+    }
+
+    public static class Microphone
+    {
+        public static string[] devices => (Environment.GetEnvironmentVariable("MICROPHONES") ?? "Default Microphone").Split(';');
     }
 
     public enum KeyCode { None, Return, UpArrow, DownArrow }
