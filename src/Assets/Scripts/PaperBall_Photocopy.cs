@@ -93,7 +93,7 @@ public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHover
     {
         if (!isOwned || _used || !canBeUsed) return null;
 
-        Network_hasCollided = false;
+        _hasCollided = false;
         Transform player = Player.LocalPlayer.CustomPlayerCameraFPS.transform;
         AudioManager.instance.PlayOneShot(FMODEvent.instance.takePaperBall, new Vector3());
         transform.position = player.position;
@@ -123,7 +123,7 @@ public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHover
     public bool Play()
     {
         if (!isOwned || _used) return false;
-        Network_used = true;
+        _used = true;
         Player.LocalPlayer.PlayerInteraction.currentInteraction = null;
         transform.SetParent(playedParent);
         _rb.isKinematic = false;
@@ -168,7 +168,7 @@ public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHover
             CmdHit(other.transform);
         }
         
-        Network_hasCollided = true;
+        _hasCollided = true;
     }
 
     [Command] void CmdHit(Transform other)
@@ -178,9 +178,9 @@ public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHover
 
     public void Initialize(ERole role, int parentIndex)
     {
-        Network_used = false;
-        NetworkparentIndex = parentIndex;
-        Networkrole = role;
+        _used = false;
+        this.parentIndex = parentIndex;
+        this.role = role;
     }
 
     public void SetPosition(Transform parent)

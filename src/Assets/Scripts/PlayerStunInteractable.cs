@@ -21,7 +21,7 @@ public class PlayerStunInteractable : NetworkBehaviour, IStunToolInteractable, I
     [Command]
     private void CmdSetStunnable(bool stunnable)
     {
-        NetworkisStunnable = stunnable;
+        isStunnable = stunnable;
     }
 
     public void InitPlayerInteractable(ERole playerRole, int emplacementIndex)

@@ -36,10 +36,10 @@ public class LobbyManager : NetworkBehaviour
     {
 	    base.OnStartServer();
 
-        NetworklobbyState = ELobbyState.Lobby;
-        NetworkpunchLineIndex = Random.Range(0, 10);
-        NetworkstartTrialParam = Random.Range(0, 2);
-        NetworkmiddleTrialParam = Random.Range(0, 2);
+        lobbyState = ELobbyState.Lobby;
+        punchLineIndex = Random.Range(0, 10);
+        startTrialParam = Random.Range(0, 2);
+        middleTrialParam = Random.Range(0, 2);
     }
 
     public bool JoinLobby(NetworkConnectionToClient conn, out int j, out ERole role)
@@ -47,11 +47,11 @@ public class LobbyManager : NetworkBehaviour
         if (_currentPlayerCount < maxPlayerCount)
         {
             readyToPlay.Add(conn, false);
-            NetworkareAllPlayersReady = CheckAllPlayerReady(out var rCount);
-            NetworkreadyCount = rCount;
-            NetworklobbyState = ELobbyState.Lobby;
+            areAllPlayersReady = CheckAllPlayerReady(out var rCount);
+            readyCount = rCount;
+            lobbyState = ELobbyState.Lobby;
             conns.Add(conn, ERole.UNDEFINED);
-            Network_currentPlayerCount = conns.Count;
+            _currentPlayerCount = conns.Count;
             
             if(SelectSlot(conn, out j, out role))
                 return true;
@@ -67,8 +67,8 @@ public class LobbyManager : NetworkBehaviour
     {
         readyToPlay[conn] = ready;
 
-        NetworkareAllPlayersReady = CheckAllPlayerReady(out var readyCount);
-        NetworkreadyCount = readyCount;
+        areAllPlayersReady = CheckAllPlayerReady(out var readyCount);
+        this.readyCount = readyCount;
         return true;
     }
 
@@ -154,7 +154,7 @@ public class LobbyManager : NetworkBehaviour
 
     public void SetReadyClientCount()
     {
-        NetworkreadyClientCount++;
+        readyClientCount++;
     }
 
     IEnumerator StartGameCo(GameParams gameParams)
@@ -164,23 +164,23 @@ public class LobbyManager : NetworkBehaviour
             yield return null;
         }
 
-        NetworkreadyClientCount = 0;
+        readyClientCount = 0;
 
         var gm = Instantiate(gameManagerPrefab);
         NetworkServer.Spawn(gm);
         _gameManager = gm.GetComponent<GameManager>();
         _gameManager.InitGameManager(conns, gameParams);
 
-        NetworklobbyState = ELobbyState.InMatch;
+        lobbyState = ELobbyState.InMatch;
     }
 
     public void RestartGame()
     {
         ReloadCurrentScene();
 
-        NetworklobbyState = ELobbyState.Lobby;
+        lobbyState = ELobbyState.Lobby;
         lobbySlots.Clear();
-        NetworkreadyClientCount = 0;
+        readyClientCount = 0;
 
 
         var keys = new List<NetworkConnectionToClient>();
@@ -278,9 +278,9 @@ public class LobbyManager : NetworkBehaviour
     {
         readyToPlay.Remove(conn);
         conns.Remove(conn);
-        Network_currentPlayerCount = conns.Count;
-        NetworkareAllPlayersReady = CheckAllPlayerReady(out var readyCount);
-        NetworkreadyCount = readyCount;
+        _currentPlayerCount = conns.Count;
+        areAllPlayersReady = CheckAllPlayerReady(out var readyCount);
+        this.readyCount = readyCount;
         
         if(!connsEmplacement.ContainsKey(conn))
             return;
@@ -408,7 +408,7 @@ public class LobbyManager : NetworkBehaviour
     private void ManageRoleCount(ERole role, bool add)
     {
         if (role == ERole.JURORS)
-            Network_jurorCount = _jurorCount + (add ? 1 : -1);
+            _jurorCount = _jurorCount + (add ? 1 : -1);
     }
 
     public ERole GetRoleWithLobbyIndex(int index)
@@ -461,7 +461,7 @@ public class LobbyManager : NetworkBehaviour
 
     public void SelectMap(EMAP_TYPE mapType)
     {
-        NetworkMAP_TYPE = mapType;
+        MAP_TYPE = mapType;
     }
 
     private void UpdatedMapType(EMAP_TYPE oldValue, EMAP_TYPE newValue)

@@ -110,5 +110,5 @@ public class StunDummy : MonoBehaviour, IStunToolInteractable, IToolInteractble,
         return default;
     }
 
-    void IToolInteractble.Interact(bool loaded, EHammerType eHammerType) { }
+    void IToolInteractble.Interact(bool loaded, EHammerType eHammerType) { Interact(loaded, eHammerType); }
 }

@@ -11,6 +11,8 @@ public enum ERole
     JOURNALIST = 5,
     BAILIFF = 6,
     JURORS = 7,
+    PRESS = 8,
+    NONE = UNDEFINED,
 }
 
 public struct OwnerData

@@ -207,7 +207,7 @@ public class Player : NetworkBehaviour
         }
         set
         {
-            NetworkisKicked = value;
+            isKicked = value;
         }
     }
 
@@ -361,20 +361,20 @@ public class Player : NetworkBehaviour
     {
         if (LobbyManager.instance.JoinLobby(this.connectionToClient, out var index, out var role))
         {
-            NetworksteamID = steamID;
+            this.steamID = steamID;
 
             GameObject go = Instantiate(playerUiPrefab);
             NetworkServer.Spawn(go, this.connectionToClient);
             
-            NetworkplayerUiGo = go;
-            NetworkplayerUiGo.GetComponent<PlayerLobbyUI>().SetSteamId(steamID);
-            NetworkplayerUiGo.GetComponent<PlayerLobbyUI>().SelectRole(role, index);
+            playerUiGo = go;
+            playerUiGo.GetComponent<PlayerLobbyUI>().SetSteamId(steamID);
+            playerUiGo.GetComponent<PlayerLobbyUI>().SelectRole(role, index);
 
-            NetworkplayerRole = role;
+            playerRole = role;
             TargetSelectRole(role);
-            NetworkemplacementIndex = index;
+            emplacementIndex = index;
             
-            NetworkhasJoined = true;
+            hasJoined = true;
 
         }
     }
@@ -402,9 +402,9 @@ public class Player : NetworkBehaviour
     {
         if (LobbyManager.instance.AssignRandomRole(this.connectionToClient, this.emplacementIndex, out var role, out var index))
         {
-            NetworkplayerUiGo.GetComponent<PlayerLobbyUI>().SelectRole(role, index);
-            NetworkemplacementIndex = index;
-            NetworkplayerRole = role;
+            playerUiGo.GetComponent<PlayerLobbyUI>().SelectRole(role, index);
+            emplacementIndex = index;
+            playerRole = role;
             TargetSelectRole(role);
         }
     }
@@ -414,9 +414,9 @@ public class Player : NetworkBehaviour
     {
         if (LobbyManager.instance.AssignRole(this.connectionToClient, role, emplacementIndex, newEmplacement))
         {
-            NetworkplayerUiGo.GetComponent<PlayerLobbyUI>().SelectRole(role, newEmplacement);
-            NetworkemplacementIndex = newEmplacement;
-            NetworkplayerRole = role;
+            playerUiGo.GetComponent<PlayerLobbyUI>().SelectRole(role, newEmplacement);
+            emplacementIndex = newEmplacement;
+            playerRole = role;
             TargetSelectRole(role);
         }
     }
@@ -518,7 +518,7 @@ public class Player : NetworkBehaviour
     {
         if (LobbyManager.instance.PlayerReady(this.connectionToClient, ready))
         {
-            this.NetworkplayerUiGo.GetComponent<PlayerLobbyUI>().NetworkisReady = ready;
+            this.playerUiGo.GetComponent<PlayerLobbyUI>().isReady = ready;
             TargetPlayerReady(ready);
         }
     }

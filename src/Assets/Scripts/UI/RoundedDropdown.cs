@@ -30,8 +30,8 @@ public class RoundedDropdown : NetworkBehaviour
 
     private void OnDropdownValueChanged(int index)
     {
-        NetworkselectedDeckIndex = index;
-        NetworkselectedDeckName = _dropdown.options[index].text;
+        selectedDeckIndex = index;
+        selectedDeckName = _dropdown.options[index].text;
     }
 
     private void UpdatedSelectedDeckName(string oldValue, string newValue)

@@ -59,7 +59,7 @@ public class PlayerArmIK : NetworkBehaviour
     }
 
     #region Arm Start & Stop
-    public void StartArmTarget(Transform target, float postionDelay, float weightDelay)
+    public void StartArmTarget(Transform target, float postionDelay, float weightDelay = -1)
     {
         armPosElapsedTime = 0;
         armRotElapsedTime = 0;
@@ -69,7 +69,7 @@ public class PlayerArmIK : NetworkBehaviour
         this.target = target;
 
         trTime = postionDelay;
-        CmdSetArmWeight(1, weightDelay);
+        CmdSetArmWeight(1, weightDelay < 0 ? postionDelay : weightDelay);
     }
 
     [Command]

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.IO;
 using DG.Tweening;
+using Mirror;
 using SFB;
 using TMPro;
 using UnityEngine;

@@ -235,7 +235,7 @@ public class JudgeHammer : NetworkBehaviour, Interactable, IPlayableObject, IHov
     public IEnumerator LoadHammer(Transform hammerTr)
     {
         CmdStartLoadingHammer(true);
-        Player.LocalPlayer.CustomPlayerCameraFPS.StartShakeCamera(amplitude, frequency, shakeTime);
+        Player.LocalPlayer.CustomPlayerCameraFPS.StartShakeCamera(amplitude, frequency, shakeTime, false, false);
         Player.LocalPlayer.PlayerArmIK.StartArmTarget(hammerTr, onLoadTime);
         yield return new WaitForSeconds(onLoadTime);
         _loaded = true;

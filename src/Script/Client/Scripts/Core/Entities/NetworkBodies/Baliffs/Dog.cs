@@ -96,7 +96,7 @@ public class Dog : NetworkBehaviour, Interactable, IHoverable {
     public void SetTargetWeight(float v) {
         if (targetRigWeight == v)
             return;
-        NetworktargetRigWeight = v;
+        targetRigWeight = v;
     }
     #endregion
 
