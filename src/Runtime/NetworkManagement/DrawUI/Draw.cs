@@ -76,7 +76,8 @@ public class Draw : MonoBehaviour
             return;
 
         Mouse mouse = Mouse.current;
-        if (mouse == null || !mouse.leftButton.isPressed || !TryGetPixel(mouse.position.ReadValue(), out Vector2Int pixel))
+        Vector2Int pixel = default;
+        if (mouse == null || !mouse.leftButton.isPressed || !TryGetPixel(mouse.position.ReadValue(), out pixel))
         {
             lastPixel = null;
             return;

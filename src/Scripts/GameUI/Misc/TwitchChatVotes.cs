@@ -1,20 +1,20 @@
 using TwitchIntegration;
 using UnityEngine;
 
-// Hands the viewers' chat votes to the trial: yes / no for the judge's poll, A (accusation) / D (defense) for the verdict.
+// Hands the viewers' chat votes to the trial: !yes / !no for the judge's poll, !a (accusation) / !d (defense) for the verdict.
 public class TwitchChatVotes : MonoBehaviour, ITwitchCommandHandler
 {
     private void OnEnable()
     {
-        TwitchManager.OnTwitchMessageReceived += OnTwitchMessageReceived;
+        TwitchManager.AddCommandHandler(OnChatCommand);
     }
 
     private void OnDisable()
     {
-        TwitchManager.OnTwitchMessageReceived -= OnTwitchMessageReceived;
+        TwitchManager.RemoveCommandHandler(OnChatCommand);
     }
 
-    private void OnTwitchMessageReceived(string author, string message)
+    private void OnChatCommand(string author, string message)
     {
         HandleCommmand(new TwitchCommandData { Author = author, Message = message });
     }
