@@ -19,12 +19,16 @@ public class Draw : MonoBehaviour
     private bool canDraw;
     private Vector2Int? lastPixel;
 
+    private void Awake()
+    {
+        ResetColor();
+    }
+
     public void InitSlate(out Texture2D text)
     {
         generatedTexture = new Texture2D(TextureSize, TextureSize, TextureFormat.RGBA32, false);
         pixels = new Color32[TextureSize * TextureSize];
         drawImage.texture = generatedTexture;
-        ResetColor();
         Clear();
         text = generatedTexture;
     }
