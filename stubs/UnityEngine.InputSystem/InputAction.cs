@@ -126,6 +126,20 @@ namespace UnityEngine.InputSystem
         public static Mouse current { get; private set; } = new Mouse();
 
         public int deviceId => 1;
-        public Vector2 position { get; set; }
+        public Vector2Control position { get; } = new Vector2Control();
+        public ButtonControl leftButton { get; } = new ButtonControl();
+    }
+
+    public class Vector2Control
+    {
+        private Vector2 value;
+
+        public Vector2 ReadValue() => value;
+        public void Set(Vector2 v) => value = v;
+    }
+
+    public class ButtonControl
+    {
+        public bool isPressed { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine.InputSystem.UI
         {
             var es = GetComponent<EventSystem>();
             if (es == null || Mouse.current == null || Mouse.current.deviceId != pointerOrTouchId) return default;
-            es.RaycastAll(new PointerEventData(es) { position = Mouse.current.position }, results);
+            es.RaycastAll(new PointerEventData(es) { position = Mouse.current.position.ReadValue() }, results);
             return results.Count > 0 ? results[0] : default;
         }
     }
