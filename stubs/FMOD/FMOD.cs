@@ -1,0 +1,190 @@
+// Stands in for FMOD (core and Studio API): event instances, VCAs and buses that keep their state; no sound.
+using System.Collections.Generic;
+
+namespace FMOD
+{
+    public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_EVENT_NOTFOUND }
+
+    public struct VECTOR
+    {
+        public float x, y, z;
+    }
+
+    public struct ATTRIBUTES_3D
+    {
+        public VECTOR position, velocity, forward, up;
+    }
+}
+
+namespace FMOD.Studio
+{
+    public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
+
+    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+
+    internal class EventState
+    {
+        public string path;
+        public bool playing, paused, released;
+        public ATTRIBUTES_3D attributes;
+        public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+    }
+
+    public struct EventInstance
+    {
+        internal EventState s;
+
+        internal EventInstance(string path)
+        {
+            s = new EventState { path = path };
+        }
+
+        public bool isValid() => s != null && !s.released;
+
+        public RESULT start()
+        {
+            if (!isValid())
+                return RESULT.ERR_INVALID_HANDLE;
+            if (s.playing)
+                FMODUnity.RuntimeManager.Log("stop", s.path);
+            s.playing = true;
+            FMODUnity.RuntimeManager.Started(s);
+            return RESULT.OK;
+        }
+
+        public RESULT stop(STOP_MODE mode)
+        {
+            if (!isValid())
+                return RESULT.ERR_INVALID_HANDLE;
+            if (s.playing)
+            {
+                s.playing = false;
+                FMODUnity.RuntimeManager.Log("stop", s.path);
+            }
+            return RESULT.OK;
+        }
+
+        public RESULT release()
+        {
+            if (!isValid())
+                return RESULT.ERR_INVALID_HANDLE;
+            s.released = true;
+            return RESULT.OK;
+        }
+
+        public RESULT setPaused(bool paused)
+        {
+            if (!isValid())
+                return RESULT.ERR_INVALID_HANDLE;
+            s.paused = paused;
+            return RESULT.OK;
+        }
+
+        public RESULT getPaused(out bool paused)
+        {
+            paused = isValid() && s.paused;
+            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+        }
+
+        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        {
+            if (!isValid())
+                return RESULT.ERR_INVALID_HANDLE;
+            s.parameters[name] = value;
+            return RESULT.OK;
+        }
+
+        public RESULT getParameterByName(string name, out float value)
+        {
+            value = 0f;
+            return isValid() && s.parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+        }
+
+        public RESULT getPlaybackState(out PLAYBACK_STATE state)
+        {
+            state = isValid() && s.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
+            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+        }
+
+        public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
+        {
+            if (!isValid())
+                return RESULT.ERR_INVALID_HANDLE;
+            s.attributes = attributes;
+            return RESULT.OK;
+        }
+    }
+
+    internal class Fader
+    {
+        public float volume = 1f;
+    }
+
+    public struct VCA
+    {
+        internal Fader f;
+
+        public bool isValid() => f != null;
+
+        public RESULT setVolume(float volume)
+        {
+            if (f == null)
+                return RESULT.ERR_INVALID_HANDLE;
+            f.volume = volume;
+            return RESULT.OK;
+        }
+
+        public RESULT getVolume(out float volume)
+        {
+            volume = f?.volume ?? 0f;
+            return f == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+        }
+    }
+
+    public struct Bus
+    {
+        internal Fader f;
+
+        public bool isValid() => f != null;
+
+        public RESULT setVolume(float volume)
+        {
+            if (f == null)
+                return RESULT.ERR_INVALID_HANDLE;
+            f.volume = volume;
+            return RESULT.OK;
+        }
+
+        public RESULT getVolume(out float volume)
+        {
+            volume = f?.volume ?? 0f;
+            return f == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+        }
+    }
+
+    public struct System
+    {
+        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        {
+            FMODUnity.RuntimeManager.Globals[name] = value;
+            return RESULT.OK;
+        }
+
+        public RESULT getParameterByName(string name, out float value)
+        {
+            return FMODUnity.RuntimeManager.Globals.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
+        }
+
+        public RESULT getVCA(string path, out VCA vca)
+        {
+            vca = FMODUnity.RuntimeManager.GetVCA(path);
+            return RESULT.OK;
+        }
+
+        public RESULT getBus(string path, out Bus bus)
+        {
+            bus = FMODUnity.RuntimeManager.GetBus(path);
+            return RESULT.OK;
+        }
+    }
+}
