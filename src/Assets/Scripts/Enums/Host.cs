@@ -1,0 +1,5 @@
+public enum Host
+{
+    IsNotHost,
+    IsHost
+}
