@@ -48,11 +48,6 @@ public partial class InputSystem_Actions
         return map;
     }
 
-    public void Enable()
-    {
-        asset.Enable();
-    }
-
     public void Disable()
     {
         asset.Disable();
@@ -91,7 +86,6 @@ public partial class InputSystem_Actions
         public void Enable() { Get().Enable(); }
         public void Disable() { Get().Disable(); }
         public bool enabled => Get().enabled;
-        public static implicit operator InputActionMap(PlayerActions set) { return set.Get(); }
     }
     public PlayerActions Player => new PlayerActions(this);
 
@@ -102,9 +96,6 @@ public partial class InputSystem_Actions
         public InputAction Pause => Get().FindAction("Pause");
         public InputActionMap Get() { return m_Wrapper.m_UI; }
         public void Enable() { Get().Enable(); }
-        public void Disable() { Get().Disable(); }
-        public bool enabled => Get().enabled;
-        public static implicit operator InputActionMap(UIActions set) { return set.Get(); }
     }
     public UIActions UI => new UIActions(this);
 
@@ -115,9 +106,6 @@ public partial class InputSystem_Actions
         public InputAction PTT => Get().FindAction("PTT");
         public InputActionMap Get() { return m_Wrapper.m_Voice; }
         public void Enable() { Get().Enable(); }
-        public void Disable() { Get().Disable(); }
-        public bool enabled => Get().enabled;
-        public static implicit operator InputActionMap(VoiceActions set) { return set.Get(); }
     }
     public VoiceActions Voice => new VoiceActions(this);
 }
