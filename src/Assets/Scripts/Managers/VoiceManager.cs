@@ -65,7 +65,7 @@ public class VoiceManager : MonoBehaviour
 
     public void AdjusteMicVolume(float volume)
     {
-        BroadcastTrigger.ActivationFader.Volume = volume;
+        Comms.MicrophoneVolume = volume;
     }
 
     public void ChangeVoiceActivationMode(int mode)

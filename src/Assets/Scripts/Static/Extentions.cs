@@ -3,7 +3,12 @@ using UnityEngine;
 
 public static class Extentions
 {
-    public static IEnumerator FadeCo(this CanvasGroup canvasGroup, float targetAlpha, float duration, float delay = 0)
+    public static IEnumerator FadeCo(CanvasGroup canvasGroup, float targetAlpha, float duration)
+    {
+        return canvasGroup.FadeCo(targetAlpha, duration, 0);
+    }
+
+    public static IEnumerator FadeCo(this CanvasGroup canvasGroup, float targetAlpha, float duration, float delay)
     {
         if (delay > 0)
         {
