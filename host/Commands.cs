@@ -1,0 +1,168 @@
+// The start: the typed input, one line a command: clicks on buttons, input actions, and the other players' games.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Mirror;
+using SFB;
+using Steamworks;
+using TwitchIntegration;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+public class Commands
+{
+    public readonly Dictionary<string, RemoteGame> remotes = new Dictionary<string, RemoteGame>();
+
+    public void Run(string line)
+    {
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string[] rest = words.Skip(1).ToArray();
+        switch (words[0])
+        {
+            case "call":
+                Call(Find(rest[0]), rest[1], rest.Skip(2).ToArray());
+                break;
+            case "press":
+                Action(rest[0]).Press();
+                break;
+            case "release":
+                Action(rest[0]).Release();
+                break;
+            case "value":
+                if (rest.Length > 2) Action(rest[0]).SetValue(new Vector2(Number(rest[1]), Number(rest[2])));
+                else Action(rest[0]).SetValue(Number(rest[1]));
+                break;
+            case "mouse":
+                Mouse.current.position.Set(new Vector2(Number(rest[0]), Number(rest[1])));
+                if (rest.Length > 2) Mouse.current.leftButton.isPressed = rest[2] == "down";
+                break;
+            case "join":
+                Join(rest[0]);
+                break;
+            case "lobby":
+                Host(rest[0], rest.Length > 1 && rest[1] == "locked");
+                break;
+            case "invite":
+                SteamUsers.InviteLocalUser(SteamUsers.Create(rest[0]), SteamLobby.instance.connectedLobbyId);
+                break;
+            case "leave":
+                remotes[rest[0]].Leave();
+                remotes.Remove(rest[0]);
+                break;
+            case "as":
+                var remote = remotes[rest[0]];
+                remote.connection.Run(() => Call(remote.Player, rest[1], rest.Skip(2).ToArray()));
+                break;
+            case "chat":
+                TwitchManager.PostChatMessage(rest[0], string.Join(" ", rest.Skip(1)));
+                break;
+            case "file":
+                StandaloneFileBrowser.NextPath = string.Join(" ", rest);
+                break;
+            case "wait":
+                EngineLoop.RunSeconds(Number(rest[0]));
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                throw new ArgumentException("unknown command " + words[0]);
+        }
+    }
+
+    public RemoteGame Join(string name)
+    {
+        var remote = new RemoteGame(name);
+        remotes[name] = remote;
+        return remote;
+    }
+
+    public static CSteamID Host(string name, bool locked)
+    {
+        var user = SteamUsers.Create(name);
+        var lobby = SteamUsers.HostLobby(user, ELobbyType.k_ELobbyTypePublic, 9, "HostAdress", user.ToString(), "showLobby", "1", "name", name, "playerCount", "1", "access", locked ? "0" : "1", "inGame", "0", "ID", name.ToUpperInvariant().PadRight(6, '0').Substring(0, 6));
+        SteamUsers.SetLobbyData(user, lobby, "lobbyID", lobby.ToString());
+        return lobby;
+    }
+
+    private static InputAction Action(string name) => InputAction.Find(name) ?? throw new ArgumentException("no enabled action " + name);
+
+    private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    private static Component Find(string typeName)
+    {
+        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == typeName).ToList();
+        return found.FirstOrDefault(c => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled)) ?? found.FirstOrDefault() ?? throw new ArgumentException("no " + typeName);
+    }
+
+    public static object Call(object target, string method, params string[] args)
+    {
+        var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && x.GetParameters().Length >= args.Length)
+            ?? throw new ArgumentException($"no {target.GetType().Name}.{method} taking {args.Length} arguments");
+        var values = m.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+        return m.Invoke(target, values);
+    }
+
+    private static object Convert(string s, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, s, true);
+        if (type == typeof(string)) return s.Replace('_', ' ');
+        if (type == typeof(bool)) return bool.Parse(s);
+        return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+    }
+}
+
+// Another player's game: joins the host's Steam lobby and connects to its server, then sends what that game's own code sends.
+public class RemoteGame
+{
+    public readonly string name;
+    public readonly CSteamID user;
+    public readonly NetworkConnectionToClient connection;
+
+    public RemoteGame(string name)
+    {
+        this.name = name;
+        user = SteamUsers.Create(name);
+        SteamUsers.JoinLobby(user, SteamLobby.instance.connectedLobbyId);
+        connection = NetworkServer.ConnectRemote(user.ToString()) ?? throw new InvalidOperationException("the server refused " + name);
+        connection.onReceived += Received;
+        connection.Run(() =>
+        {
+            Commands.Call(Player, "JoinLobby", user.m_SteamID.ToString());
+            Commands.Call(Player, "SetDissonancePlayerID", user.m_SteamID.ToString(), name);
+        });
+    }
+
+    public Player Player => connection.identity ? connection.identity.GetComponent<Player>() : null;
+
+    private void Received(Received r)
+    {
+        if (r.message is SceneMessage scene && scene.sceneOperation == SceneOperation.LoadAdditive)
+        {
+            Later(() => Commands.Call(Player, "SetPlayerReady"));
+        }
+        else if (r.message is SpawnMessage spawn && spawn.isOwner && !spawn.isLocalPlayer && NetworkServer.spawned.TryGetValue(spawn.netId, out var identity) && identity.TryGetComponent(out PlayerLobbyUI ui))
+        {
+            Later(() => Commands.Call(ui, "CmdSetHostStatus", ((int)global::Host.IsNotHost).ToString()));
+        }
+    }
+
+    private void Later(Action action)
+    {
+        void Once()
+        {
+            EngineLoop.OnPreUpdate -= Once;
+            if (connection.isConnected) connection.Run(action);
+        }
+        EngineLoop.OnPreUpdate += Once;
+    }
+
+    public void Leave()
+    {
+        SteamUsers.LeaveLobby(user, SteamLobby.instance.connectedLobbyId);
+        connection.Disconnect();
+    }
+}
