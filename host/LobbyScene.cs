@@ -1,20 +1,142 @@
-// The start: builds the lobby scene and the networked prefabs that the network manager spawns.
+// The start: builds the lobby scene (seats, map, deck, pause, voice) and the networked prefabs that the network manager spawns.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dissonance;
+using Dissonance.Integrations.MirrorIgnorance;
+using FMODUnity;
+using Mirror;
+using TMPro;
+using Unity.Cinemachine;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem.UI;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using static SceneKit;
 
 public static class LobbyScene
 {
     public static void Build(Scene scene)
     {
+        Add<LobbyManager>("LobbyManager").gameObject.Add<NetworkIdentity>().GetComponent<LobbyManager>().Set("gameManagerPrefab", Prefabs.GameManager);
+        var ui = Add<LobbyUI>("LobbyUI");
+        ui.Set("directionalLight", Add<Light>("Directional Light"));
+        ui.Set("voicePlayerUiHolder", Obj("VoicePlayers", ui).transform);
+
+        var roles = Canvas<SelectRoleUI>("SelectRoleUI", ui, typeof(NetworkIdentity));
+        ui.Set("roleCanvas", roles);
+        var seats = Enumerable.Range(0, 10).Select(i => Add<CustomButton>("Seat " + i, roles)).ToList();
+        roles.Set("playerEmplacements", seats.Select(s => s.transform).ToList());
+        roles.Set("jurorsCustom", seats[7]);
+        foreach (var name in new[] { "readyButton", "startButton", "cancelButton" }) roles.Set(name, Add<CustomButton>(name, roles));
+        var start = (CustomButton)Get(roles, "startButton");
+        (start.OnClick = new CustomButton.CustomUIEvent()).AddListener(roles.StartGame);
+        start.gameObject.SetActive(false);
+        var lockButton = Add<Button>("Lock", roles);
+        lockButton.onClick.AddListener(lockButton.gameObject.Add<LockLobby>().ChangeLockStatus);
+        roles.Set("lockButton", lockButton);
+        var deck = Add<TMP_Dropdown>("Deck", roles);
+        deck.options.Add(new TMP_Dropdown.OptionData("Base deck"));
+        deck.gameObject.Add<RoundedDropdown>();
+        roles.Set("customCardDropdown", deck);
+
+        var maps = Canvas<MapSelectionUI>("MapSelectionUI", ui);
+        maps.Set("mapSelectors", Enum.GetValues<EMAP_TYPE>().Select(m => Add<MapSelector>(m.ToString(), maps).Set("mapType", m)).ToList());
+        maps.GetComponentsInChildren<MapSelector>().ToList().ForEach(m => m.gameObject.Add<Button>());
+        ui.Set("mapSelectionUI", maps);
+
+        var pause = Canvas<PauseUI>("PauseUI", ui);
+        pause.Set("settingsCanvas", Canvas<Settings>("Settings", pause).Set("inGameSettings", true).GetComponent<Canvas>());
+        ui.Set("pauseUi", pause);
+        ui.Set("customisation", Canvas<CustomisationMenu>("CustomisationMenu", ui).Set("isGameCustom", true));
+
+        Obj("Voice", null, typeof(DissonanceComms), typeof(VoiceBroadcastTrigger), typeof(VoiceManager));
+        Add<CameraManager>("CameraManager");
+        Obj("Main Camera", null, typeof(Camera), typeof(CinemachineBrain)).tag = "MainCamera";
+        Obj("EventSystem", null, typeof(EventSystem), typeof(InputSystemUIInputModule));
         Complete(scene);
+    }
+
+    private static T Canvas<T>(string name, Component parent, params Type[] more) where T : Component
+    {
+        var go = Obj(name, parent, new[] { typeof(Canvas), typeof(CanvasGroup), typeof(T) }.Concat(more).ToArray());
+        go.GetComponent<Canvas>().enabled = false;
+        return go.GetComponent<T>();
     }
 }
 
 public static partial class Prefabs
 {
-    public static GameObject Player => Get("Player", go => { });
-    public static GameObject PlayerLobbyUI => Get("PlayerLobbyUI", go => { });
-    public static GameObject VoicePlayerUI => Get("VoicePlayerUI", go => { });
-    public static GameObject GameManager => Get("GameManager", go => { });
+    public static readonly string[] WitnessRefs = { "Bertha", "Janitor", "Clown", "Pigeon", "Mime", "Lifeguard", "Astronaut", "Ghost" };
+
+    public static GameObject Player => Get("Player", go =>
+    {
+        foreach (var t in new[] { typeof(NetworkIdentity), typeof(Player), typeof(PlayerControls), typeof(PlayerInteraction), typeof(PlayerAttorney), typeof(PlayerJudge), typeof(PlayerJuror), typeof(PlayerJournalist), typeof(PlayerWitness), typeof(PlayerBailiff), typeof(Stunner), typeof(StunHandler), typeof(PlayerStunInteractable), typeof(PlayerCollision), typeof(PlayerLookIk), typeof(PlayerArmIK), typeof(PlayerCustomisation), typeof(PlayerLipsync), typeof(PlayerEmote), typeof(SpecEmote), typeof(MirrorIgnorancePlayer), typeof(StudioListener), typeof(CapsuleCollider) })
+            go.AddComponent(t);
+        foreach (var b in go.GetComponents<MonoBehaviour>().Where(b => b is PlayerAttorney or PlayerJudge or PlayerJuror or PlayerJournalist or PlayerWitness or PlayerBailiff or Stunner or StudioListener)) b.enabled = false;
+        var player = go.GetComponent<Player>();
+        var animator = Animated("Puppet", go);
+        var puppet = animator.gameObject;
+        puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated("File", puppet)).Set("witnessPancarteNetworkAnimator", Animated("Pancarte", puppet));
+        player.Set("_networkAnimator", animator);
+        go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
+            .Set("emoteNameList", new[] { "Wave", "Clap", "Laugh", "Point", "Facepalm", "Shrug", "Cheer", "Cry", "Dance", "Objection" }.Select(n => new EmoteStruct { name = n, holdTime = 2 }).ToList());
+        player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true));
+        player.Set("customPlayerCameraTPS", Cam("TPS Camera", go, typeof(CinemachineOrbitalFollow)));
+        player.Set("playerUiPrefab", PlayerLobbyUI).Set("voicePlayerUiPrefab", VoicePlayerUI);
+        var spine = Obj("Spine", puppet);
+        player.Set("spineTr", spine.transform);
+        player.headObjects.Add(Obj("Head", spine));
+        go.GetComponent<PlayerLookIk>().Set("bodyTr", spine.transform);
+        Obj("Body", puppet, typeof(MeshRenderer), typeof(Outline));
+        var custom = go.GetComponent<PlayerCustomisation>();
+        foreach (var part in new[] { "eyeR", "eyeL", "suit", "hat", "accessory" })
+        {
+            var categorie = Add<CustomisationCategorie>(part, puppet);
+            for (int i = 0; i < 4; i++) Obj(part + i, categorie, typeof(MeshRenderer)).SetActive(false);
+            custom.Set(part, categorie);
+        }
+        var lips = go.GetComponent<PlayerLipsync>();
+        foreach (var side in new[] { "rLipTarget", "lLipTarget" })
+        {
+            var lip = Add<LipTarget>(side, spine);
+            lip.start = Obj("Start", lip).transform;
+            lip.end = Obj("End", lip).transform;
+            lips.Set(side, lip);
+        }
+        go.GetComponent<StunHandler>().Set("bird", Obj("Bird", go, typeof(BoxCollider), typeof(Animator))).Set("sock", Obj("Sock", go, typeof(BoxCollider)));
+        go.GetComponent<PlayerBailiff>().Set("cuffs", Animated("Cuffs", puppet).gameObject);
+        var sign = Obj("WitnessSign", puppet, typeof(MeshRenderer), typeof(WitnessSign));
+        sign.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material(), new Material() };
+        go.GetComponent<PlayerWitness>().Set("witnessSign", sign.GetComponent<WitnessSign>().Set("witnessNames", WitnessRefs.ToList()));
+        Obj("PlayerCanvas", go, typeof(Canvas), typeof(PlayerCanvas));
+        Complete(go);
+    });
+
+    public static GameObject PlayerLobbyUI => Get("PlayerLobbyUI", go =>
+    {
+        var ui = go.Add<NetworkIdentity>().gameObject.Add<LayoutElement>().gameObject.Add<PlayerLobbyUI>();
+        foreach (var name in new[] { "kickButtonInRole", "kickButtonNoRole" })
+        {
+            var kick = Add<Button>(name, go);
+            kick.onClick.AddListener(ui.KickLobbyMember);
+            kick.gameObject.SetActive(false);
+            ui.Set(name, kick);
+        }
+    });
+
+    public static GameObject VoicePlayerUI => Get("VoicePlayerUI", go => go.Add<NetworkIdentity>().gameObject.Add<VoicePlayerUI>());
+
+    public static GameObject GameManager => Get("GameManager", go => go.Add<NetworkIdentity>().gameObject.Add<GameManager>().Set("witnessReferences", WitnessRefs.ToList()));
+
+    private static NetworkAnimator Animated(string name, GameObject parent)
+    {
+        var go = Obj(name, parent, typeof(Animator), typeof(NetworkAnimator));
+        go.GetComponent<NetworkAnimator>().animator = go.GetComponent<Animator>();
+        return go.GetComponent<NetworkAnimator>();
+    }
+
+    private static CustomPlayerCamera Cam(string name, GameObject parent, Type rig) =>
+        Obj(name, parent, typeof(CinemachineCamera), rig, typeof(CinemachineInputAxisController), typeof(CinemachineBasicMultiChannelPerlin), typeof(CustomPlayerCamera)).GetComponent<CustomPlayerCamera>();
 }

@@ -125,7 +125,7 @@ namespace UnityEngine.SceneManagement
                 builders[sceneName](new Scene(data));
                 foreach (var go in EngineLoop.objects.ToArray())
                 {
-                    if (go.sceneData == data || (go.prefab && go.sceneData == null))
+                    if (go.sceneData == data || go.IsPrefab)
                     {
                         foreach (var c in go.components.ToArray()) Cloner.FillBlanks(c);
                     }
