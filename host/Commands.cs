@@ -7,6 +7,7 @@ using System.Reflection;
 using Mirror;
 using SFB;
 using Steamworks;
+using TMPro;
 using TwitchIntegration;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -91,9 +92,12 @@ public class Commands
 
     private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+    // "Type", or "Type:Name" for the one whose object is named so or shows that text (`_` for a space).
     private static Component Find(string typeName)
     {
-        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == typeName).ToList();
+        var name = typeName.Split(':');
+        bool Named(Component c, string n) => c.name == n || c.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == n);
+        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == name[0] && (name.Length == 1 || Named(c, name[1]) || Named(c, name[1].Replace('_', ' ')))).ToList();
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled)) ?? found.FirstOrDefault() ?? throw new ArgumentException("no " + typeName);
     }
 
@@ -147,6 +151,14 @@ public class RemoteGame
         else if (r.message is SpawnMessage spawn && spawn.isOwner && !spawn.isLocalPlayer && NetworkServer.spawned.TryGetValue(spawn.netId, out var identity) && identity.TryGetComponent(out PlayerLobbyUI ui))
         {
             Later(() => Commands.Call(ui, "CmdSetHostStatus", ((int)global::Host.IsNotHost).ToString()));
+        }
+        else if (r.name == "isKicked" && r.target == Player && (bool)r.args[0])
+        {
+            Later(() => Commands.Call(Player, "CmdLeaveLobby"));
+        }
+        else if (r.name == "TargetLeaveLobby")
+        {
+            Later(Leave);
         }
     }
 

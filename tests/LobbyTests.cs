@@ -1,7 +1,11 @@
 using System.Linq;
 using Mirror;
+using Steamworks;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using static SceneKit;
 
 // The lobby: hosting, seats and ready, map and deck, the start of the trial, kick, pause and leave.
 public class LobbyTests : Play
@@ -12,20 +16,94 @@ public class LobbyTests : Play
         foreach (var p in players) Type("join " + p);
     }
 
-    private static T One<T>() where T : Object => Object.FindAnyObjectByType<T>(FindObjectsInactive.Include);
+    private static SelectRoleUI Roles => Object.FindAnyObjectByType<SelectRoleUI>();
+
+    private static bool Shown(string field) => ((Component)Get(Roles, field)).gameObject.activeSelf;
 
     private Player Of(string name) => name == "host" ? Player.LocalPlayer : input.remotes[name].Player;
 
-    private Transform Seat(string name) => ((GameObject)Of(name).playerUiGo).transform.parent;
+    private string Seat(string name) => Of(name).playerUiGo.transform.parent.name;
+
+    private static CustomButton SeatButton(int i) => Roles.GetComponentsInChildren<CustomButton>().First(b => b.name == "Seat " + i);
+
+    private void SeatAndReady() => Type("call SelectRoleUI SelectRole 1", "as Alice SelectRole 2", "as Bob SelectRole 3",
+        "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true");
 
     [Fact]
-    public void Hosting_seats_each_player_in_the_lobby()
+    public void J6_seats_and_ready_show_the_host_the_start_button()
     {
         Host("Alice", "Bob");
-        Assert.Equal("[LOBBY] Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(3, LobbyManager.instance.CurrentPlayerCount);
-        Assert.All(new[] { "host", "Alice", "Bob" }, p => Assert.Equal("Seat 0", Seat(p).name));
-        Assert.Contains("event:/Music/Lobby", FMODUnity.RuntimeManager.Played);
+        Type("call SelectRoleUI SelectRole 1", "as Alice SelectRole 1");
+        Assert.Equal(("Seat 1", "Seat 0"), (Seat("host"), Seat("Alice")));
+        Type("as Alice SelectRole 9", "as Bob SelectRandomRole");
+        Assert.Equal((ERole.JURORS, "Seat 9"), (Of("Alice").playerRole, Seat("Alice")));
+        var bob = Of("Bob").emplacementIndex;
+        Assert.True(bob is > 1 and < 9, "random seat " + bob);
+        Assert.Equal(LobbyManager.instance.GetRoleWithLobbyIndex(bob), Of("Bob").playerRole);
+        Assert.False(SeatButton(9).Interactable);
+        Type("as Alice SelectRole 2", "as Bob SelectRole 3", "call SelectRoleUI SetReady true", "as Alice Ready true");
+        Assert.False(Shown("startButton"));
+        Type("as Bob Ready true");
+        Assert.True(Shown("startButton"));
+        Type("as Bob Ready false");
+        Assert.False(Shown("startButton"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J7_the_host_picks_the_map_and_a_custom_deck_for_everyone()
+    {
+        SaveService.Client.Save("CUSTOM_DECKS", new[] { new EvidenceDeck { deckName = "Office", isValid = true, proofs = new ProofStruct[1] }, new EvidenceDeck { deckName = "Draft" } });
+        Host("Alice");
+        Type("call SelectRoleUI StartMapSelection", "call MapSelector:MEDIEVAL_MAP OnSelectMap", "call TMP_Dropdown:Deck set_value 1");
+        Assert.True(Shown("medievalCourtText"));
+        Assert.False(Shown("baseCourtText"));
+        Assert.Equal(new[] { "Base deck", "Office" }, ((TMP_Dropdown)Get(Roles, "customCardDropdown")).options.Select(o => o.text));
+        Assert.Equal("Office", ((EvidenceDeck)Get(Roles, "currentSelectedDeck")).deckName);
+        var alice = input.remotes["Alice"].connection.received;
+        Assert.Contains(alice, r => r.name == "MAP_TYPE" && (EMAP_TYPE)r.args[0] == EMAP_TYPE.MEDIEVAL_MAP);
+        Assert.Contains(alice, r => r.name == "selectedDeckName" && (string)r.args[0] == "Office");
+        Type("call TMP_Dropdown:Deck set_value 0");
+        Assert.NotEmpty(((EvidenceDeck)Get(Roles, "currentSelectedDeck")).proofs);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J8_the_host_starts_and_the_chosen_court_loads()
+    {
+        Host("Alice", "Bob");
+        SeatAndReady();
+        Type("call SelectRoleUI StartMapSelection", "call MapSelector:SPACE_MAP OnSelectMap", "call SelectRoleUI StartGame", "wait 6");
+        Assert.True(SceneManager.GetSceneByName("[MAP] Sci-fi Court").isLoaded);
+    }
+
+    [Fact]
+    public void Start_is_refused_until_all_are_ready_with_the_main_seats()
+    {
+        Host("Alice", "Bob");
+        Type("call SelectRoleUI SelectRole 1", "as Alice SelectRole 2", "as Bob SelectRole 8", "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true");
+        Type("call SelectRoleUI StartGame", "wait 3");
+        Assert.Equal(1, SceneManager.sceneCount);
+    }
+
+    [Fact]
+    public void J9_kick_pause_and_leave()
+    {
+        Host("Alice", "Bob");
+        Type("as Alice SelectRole 2", "call PlayerLobbyUI:Alice KickLobbyMember", "wait 0.1");
+        var lobby = SteamLobby.instance.connectedLobbyId;
+        Assert.Equal(2, LobbyManager.instance.CurrentPlayerCount);
+        Assert.Equal(2, SteamMatchmaking.GetNumLobbyMembers(lobby));
+        Assert.True(SeatButton(2).Interactable);
+        var pause = Object.FindAnyObjectByType<PauseUI>().GetComponent<Canvas>();
+        Type("press Pause", "release Pause");
+        Assert.True(pause.enabled);
+        Type("press Pause", "release Pause");
+        Assert.False(pause.enabled);
+        Type("call PauseUI LeaveLobby", "wait 4");
+        Assert.Equal(Scenes.Menu, SceneManager.GetActiveScene().name);
+        Assert.False(NetworkServer.active);
+        Assert.Equal(1, SteamMatchmaking.GetNumLobbyMembers(lobby));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
