@@ -19,7 +19,7 @@ public static class LobbyScene
 {
     public static void Build(Scene scene)
     {
-        Add<LobbyManager>("LobbyManager").gameObject.Add<NetworkIdentity>().GetComponent<LobbyManager>().Set("gameManagerPrefab", Prefabs.GameManager);
+        Obj("LobbyManager", null, typeof(NetworkIdentity), typeof(LobbyManager)).GetComponent<LobbyManager>().Set("gameManagerPrefab", Prefabs.GameManager);
         var ui = Add<LobbyUI>("LobbyUI");
         ui.Set("directionalLight", Add<Light>("Directional Light"));
         ui.Set("voicePlayerUiHolder", Obj("VoicePlayers", ui).transform);
@@ -28,8 +28,7 @@ public static class LobbyScene
         ui.Set("roleCanvas", roles);
         var seats = Enumerable.Range(0, 10).Select(i => Add<CustomButton>("Seat " + i, roles)).ToList();
         roles.Set("playerEmplacements", seats.Select(s => s.transform).ToList());
-        roles.Set("jurorsCustom", seats[7]);
-        foreach (var name in new[] { "readyButton", "startButton", "cancelButton" }) roles.Set(name, Add<CustomButton>(name, roles));
+        foreach (var name in new[] { "readyButton", "startButton", "cancelButton", "jurorsCustom" }) roles.Set(name, Add<CustomButton>(name, roles));
         var start = (CustomButton)Get(roles, "startButton");
         (start.OnClick = new CustomButton.CustomUIEvent()).AddListener(roles.StartGame);
         start.gameObject.SetActive(false);
@@ -42,8 +41,7 @@ public static class LobbyScene
         roles.Set("customCardDropdown", deck);
 
         var maps = Canvas<MapSelectionUI>("MapSelectionUI", ui);
-        maps.Set("mapSelectors", Enum.GetValues<EMAP_TYPE>().Select(m => Add<MapSelector>(m.ToString(), maps).Set("mapType", m)).ToList());
-        maps.GetComponentsInChildren<MapSelector>().ToList().ForEach(m => m.gameObject.Add<Button>());
+        maps.Set("mapSelectors", Enum.GetValues<EMAP_TYPE>().Select(m => Obj(m.ToString(), maps, typeof(Button), typeof(MapSelector)).GetComponent<MapSelector>().Set("mapType", m)).ToList());
         ui.Set("mapSelectionUI", maps);
 
         var pause = Canvas<PauseUI>("PauseUI", ui);
