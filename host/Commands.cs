@@ -14,6 +14,7 @@ using UnityEngine.InputSystem;
 public class Commands
 {
     public readonly Dictionary<string, RemoteGame> remotes = new Dictionary<string, RemoteGame>();
+    private readonly Dictionary<string, CSteamID> lobbies = new Dictionary<string, CSteamID>();
 
     public void Run(string line)
     {
@@ -42,10 +43,10 @@ public class Commands
                 Join(rest[0]);
                 break;
             case "lobby":
-                Host(rest[0], rest.Length > 1 && rest[1] == "locked");
+                lobbies[rest[0]] = Host(rest[0], rest.Length > 1 && rest[1] == "locked");
                 break;
             case "invite":
-                SteamUsers.InviteLocalUser(SteamUsers.Create(rest[0]), SteamLobby.instance.connectedLobbyId);
+                SteamUsers.InviteLocalUser(SteamUsers.Create(rest[0]), lobbies.TryGetValue(rest[0], out var hosted) ? hosted : SteamLobby.instance.connectedLobbyId);
                 break;
             case "leave":
                 remotes[rest[0]].Leave();
@@ -93,7 +94,8 @@ public class Commands
 
     private static Component Find(string typeName)
     {
-        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == typeName).ToList();
+        var names = typeName.Split('@');
+        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == names[0] && (names.Length == 1 || c.gameObject.name == names[1].Replace('_', ' '))).ToList();
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled)) ?? found.FirstOrDefault() ?? throw new ArgumentException("no " + typeName);
     }
 

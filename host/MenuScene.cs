@@ -1,11 +1,14 @@
 // The start: builds the main menu scene: the network object, audio, the menu and its screens, the lobby list, sign-in.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mirror;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem.UI;
-using UnityEngine.Localization.Components;
+using UnityEngine.Localization.Settings;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static SceneKit;
@@ -25,7 +28,7 @@ public static class MenuScene
         var loading = Obj("LoadingCanvas", network, typeof(Canvas), typeof(CanvasGroup));
         loading.GetComponent<Canvas>().enabled = false;
         manager.Set("loadingCanvas", loading.GetComponent<Canvas>());
-        var audio = Obj("AudioManager", network, typeof(AudioManager), typeof(FMODEvent));
+        Obj("AudioManager", network, typeof(AudioManager), typeof(FMODEvent));
 
         Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
         Obj("EventSystem", null, typeof(EventSystem), typeof(InputSystemUIInputModule));
@@ -33,13 +36,20 @@ public static class MenuScene
         Obj("ClientAuthentification", null, typeof(ClientAuthentification));
 
         var menu = Add<MainMenu>("MainMenu");
-        menu.Set("mainCanvas", Screen("MainCanvas", menu));
+        var main = Screen("MainCanvas", menu);
+        menu.Set("mainCanvas", main);
+        foreach (Intergration.EINTEGRATION link in Enum.GetValues(typeof(Intergration.EINTEGRATION))) Add<Intergration>(link.ToString(), main).Set("integration", link);
         var find = Screen("FindCanvas", menu, typeof(FindLobby));
-        find.GetComponent<FindLobby>().Set("_canvasGroup", Obj("Group", find.gameObject, typeof(CanvasGroup)).GetComponent<CanvasGroup>());
+        find.GetComponent<FindLobby>().Set("_canvasGroup", find.GetComponent<CanvasGroup>());
         menu.Set("findCanvas", find);
-        menu.Set("rulesCanvas", Screen("RulesCanvas", menu, typeof(HowToPlayPanel)));
-        menu.Set("settingsCanvas", Screen("SettingsCanvas", menu, typeof(Settings)));
-        menu.Set("customCanvas", Screen("CustomCanvas", menu, typeof(CustomisationMenu)));
+        var rules = Screen("RulesCanvas", menu, typeof(HowToPlayPanel)).GetComponent<HowToPlayPanel>();
+        rules.Set("panels", Enumerable.Range(1, 3).Select(i => Obj("Page " + i, rules)).ToList());
+        rules.nextButton = Button("Next", rules, rules.Next).gameObject;
+        rules.prevButton = Button("Previous", rules, rules.Previous).gameObject;
+        rules.Set("localsDropdown", Languages("RulesLanguage", rules));
+        menu.Set("rulesCanvas", rules.GetComponent<Canvas>());
+        menu.Set("settingsCanvas", SettingsScreen(Screen("SettingsCanvas", menu), false));
+        menu.Set("customCanvas", CustomisationScreen(Screen("CustomCanvas", menu), false));
         menu.Set("customCardCanvas", Screen("CustomCardCanvas", menu));
         menu.Set("creditsCanvas", Screen("CreditsCanvas", menu, typeof(Credits)));
 
@@ -47,15 +57,117 @@ public static class MenuScene
         list.lobbyDataItemPrefab = Prefabs.LobbyEntry;
         list.lobbyListContent = Obj("Content", list.gameObject);
         list.inputField = Add<TMP_InputField>("CodeField", list.gameObject);
+        Button("JoinWithCode", list, list.JoinWithID);
         Complete(scene);
     }
 
-    private static Canvas Screen(string name, Component parent, params System.Type[] components)
+    public static Canvas Screen(string name, Component parent, params Type[] components)
     {
         var canvas = Add<Canvas>(name, parent.transform);
+        canvas.gameObject.Add<CanvasGroup>();
         foreach (var type in components) canvas.gameObject.AddComponent(type);
         canvas.enabled = name == "MainCanvas";
         return canvas;
+    }
+
+    public static Button Button(string name, UnityEngine.Object parent, UnityAction onClick)
+    {
+        var button = Add<Button>(name, parent);
+        button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    private static T Dropdown<T>(string name, Component parent, IEnumerable<string> options) where T : TMP_Dropdown
+    {
+        var dropdown = Add<T>(name, parent);
+        dropdown.AddOptions(options.Select(o => new TMP_Dropdown.OptionData(o)).ToList());
+        return dropdown;
+    }
+
+    private static TMP_Dropdown Languages(string name, Component parent) => Dropdown<TMP_Dropdown>(name, parent, LocalizationSettings.AvailableLocales.Locales.Select(l => l.LocaleName));
+
+    // The settings screen, for the main menu and the lobby's pause menu (inGame).
+    public static Canvas SettingsScreen(Canvas canvas, bool inGame)
+    {
+        var settings = canvas.gameObject.Add<Settings>().Set("inGameSettings", inGame);
+        settings.Set("localsDropdown", Languages("Language", canvas));
+        settings.Set("screenDropdown", Dropdown<TMP_Dropdown>("Screen", canvas, new[] { "Windowed", "Full screen" }));
+        settings.Set("gfxDropdown", Dropdown<TMP_Dropdown>("Quality", canvas, new[] { "Low", "Medium", "High" }));
+        settings.Set("voiceActivationDropdown", Dropdown<TMP_Dropdown>("VoiceActivation", canvas, new[] { "Push to talk", "Voice activation", "Open" }));
+        var mic = Dropdown<CustomDropDown>("Microphone", canvas, new string[0]);
+        settings.Set("microphoneDropdown", mic);
+        mic.gameObject.Add<MicrophoneDropdownOptions>().Set("_dropDown", mic);
+        foreach (var vca in new[] { "Master", "Music", "SFX", "Voice" })
+        {
+            var slider = Add<Slider>(vca, canvas);
+            slider.gameObject.Add<VCAController>().Set("vcaName", vca).Set("slider", slider);
+        }
+        var auth = Add<TwitchAuthMenu>("TwitchAuthMenu", canvas);
+        auth.Set("_usernameField", Add<TMP_InputField>("Username", auth)).Set("_channelNameField", Add<TMP_InputField>("Channel", auth));
+        auth.gameObject.SetActive(false);
+        settings.Set("authMenu", auth);
+        Add<ResetAllBindings>("ResetBindings", canvas).Set("inputActions", new InputSystem_Actions().asset);
+        return canvas;
+    }
+
+    // The customisation screen: a category per ECATEGORIE with 3 items each, shown on a preview puppet; the suits' colours are one holder per suit.
+    public static Canvas CustomisationScreen(Canvas canvas, bool inGame)
+    {
+        var menu = canvas.gameObject.Add<CustomisationMenu>().Set("isGameCustom", inGame);
+        var puppet = Puppet(canvas);
+        var categories = new List<CustomisationCategorieUI>();
+        ItemUIHolder Category(string name, ECATEGORIE type, Transform part, Type holderType)
+        {
+            var category = Add<Button>(name, canvas).gameObject.Add<CustomisationCategorieUI>();
+            category.firstSelectedCategorie = categories.Count == 0;
+            var items = Obj("Items", category);
+            items.SetActive(category.firstSelectedCategorie);
+            category.Set("itemsHolder", items);
+            categories.Add(category);
+            return Holder(name, items, type, part, holderType);
+        }
+        Category("Hats", ECATEGORIE.HATS, puppet.hat.transform, typeof(ItemGoHolderUI));
+        Category("Eyes", ECATEGORIE.EYES, puppet.eyeR.transform, typeof(ItemGoHolderUI));
+        Category("Accessories", ECATEGORIE.ACCESORIES, puppet.accessory.transform, typeof(ItemGoHolderUI));
+        var suits = Category("Suits", ECATEGORIE.SUITS, puppet.suit.transform, typeof(ItemGoHolderUI));
+        var colors = Obj("Colors", suits.transform.parent);
+        for (int i = 0; i < 3; i++)
+        {
+            var color = Holder("Suit " + i + " colors", colors, ECATEGORIE.SUIT_COLOR, puppet.suit.transform.GetChild(i), typeof(ItemShaderHolderUI));
+            color.gameObject.SetActive(false);
+            suits.transform.GetChild(i).GetComponent<ItemUI>().Set("toActivateOnSelected", new List<GameObject> { color.gameObject, i == 2 ? puppet.body.gameObject : color.gameObject });
+        }
+        Category("Skin", ECATEGORIE.SKIN, puppet.skin, typeof(ItemShaderHolderUI));
+        menu.Set("_categories", categories);
+        return canvas;
+    }
+
+    private static ItemUIHolder Holder(string name, GameObject parent, ECATEGORIE type, Transform part, Type holderType)
+    {
+        var holder = (ItemUIHolder)Obj(name, parent, holderType).GetComponent(holderType);
+        holder.Set("categorie", type).Set("itemHolders", new List<Transform> { part });
+        for (int i = 0; i < 3; i++) Obj(name + " " + i, holder, typeof(Button), typeof(ItemUI));
+        return holder;
+    }
+
+    public class PuppetParts
+    {
+        public CustomisationCategorie hat, eyeR, eyeL, accessory, suit;
+        public Transform skin, body;
+    }
+
+    // The character's customisable parts (3 of each; the suits and skin are renderers whose material takes "_Index").
+    public static PuppetParts Puppet(Component parent)
+    {
+        var root = Obj("Puppet", parent);
+        var none = Obj("No more items", root).transform;
+        CustomisationCategorie Part(string name, bool rendered)
+        {
+            var part = Obj(name, root);
+            for (int i = 0; i < 3; i++) Obj(name + " " + i, part, rendered ? new[] { typeof(MeshRenderer) } : new Type[0]);
+            return part.Add<CustomisationCategorie>().Set("t1", none).Set("t2", none);
+        }
+        return new PuppetParts { hat = Part("Hats", false), eyeR = Part("EyesR", false), eyeL = Part("EyesL", false), accessory = Part("Accessories", false), suit = Part("Suits", true), skin = Obj("Skin", root, typeof(MeshRenderer)).transform, body = Obj("Body", root, typeof(MeshRenderer)).transform };
     }
 }
 
@@ -65,7 +177,7 @@ public static partial class Prefabs
 
     static Prefabs() => EngineLoop.OnReset += built.Clear;
 
-    private static GameObject Get(string name, System.Action<GameObject> build)
+    private static GameObject Get(string name, Action<GameObject> build)
     {
         if (built.TryGetValue(name, out var prefab) && prefab) return prefab;
         prefab = Prefab(new GameObject(name));
@@ -79,7 +191,6 @@ public static partial class Prefabs
         entry.lobbyNameText = Add<TextMeshProUGUI>("Name", go);
         Localize(entry.lobbyNameText, "UI", "LOBBY_HOST");
         entry.playerLobbyCountText = Add<TextMeshProUGUI>("Count", go);
-        entry.joinButton = Add<Button>("Join", go);
-        entry.joinButton.onClick.AddListener(entry.JoinLobby);
+        entry.joinButton = MenuScene.Button("Join", go, entry.JoinLobby);
     });
 }

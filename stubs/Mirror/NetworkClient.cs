@@ -76,6 +76,7 @@ namespace Mirror
 
         internal static void Connect(string address)
         {
+            Debug.Log("[Mirror] client connecting to " + address);
             isConnecting = true;
             serverAddress = address;
             connection = new NetworkConnectionToServer();
