@@ -135,7 +135,9 @@ public static class MenuScene
         {
             var color = Holder("Suit " + i + " colors", colors, ECATEGORIE.SUIT_COLOR, puppet.suit.transform.GetChild(i), typeof(ItemShaderHolderUI));
             color.gameObject.SetActive(false);
-            suits.transform.GetChild(i).GetComponent<ItemUI>().Set("toActivateOnSelected", new List<GameObject> { color.gameObject, i == 2 ? puppet.body.gameObject : color.gameObject });
+            var shown = new List<GameObject> { color.gameObject };
+            if (i == 2) shown.Add(puppet.body.gameObject);
+            suits.transform.GetChild(i).GetComponent<ItemUI>().Set("toActivateOnSelected", shown);
         }
         Category("Skin", ECATEGORIE.SKIN, puppet.skin, typeof(ItemShaderHolderUI));
         menu.Set("_categories", categories);
