@@ -1,9 +1,199 @@
-// The start: builds the scene CourtScene stands for.
+// The start: builds the three courts (one layout; the map type only chooses the music): the seats, the props the players use, the game UI and its screens.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mirror;
+using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.Splines;
+using UnityEngine.UI;
+using static SceneKit;
 
 public static class CourtScene
 {
+    private static readonly (string name, ERole role, int index, Vector3 at, float yaw)[] seats =
+    {
+        ("Prosecutor", ERole.PROSECUTOR, 1, new Vector3(-3, 0, 3), 0),
+        ("Defense", ERole.DEFENSE, 2, new Vector3(3, 0, 3), 0),
+        ("Judge", ERole.JUDGE, 3, new Vector3(0, 1, 10), 180),
+        ("Witness_Chair", ERole.WITNESS, 4, new Vector3(7, 0, 9), 270),
+        ("Journalist", ERole.JOURNALIST, 5, new Vector3(0, 0, -3), 0),
+        ("Bailiff", ERole.BAILIFF, 6, new Vector3(-5, 0, 9), 135),
+        ("Jury_1", ERole.JURORS, 7, new Vector3(-8, 0, 4), 90),
+        ("Jury_2", ERole.JURORS, 8, new Vector3(-8, 0, 5.5f), 90),
+        ("Jury_3", ERole.JURORS, 9, new Vector3(-8, 0, 7), 90),
+    };
+
     public static void Build(Scene scene)
     {
+        var at = new Dictionary<string, GameObject>();
+        foreach (var s in seats)
+        {
+            var seat = at[s.name] = Obj("Puppet_Rig_" + s.name);
+            seat.transform.SetPositionAndRotation(s.at, Quaternion.Euler(0, s.yaw, 0));
+            Prop<NotePad>("NotePad", seat, -0.4f).Set("_role", s.role).Set("emplacementIndex", s.index);
+            Prop<RuleBook>("RuleBook", seat, 0.4f).Set("_role", s.role);
+            var spawner = Networked<PaperBallSpawner>("PaperBallSpawner", seat);
+            (spawner.role, spawner.emplacementIndex) = (s.role, s.index);
+        }
+        foreach (var (side, role) in new[] { ("Prosecutor", ERole.PROSECUTOR), ("Defense", ERole.DEFENSE) })
+        {
+            var seat = at[side];
+            Prop<EvidenceFile>(side + "_File", seat, 0).Set("_role", role);
+            Prop<TurnBell>(side + "_Bell", seat, 0.2f).role = role;
+            Networked<Sirene>(side + "_Beacon", seat).role = role;
+            Obj("Bird_" + side, seat);
+        }
+        Obj("Bird_Witness_Chair", at["Witness_Chair"]);
+        Obj("Bird_Journalist", at["Journalist"]);
+        string[] sides = { "Left", "Middle", "Right" };
+        for (int i = 0; i < 3; i++)
+        {
+            var seat = at["Jury_" + (i + 1)];
+            Obj("Bird_Juror_" + sides[i], seat);
+            Obj("CR_02_JuryChair_" + sides[i], seat);
+            Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
+            var buzzers = Animated(Networked<NetworkAnimator>("Buzzer", seat).gameObject);
+            foreach (var (vote, x) in new[] { (ERole.PROSECUTOR, -0.2f), (ERole.DEFENSE, 0.2f) })
+                Prop<Buzzer>(vote + "_Buzzer", buzzers, x).Set("emplacementIndex", 7 + i).vote = vote;
+        }
+
+        var judge = at["Judge"];
+        var desk = Prop<JudgeDesk>("JudgeDesk", judge, 0);
+        foreach (var (role, x) in new[] { (ERole.PROSECUTOR, -0.6f), (ERole.DEFENSE, 0.6f) })
+            Animated(Prop<JudgeButton>(role + "_Button", desk, x).Set("role", role).gameObject);
+        Obj("TR_Hammer", judge).transform.localPosition = new Vector3(0.3f, 0.9f, 0.6f);
+        Obj("Tr_Hammer_Desk_Hit", judge).transform.localPosition = new Vector3(0, 0.9f, 0.6f);
+        Animated(Networked<DeskTrapDoor>("DeskTrapDoor", judge).gameObject);
+        Prop<TwitchPollIInteractable>("TwitchPoll", judge, -0.3f);
+
+        var bailiff = at["Bailiff"];
+        Prop<Baton>("Baton", bailiff, -0.3f);
+        Prop<Handcuff>("Handcuff", bailiff, 0);
+        Prop<Wand>("Wand", bailiff, 0.3f);
+        Prop<Dog>("Dog", bailiff, 0.6f).gameObject.Add<Animator>();
+        Prop<StunDummy>("StunDummy", bailiff, 1).gameObject.Add<Animator>();
+        Prop<Typewritter>("Typewritter", at["Journalist"], 0).Set("_role", ERole.JOURNALIST);
+
+        var stand = Obj("Puppet_Rig_Witness_Stand");
+        stand.transform.SetPositionAndRotation(new Vector3(5, 0, 7), Quaternion.Euler(0, 270, 0));
+        var smoke = Add<ParticleSystem>("SmokeHide", stand);
+        var bot = Add<WitnessBot>("WitnessBot", at["Witness_Chair"]);
+        bot.Set("chair", Obj("Chair", at["Witness_Chair"])).Set("witnessObj", Obj("Puppet", bot)).Set("standTr", stand.transform)
+            .Set("animator", bot.gameObject.Add<Animator>()).Set("smokeHide", smoke).Set("witnessSign", Sign(bot.gameObject));
+
+        var accused = Networked<AccusedFaces>("Accused", null);
+        accused.transform.position = new Vector3(0, 0, 6);
+        accused.Set("photoRenderer", Obj("Photo", accused, typeof(MeshRenderer)).GetComponent<Renderer>()).Set("headRenderer", Obj("Head", accused, typeof(MeshRenderer)).GetComponent<Renderer>())
+            .Set("headTextures", Enumerable.Range(0, 3).Select(_ => (Texture)new Texture2D(1, 1)).ToList());
+        accused.gameObject.Add<AccusedIK>();
+        Obj("PaperBallBin");
+
+        GameUI();
+        Complete(scene);
     }
+
+    // The game UI: every screen is the scene's only one of its type, so Complete hands them to GameUI.
+    private static void GameUI()
+    {
+        var ui = Add<GameUI>("GameUI");
+        ui.gameObject.Add<ContextTutorial>();
+        ui.gameObject.Add<TwitchChatVotes>();
+        ui.Set("toolTipTime", 3f).Set("waitingProcCanvas", Canvas<Canvas>("WaitingCanvas", ui));
+        foreach (var type in new[] { typeof(ChargePopUp), typeof(TwitchPollUI), typeof(TwitchVerdictUI), typeof(CreateTwitchPollUI), typeof(NotePadUI), typeof(ResultCanvasUI), typeof(WitnessNotificationUI), typeof(WitnessCanvas) })
+            Canvas<Canvas>(type.Name, ui, type);
+        Canvas<LobbyBackgroundUI>("Background", ui, typeof(Animator));
+        Canvas<RuleBookUI>("RuleBookUI", ui).Set("pages", Enumerable.Range(1, 3).Select(i => Obj("Page " + i, ui)).ToArray());
+
+        var charge = Canvas<ChargeUI>("ChargeUI", ui);
+        var send = Add<Button>("Send", charge);
+        send.onClick.AddListener(charge.SendAccusation);
+        charge.Set("validateChages", send);
+        Add<Button>("Picture", charge).onClick.AddListener(charge.LoadTexture);
+
+        var hand = Canvas<HandUI>("HandUI", ui);
+        var holder = Obj("Cards", hand);
+        var spline = hand.gameObject.Add<SplineContainer>();
+        spline.Spline.Add(new BezierKnot(new Vector3(-400, 0, 0)));
+        spline.Spline.Add(new BezierKnot(new Vector3(400, 0, 0)));
+        hand.Set("cardHolder", holder).Set("splineContainer", spline)
+            .Set("cards", Enumerable.Range(0, 10).Select(i => Add<HandCardUI>("Card " + i, holder)).ToList())
+            .Set("cardCounterSprites", Enumerable.Range(0, 6).Select(i => new Sprite { name = i + "/5" }).ToList());
+
+        var board = Add<BoardUI>("BoardUI", ui);
+        board.Set("boardCanvas", Canvas<Canvas>("BoardCanvas", board)).Set("news", Enumerable.Range(0, 3).Select(i => Add<BoardNewsUI>("News " + i, board)).ToArray());
+        foreach (var role in new[] { ERole.PROSECUTOR, ERole.DEFENSE })
+        {
+            board.Set(role == ERole.PROSECUTOR ? "prosecutorProofs" : "defenseProofs", Enumerable.Range(0, 5).Select(i =>
+            {
+                var slot = Add<ProofBoardUI>(role + " Proof " + i, board).Set("playerRole", role);
+                slot.gameObject.Add<Button>().onClick.AddListener(slot.ToggleRejected);
+                return slot;
+            }).ToList());
+        }
+        Add<ProofNotificationUI>("ProofNotificationUI", ui).Set("morphImage", Obj("Morph", ui, typeof(Image), typeof(Animator)).GetComponent<Image>());
+        Canvas<ArticlePopUpCanvas>("ArticlePopUpCanvas", ui).Set("breakingNewsLogo", Obj("BreakingNews", ui, typeof(Image), typeof(Animator)).GetComponent<Image>());
+        Canvas<SlateUICanvas>("SlateUICanvas", ui).Set("drawUI", Draw("SlateDraw", ui));
+        Canvas<ArticleCreationUICanvas>("ArticleCreationUICanvas", ui).Set("pageDrawUI", Draw("PageDraw", ui));
+
+        var pictures = Prefabs.WitnessRefs.Select(r => new Sprite { name = r }).ToList();
+        Add<WitnessBoardUi>("WitnessBoardUi", board).Set("witnessPictures", pictures);
+        Add<WitnessEvidenceUI>("WitnessEvidenceUI", hand).Set("witnessPictures", pictures);
+        Add<WitnessChargesUI>("WitnessChargesUI", ui);
+        foreach (var screen in ui.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m is WitnessNotificationUI or WitnessCanvas)) screen.Set("witnessPictures", pictures);
+        ui.emotes = Enumerable.Range(0, 10).Select(i => Add<WheelUIButton>("Emote " + i, ui)).ToArray();
+        for (int i = 0; i < ui.emotes.Length; i++) ui.emotes[i].index = i;
+    }
+
+    // A drawing pad: the drawing, the pen, the eraser, the clear button, colours and brush sizes.
+    private static DrawUI Draw(string name, Component parent)
+    {
+        var go = Obj(name, parent, typeof(Draw), typeof(DrawUI));
+        return go.GetComponent<DrawUI>().Set("_draw", go.GetComponent<Draw>()).Set("pen", Add<BaseTool>("Pen", go)).Set("eraser", Add<BaseTool>("Eraser", go).Set("isEraser", true)).Set("clear", Add<ClearTool>("Clear", go))
+            .Set("colorTools", new[] { Color.black, Color.red, Color.blue }.Select(c => Add<ColorTool>("Color", go).Set("color", c)).ToList())
+            .Set("sizeTools", Enumerable.Range(0, 3).Select(i => Add<SizeTool>("Size " + i, go)).ToList());
+    }
+
+    // A prop a player looks at to use: in front of its seat, with a collider and a hover outline; a networked one has its identity.
+    private static T Prop<T>(string name, UnityEngine.Object parent, float x) where T : Component
+    {
+        var go = Obj(name, parent, typeof(BoxCollider), typeof(Outline), typeof(MeshRenderer));
+        go.transform.localPosition = new Vector3(x, 0.9f, 0.6f);
+        go.transform.localScale = Vector3.one * 0.3f;
+        return typeof(NetworkBehaviour).IsAssignableFrom(typeof(T)) && !go.GetComponentInParent<NetworkIdentity>() ? Networked<T>(go) : go.Add<T>();
+    }
+
+    private static T Networked<T>(string name, UnityEngine.Object parent) where T : Component => Networked<T>(Obj(name, parent));
+
+    private static T Networked<T>(GameObject go) where T : Component => go.Add<NetworkIdentity>().gameObject.Add<T>();
+
+    private static GameObject Animated(GameObject go)
+    {
+        go.Add<NetworkAnimator>().animator = go.Add<Animator>();
+        return go;
+    }
+
+    private static WitnessSign Sign(GameObject parent)
+    {
+        var sign = Obj("WitnessSign", parent, typeof(MeshRenderer));
+        sign.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material(), new Material() };
+        return sign.Add<WitnessSign>().Set("witnessNames", Prefabs.WitnessRefs.ToList());
+    }
+
+    private static T Canvas<T>(string name, Component parent, params Type[] more) where T : Component
+    {
+        var go = Obj(name, parent, new[] { typeof(Canvas), typeof(CanvasGroup), typeof(T) }.Concat(more).Distinct().ToArray());
+        go.GetComponent<Canvas>().enabled = false;
+        return go.GetComponent<T>();
+    }
+}
+
+public static partial class Prefabs
+{
+    public static GameObject JudgeHammer => Get("JudgeHammer", go =>
+    {
+        go.Add<NetworkIdentity>().gameObject.Add<NetworkTransformReliable>().gameObject.Add<JudgeHammer>();
+        var mesh = Obj("Mesh", go, typeof(MeshRenderer), typeof(Outline), typeof(BoxCollider));
+        mesh.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material() };
+    });
 }

@@ -107,6 +107,7 @@ public static partial class Prefabs
         }
         go.GetComponent<StunHandler>().Set("bird", Obj("Bird", go, typeof(BoxCollider), typeof(Animator))).Set("sock", Obj("Sock", go, typeof(BoxCollider)));
         go.GetComponent<PlayerBailiff>().Set("cuffs", Animated("Cuffs", puppet).gameObject);
+        go.GetComponent<PlayerJudge>().Set("hammerPrefab", JudgeHammer);
         var sign = Obj("WitnessSign", puppet, typeof(MeshRenderer), typeof(WitnessSign));
         sign.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material(), new Material() };
         go.GetComponent<PlayerWitness>().Set("witnessSign", sign.GetComponent<WitnessSign>().Set("witnessNames", WitnessRefs.ToList()));
