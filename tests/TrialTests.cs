@@ -32,4 +32,23 @@ public class TrialTests : Play
         Assert.False(Object.FindAnyObjectByType<Dog>(FindObjectsInactive.Include).gameObject.activeSelf);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    private static string[] Hand() => Object.FindAnyObjectByType<HandUI>().GetComponentsInChildren<HandCardUI>(true).Select(c => (string)Get(c, "title")).ToArray();
+
+    private ProofStruct[] Sent(string name) => input.remotes[name].connection.Rpcs("TargetProofSelected").Select(a => ((System.Collections.Generic.List<ProofStruct>)a[0]).ToArray()).SingleOrDefault();
+
+    [Fact]
+    public void J14_each_attorney_gets_ten_different_cards_of_the_deck_in_its_hand()
+    {
+        Start(1);
+        input.remotes["Alice"].connection.SendCommand(Of("Alice").PlayerAttorney, "CmdSelectProofs", ERole.DEFENSE);
+        Type("wait 1");
+        var deck = ((EvidenceDeck)Get(GameManager.instance, "_deckToUse")).proofs.Select(p => p.content).ToList();
+        var mine = Hand();
+        var his = Sent("Alice").Select(p => p.content).ToArray();
+        Assert.Equal((10, 10), (mine.Length, his.Length));
+        Assert.Equal(20, mine.Concat(his).Distinct().Count(deck.Contains));
+        Assert.Null(Sent("Bob"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
