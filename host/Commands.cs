@@ -160,6 +160,10 @@ public class RemoteGame
         {
             Later(Leave);
         }
+        else if (r.name == "gameStarted" && (bool)r.args[0])
+        {
+            Later(() => { if (Player.PlayerAttorney) Commands.Call(Player.PlayerAttorney, "CmdSelectProofs", Player.playerRole.ToString()); });
+        }
     }
 
     private void Later(Action action)

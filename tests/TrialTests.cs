@@ -41,8 +41,6 @@ public class TrialTests : Play
     public void J14_each_attorney_gets_ten_different_cards_of_the_deck_in_its_hand()
     {
         Start(1);
-        input.remotes["Alice"].connection.SendCommand(Of("Alice").PlayerAttorney, "CmdSelectProofs", ERole.DEFENSE);
-        Type("wait 1");
         var deck = ((EvidenceDeck)Get(GameManager.instance, "_deckToUse")).proofs.Select(p => p.content).ToList();
         var mine = Hand();
         var his = Sent("Alice").Select(p => p.content).ToArray();
