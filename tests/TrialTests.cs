@@ -49,4 +49,25 @@ public class TrialTests : Play
         Assert.Null(Sent("Bob"));
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void J15_the_prosecutors_accusation_and_picture_reach_everyone()
+    {
+        Start(1);
+        var picture = new Texture2D(8, 8);
+        picture.SetPixels(Enumerable.Repeat(Color.red, 64).ToArray());
+        var path = System.IO.Path.Combine(Application.persistentDataPath, "accused.png");
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        System.IO.File.WriteAllBytes(path, picture.EncodeToPNG());
+        Type("file " + path, "call ChargeUI LoadTexture", "call TMP_InputField:defandInput set_text The_Butler",
+            "call TMP_InputField:chargeInput set_text stealing_the_cookies", "call ChargeUI SendAccusation", "wait 5");
+        var popUp = Object.FindAnyObjectByType<ChargePopUp>();
+        Assert.True(popUp.GetComponent<Canvas>().enabled);
+        Assert.Equal(("The Butler", "stealing the cookies"), (((TMPro.TMP_Text)Get(popUp, "defendantsName")).text, ((TMPro.TMP_Text)Get(popUp, "chargesTxt")).text));
+        var photo = (Texture2D)((Renderer)Get(Object.FindAnyObjectByType<AccusedFaces>(), "photoRenderer")).material.GetTexture("_BaseMap");
+        Assert.Equal((256, Color.red), (photo.width, photo.GetPixel(100, 100)));
+        foreach (var p in new[] { "Alice", "Bob" })
+            Assert.Equal("The Butler", input.remotes[p].connection.Rpcs("RpcAccusationSent").Single()[0]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
