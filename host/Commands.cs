@@ -10,6 +10,7 @@ using Steamworks;
 using TMPro;
 using TwitchIntegration;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 
 public class Commands
@@ -39,6 +40,9 @@ public class Commands
                 Mouse.current.position.Set(new Vector2(Number(rest[0]), Number(rest[1])));
                 if (rest.Length > 2) Mouse.current.leftButton.isPressed = rest[2] == "down";
                 break;
+            case "look":
+                Look(Find(rest[0]));
+                break;
             case "join":
                 Join(rest[0]);
                 break;
@@ -54,7 +58,9 @@ public class Commands
                 break;
             case "as":
                 var remote = remotes[rest[0]];
-                remote.connection.Run(() => Call(remote.Player, rest[1], rest.Skip(2).ToArray()));
+                var part = rest[1].Split('.');
+                object target = part.Length > 1 ? remote.Player.GetComponents<Component>().First(c => c.GetType().Name == part[0]) : remote.Player;
+                remote.connection.Run(() => Call(target, part[^1], rest.Skip(2).ToArray()));
                 break;
             case "chat":
                 TwitchManager.PostChatMessage(rest[0], string.Join(" ", rest.Skip(1)));
@@ -71,6 +77,15 @@ public class Commands
             default:
                 throw new ArgumentException("unknown command " + words[0]);
         }
+    }
+
+    // The host's player turns its first-person camera to the object's collider.
+    private static void Look(Component target)
+    {
+        var cam = Player.LocalPlayer.CustomPlayerCameraFPS;
+        var d = (target.GetComponentInChildren<Collider>().bounds.center - cam.transform.position).normalized;
+        cam.SetPan(Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
+        cam.SetTilt(-Mathf.Asin(d.y) * Mathf.Rad2Deg);
     }
 
     public RemoteGame Join(string name)
@@ -104,9 +119,10 @@ public class Commands
     public static object Call(object target, string method, params string[] args)
     {
         var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && x.GetParameters().Length >= args.Length)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.HasDefaultValue && p.ParameterType != typeof(PointerEventData)) <= args.Length && x.GetParameters().Length >= args.Length)
             ?? throw new ArgumentException($"no {target.GetType().Name}.{method} taking {args.Length} arguments");
-        var values = m.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+        // A pointer event the call leaves out is a left click.
+        var values = m.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.ParameterType == typeof(PointerEventData) ? new PointerEventData(EventSystem.current) : p.DefaultValue).ToArray();
         return m.Invoke(target, values);
     }
 

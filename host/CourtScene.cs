@@ -31,8 +31,8 @@ public static class CourtScene
         {
             var seat = at[s.name] = Obj("Puppet_Rig_" + s.name);
             seat.transform.SetPositionAndRotation(s.at, Quaternion.Euler(0, s.yaw, 0));
-            Prop<NotePad>("NotePad", seat, -0.4f).Set("_role", s.role).Set("emplacementIndex", s.index);
-            Prop<RuleBook>("RuleBook", seat, 0.4f).Set("_role", s.role);
+            Prop<NotePad>("NotePad", seat, -1.2f).Set("_role", s.role).Set("emplacementIndex", s.index);
+            Prop<RuleBook>("RuleBook", seat, 1.2f).Set("_role", s.role);
             var spawner = Networked<PaperBallSpawner>("PaperBallSpawner", seat);
             (spawner.role, spawner.emplacementIndex) = (s.role, s.index);
         }
@@ -40,7 +40,7 @@ public static class CourtScene
         {
             var seat = at[side];
             Prop<EvidenceFile>(side + "_File", seat, 0).Set("_role", role);
-            Prop<TurnBell>(side + "_Bell", seat, 0.2f).role = role;
+            Prop<TurnBell>(side + "_Bell", seat, 0.4f).role = role;
             Networked<Sirene>(side + "_Beacon", seat).role = role;
             Obj("Bird_" + side, seat);
         }
@@ -54,7 +54,7 @@ public static class CourtScene
             Obj("CR_02_JuryChair_" + sides[i], seat);
             Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
             var buzzers = Animated(Networked<NetworkAnimator>("Buzzer", seat).gameObject);
-            foreach (var (vote, x) in new[] { (ERole.PROSECUTOR, -0.2f), (ERole.DEFENSE, 0.2f) })
+            foreach (var (vote, x) in new[] { (ERole.PROSECUTOR, -0.4f), (ERole.DEFENSE, 0.4f) })
                 Prop<Buzzer>(vote + "_Buzzer", buzzers, x).Set("emplacementIndex", 7 + i).vote = vote;
         }
 
@@ -65,14 +65,14 @@ public static class CourtScene
         Obj("TR_Hammer", judge).transform.localPosition = new Vector3(0.3f, 0.9f, 0.6f);
         Obj("Tr_Hammer_Desk_Hit", judge).transform.localPosition = new Vector3(0, 0.9f, 0.6f);
         Animated(Networked<DeskTrapDoor>("DeskTrapDoor", judge).gameObject);
-        Prop<TwitchPollIInteractable>("TwitchPoll", judge, -0.3f);
+        Prop<TwitchPollIInteractable>("TwitchPoll", judge, -0.4f);
 
         var bailiff = at["Bailiff"];
-        Prop<Baton>("Baton", bailiff, -0.3f);
-        Prop<Handcuff>("Handcuff", bailiff, 0);
-        Prop<Wand>("Wand", bailiff, 0.3f);
-        Prop<Dog>("Dog", bailiff, 0.6f).gameObject.Add<Animator>();
-        Prop<StunDummy>("StunDummy", bailiff, 1).gameObject.Add<Animator>();
+        Prop<Baton>("Baton", bailiff, -0.8f);
+        Prop<Handcuff>("Handcuff", bailiff, -0.4f);
+        Prop<Wand>("Wand", bailiff, 0);
+        Prop<Dog>("Dog", bailiff, 0.4f).gameObject.Add<Animator>();
+        Prop<StunDummy>("StunDummy", bailiff, 0.8f).gameObject.Add<Animator>();
         Prop<Typewritter>("Typewritter", at["Journalist"], 0).Set("_role", ERole.JOURNALIST);
 
         var stand = Obj("Puppet_Rig_Witness_Stand");
@@ -159,7 +159,7 @@ public static class CourtScene
     {
         var go = Obj(name, parent, typeof(BoxCollider), typeof(Outline), typeof(MeshRenderer));
         go.transform.localPosition = new Vector3(x, 0.9f, 0.6f);
-        go.transform.localScale = Vector3.one * 0.3f;
+        go.GetComponent<BoxCollider>().size = Vector3.one * 0.3f;
         return typeof(NetworkBehaviour).IsAssignableFrom(typeof(T)) && !go.GetComponentInParent<NetworkIdentity>() ? Networked<T>(go) : go.Add<T>();
     }
 

@@ -37,6 +37,13 @@ public class TrialTests : Play
 
     private ProofStruct[] Sent(string name) => input.remotes[name].connection.Rpcs("TargetProofSelected").Select(a => ((System.Collections.Generic.List<ProofStruct>)a[0]).ToArray()).SingleOrDefault();
 
+    private void Accuse() => Type("call TMP_InputField:defandInput set_text The_Butler", "call TMP_InputField:chargeInput set_text stealing_the_cookies", "call ChargeUI SendAccusation", "wait 5");
+
+    // The host opens its evidence folder and clicks the first card of its hand.
+    private void PlayCard() => Type("look EvidenceFile:Prosecutor_File", "press Interact", "release Interact", "wait 1.5", "call HandCardUI OnPointerDown", "wait 1.5");
+
+    private static int Revealed(string slots) => ((System.Collections.Generic.List<ProofBoardUI>)Get(Object.FindAnyObjectByType<BoardUI>(), slots)).Count(s => s.Revealed);
+
     [Fact]
     public void J14_each_attorney_gets_ten_different_cards_of_the_deck_in_its_hand()
     {
@@ -68,6 +75,25 @@ public class TrialTests : Play
         Assert.Equal((256, Color.red), (photo.width, photo.GetPixel(100, 100)));
         foreach (var p in new[] { "Alice", "Bob" })
             Assert.Equal("The Butler", input.remotes[p].connection.Rpcs("RpcAccusationSent").Single()[0]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J16_on_its_turn_an_attorney_plays_at_most_five_cards_onto_every_board()
+    {
+        Start(1);
+        Accuse();
+        PlayCard();
+        Type("press Cancel", "release Cancel", "as Bob PlayerJudge.GiveSpeech PROSECUTOR");
+        Assert.Equal(0, Revealed("prosecutorProofs"));
+        for (int i = 0; i < 4; i++) PlayCard();
+        Assert.DoesNotContain("event:/Music/Trial/Base_Middle", FMODUnity.RuntimeManager.Played);
+        PlayCard();
+        PlayCard();
+        Assert.Equal((5, 5), (Revealed("prosecutorProofs"), GameManager.instance.UsedProofCount));
+        Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(5, input.remotes[p].connection.Rpcs("RpcUsedProof").Count()));
+        Assert.Equal(5, Hand().Length - Object.FindAnyObjectByType<HandUI>().GetComponentsInChildren<HandCardUI>().Length);
+        Assert.Contains("event:/Music/Trial/Base_Middle", FMODUnity.RuntimeManager.Played);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
