@@ -79,9 +79,10 @@ public class Commands
         }
     }
 
-    // The host's player turns its first-person camera to the object's collider.
+    // The host's player turns its first-person camera to the object's collider, the cursor locked as when the pointer leaves the UI.
     private static void Look(Component target)
     {
+        Player.LocalPlayer.Controls.SetCursorVisibility(false);
         var cam = Player.LocalPlayer.CustomPlayerCameraFPS;
         var d = (target.GetComponentInChildren<Collider>().bounds.center - cam.transform.position).normalized;
         cam.SetPan(Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);

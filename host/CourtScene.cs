@@ -194,6 +194,7 @@ public static partial class Prefabs
     {
         go.Add<NetworkIdentity>().gameObject.Add<NetworkTransformReliable>().gameObject.Add<JudgeHammer>();
         var mesh = Obj("Mesh", go, typeof(MeshRenderer), typeof(Outline), typeof(BoxCollider));
+        mesh.GetComponent<BoxCollider>().size = Vector3.one * 0.3f;
         mesh.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material() };
     });
 }

@@ -96,4 +96,29 @@ public class TrialTests : Play
         Assert.Contains("event:/Music/Trial/Base_Middle", FMODUnity.RuntimeManager.Played);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // The host's judge strikes what it looks at with the gavel in hand.
+    private void Strike(string target) => Type("look " + target, "press Use", "release Use", "wait 1");
+
+    [Fact]
+    public void J17_the_judge_gives_and_takes_back_the_floor_and_the_attorney_hands_it_back()
+    {
+        Start(3);
+        var alice = Of("Alice").PlayerAttorney;
+        var sirene = GameObject.Find("Prosecutor_Beacon").GetComponent<Sirene>();
+        bool Shows(string light) => ((GameObject)Get(sirene, light)).activeSelf;
+        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1");
+        Strike("JudgeButton:PROSECUTOR_Button");
+        Assert.True(alice.myTurn && Shows("turnGo") && GameObject.Find("Prosecutor_Bell"));
+        Strike("JudgeButton:PROSECUTOR_Button");
+        Assert.False(alice.myTurn || Shows("turnGo"));
+        Strike("JudgeButton:PROSECUTOR_Button");
+        input.remotes["Alice"].connection.SendCommand(alice, "CmdGiveBackSpeech", Vector3.zero);
+        Type("wait 0.5");
+        Assert.False(alice.myTurn || Shows("turnGo"));
+        Assert.Single(input.remotes["Alice"].connection.Rpcs("TargetSpeechGivenBack"));
+        Strike("Player:Player_[connId=1]");
+        Assert.True(Shows("muteGo"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
