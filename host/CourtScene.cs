@@ -6,6 +6,7 @@ using Mirror;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Splines;
+using TMPro;
 using UnityEngine.UI;
 using static SceneKit;
 
@@ -102,6 +103,7 @@ public static class CourtScene
         ui.Set("toolTipTime", 3f).Set("waitingProcCanvas", Canvas<Canvas>("WaitingCanvas", ui));
         foreach (var type in new[] { typeof(ChargePopUp), typeof(TwitchPollUI), typeof(TwitchVerdictUI), typeof(CreateTwitchPollUI), typeof(NotePadUI), typeof(ResultCanvasUI), typeof(WitnessNotificationUI), typeof(WitnessCanvas) })
             Canvas<Canvas>(type.Name, ui, type);
+        Result(ui);
         Canvas<LobbyBackgroundUI>("Background", ui, typeof(Animator));
         Canvas<RuleBookUI>("RuleBookUI", ui).Set("pages", Enumerable.Range(1, 3).Select(i => Obj("Page " + i, ui)).ToArray());
 
@@ -143,6 +145,22 @@ public static class CourtScene
         foreach (var screen in ui.GetComponentsInChildren<MonoBehaviour>(true).Where(m => m is WitnessNotificationUI or WitnessCanvas)) screen.Set("witnessPictures", pictures);
         ui.emotes = Enumerable.Range(0, 10).Select(i => Add<WheelUIButton>("Emote " + i, ui)).ToArray();
         for (int i = 0; i < ui.emotes.Length; i++) ui.emotes[i].index = i;
+    }
+
+    // The verdict: its confirmation, the result screen with its play again and leave buttons, the stat rows and highlight cards.
+    private static void Result(GameUI ui)
+    {
+        ui.Set("confirmationCanvas", Canvas<Canvas>("ConfirmationCanvas", ui));
+        var result = ui.GetComponentInChildren<ResultCanvasUI>(true);
+        var again = MenuScene.Button("PlayAgain", result, result.PlayAgain);
+        again.interactable = false;
+        result.Set("playAgain", again).Set("leave", MenuScene.Button("Leave", result, result.LeaveLobby).gameObject).Set("gameStatPrefab", Prefabs.GameStatRow).Set("highlightPrefab", Prefabs.StatCard);
+        foreach (var hidden in new[] { "leave", "guiltyText", "notGuiltyText", "prisonnerGroup", "statsGo" })
+        {
+            var go = Get(result, hidden) as GameObject ?? Obj(hidden, result);
+            go.SetActive(false);
+            result.Set(hidden, go);
+        }
     }
 
     // A drawing pad: the drawing, the pen, the eraser, the clear button, colours and brush sizes.
@@ -190,6 +208,16 @@ public static class CourtScene
 
 public static partial class Prefabs
 {
+    // A player's row of end stats: speaking time, emotes, witness calls, paper balls, stuns taken.
+    public static GameObject GameStatRow => Get("GameStatUI", go =>
+    {
+        var row = go.Add<GameStatUI>();
+        foreach (var (list, stat) in new[] { ("_speakingTimeUI", "stat_00"), ("_emoteCastCountUI", "stat_18"), ("_witnessCallsUI", "stat_05"), ("_paperBallCountUI", "stat_04"), ("_stunCountUI", "stat_01") })
+            row.Set(list, new List<StatArrayUI> { new StatArrayUI { name = stat, count = Add<TextMeshProUGUI>(stat, go), higherImg = Add<Image>(stat + " best", go) } });
+    });
+
+    public static GameObject StatCard => Get("StatCard", go => go.Add<StatCard>());
+
     public static GameObject JudgeHammer => Get("JudgeHammer", go =>
     {
         go.Add<NetworkIdentity>().gameObject.Add<NetworkTransformReliable>().gameObject.Add<JudgeHammer>();
