@@ -58,6 +58,8 @@ public class EndTests : Trial
         Type("chat viewer2 !yes", "wait 5");
         Assert.False(Shown<TwitchPollUI>());
         Assert.Equal("0%", Text(poll, "yesPercentText"));
+        Gavel();
+        Assert.IsType<JudgeHammer>(Player.LocalPlayer.PlayerInteraction.currentInteraction);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -95,7 +95,7 @@ namespace UnityEngine.InputSystem
                 return;
             }
             if (!inProgress) Raise(InputActionPhase.Started, started);
-            Raise(InputActionPhase.Performed, performed);
+            if (enabled) Raise(InputActionPhase.Performed, performed);
         }
 
         private void Raise(InputActionPhase p, Action<CallbackContext> handlers)
