@@ -66,7 +66,7 @@ public static class CourtScene
         Obj("TR_Hammer", judge).transform.localPosition = new Vector3(0.3f, 0.9f, 0.6f);
         Obj("Tr_Hammer_Desk_Hit", judge).transform.localPosition = new Vector3(0, 0.9f, 0.6f);
         Animated(Networked<DeskTrapDoor>("DeskTrapDoor", judge).gameObject);
-        Prop<TwitchPollIInteractable>("TwitchPoll", judge, -0.4f);
+        Prop<TwitchPollIInteractable>("TwitchPoll", judge, -0.8f);
 
         var bailiff = at["Bailiff"];
         Prop<Baton>("Baton", bailiff, -0.8f);

@@ -59,7 +59,8 @@ public class EndTests : Trial
         Assert.False(Shown<TwitchPollUI>());
         Assert.Equal("0%", Text(poll, "yesPercentText"));
         Gavel();
-        Assert.IsType<JudgeHammer>(Player.LocalPlayer.PlayerInteraction.currentInteraction);
+        Verdict("PROSECUTOR", confirm: false);
+        Assert.True(((Canvas)Get(GameUI.instance, "confirmationCanvas")).enabled);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
