@@ -121,4 +121,22 @@ public class TrialTests : Play
         Assert.True(Shows("muteGo"));
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void J18_the_board_shows_the_trial_and_the_judge_rejects_and_restores_a_card_on_every_board()
+    {
+        Start(3);
+        Type("as Alice PlayerAttorney.UseProof A_rubber_duck It_saw_everything Object", "wait 1", "press ShowBoard", "wait 1");
+        var board = Object.FindAnyObjectByType<BoardUI>();
+        Assert.True(((Canvas)Get(board, "boardCanvas")).enabled);
+        Assert.Equal(Extentions.GetTimeWithFormat(GameManager.instance.GameDuration), ((TMPro.TMP_Text)Get(board, "gameDurationTxt")).text);
+        Assert.Equal(1, GameManager.instance.stats.Single(s => s.playerData.role == ERole.JUDGE).stats.Single(s => s.name == "stat_17").value);
+        var card = ((System.Collections.Generic.List<ProofBoardUI>)Get(board, "prosecutorProofs"))[0];
+        Type("call ProofBoardUI ToggleRejected");
+        Assert.True(card.IsRejected && ((GameObject)Get(card, "_rejected")).activeSelf);
+        Type("call ProofBoardUI ToggleRejected", "release ShowBoard", "wait 0.5");
+        Assert.False(card.IsRejected || ((Canvas)Get(board, "boardCanvas")).enabled);
+        Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(new[] { true, false }, input.remotes[p].connection.Rpcs("RpcToggleRejected").Select(a => (bool)a[0])));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
