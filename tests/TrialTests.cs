@@ -9,13 +9,16 @@ public class TrialTests : Play
 {
     private Player Of(string name) => name == "host" ? Player.LocalPlayer : input.remotes[name].Player;
 
-    // The host takes seat `host`, Alice and Bob the next two of prosecutor, defense, judge; all ready, the host starts.
-    private void Start(int host)
+    private static readonly string[] names = { "Alice", "Bob", "Carol" };
+
+    // The host takes seat `host`, the others (Alice, Bob, Carol) the given seats or the rest of prosecutor, defense, judge; all ready, the host starts.
+    private void Start(int host, params int[] seats)
     {
-        Type("call MainMenu StartMenu 1", "wait 3", "join Alice", "join Bob");
-        var others = new[] { 1, 2, 3 }.Where(s => s != host).ToArray();
-        Type("call SelectRoleUI SelectRole " + host, "as Alice SelectRole " + others[0], "as Bob SelectRole " + others[1],
-            "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true", "call SelectRoleUI StartGame", "wait 10");
+        if (seats.Length == 0) seats = new[] { 1, 2, 3 }.Where(s => s != host).ToArray();
+        var others = names.Take(seats.Length).ToArray();
+        Type("call MainMenu StartMenu 1", "wait 3");
+        Type(others.Select(n => "join " + n).Append("call SelectRoleUI SelectRole " + host).Concat(others.Select((n, i) => $"as {n} SelectRole {seats[i]}"))
+            .Append("call SelectRoleUI SetReady true").Concat(others.Select(n => $"as {n} Ready true")).Append("call SelectRoleUI StartGame").Append("wait 10").ToArray());
     }
 
     [Fact]
@@ -137,6 +140,46 @@ public class TrialTests : Play
         Type("call ProofBoardUI ToggleRejected", "release ShowBoard", "wait 0.5");
         Assert.False(card.IsRejected || ((Canvas)Get(board, "boardCanvas")).enabled);
         Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(new[] { true, false }, input.remotes[p].connection.Rpcs("RpcToggleRejected").Select(a => (bool)a[0])));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    private static WitnessGameData Witness(string field) => (WitnessGameData)Get(GameManager.instance, field);
+
+    private static float SignPicture(WitnessSign sign) => ((Material)Get(sign, "frontMat")).GetTextureOffset("_BaseMap").x;
+
+    [Fact]
+    public void J19_the_judge_hears_the_request_and_calls_then_dismisses_the_witness_bot()
+    {
+        Start(3);
+        Type("as Alice PlayerAttorney.AskWitness", "wait 1");
+        var notification = Object.FindAnyObjectByType<WitnessNotificationUI>();
+        Assert.True(notification.GetComponent<Canvas>().enabled);
+        Assert.Equal(Witness("witnessDataProc").witnessName, ((TMPro.TMP_Text)Get(notification, "witnessNameText")).text);
+        Assert.Equal(Witness("witnessDataProc").witness_ref, ((UnityEngine.UI.Image)Get(notification, "witnessImage")).sprite.name);
+        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1", "value Select 0 1", "wait 0.5");
+        Strike("JudgeButton:PROSECUTOR_Button");
+        var bot = Object.FindAnyObjectByType<WitnessBot>(FindObjectsInactive.Include);
+        Assert.True(bot.gameObject.activeSelf && ((Animator)Get(bot, "animator")).GetBool("Pleading_Bool"));
+        Assert.Equal(0.125f * System.Array.IndexOf(Prefabs.WitnessRefs, Witness("witnessDataProc").witness_ref), SignPicture((WitnessSign)Get(bot, "witnessSign")));
+        Strike("JudgeButton:PROSECUTOR_Button");
+        Assert.False(bot.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void A_witness_player_called_for_the_defense_goes_to_the_stand_and_back_to_the_chair()
+    {
+        Start(4, 1, 2, 3);
+        Type("as Carol PlayerJudge.CallWitness DEFENSE", "wait 1");
+        var host = Player.LocalPlayer;
+        Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Stand").transform.position, host.transform.position);
+        var canvas = Object.FindAnyObjectByType<WitnessCanvas>();
+        Assert.True(canvas.GetComponent<Canvas>().enabled);
+        Assert.Equal((Witness("witnessDataDef").witnessName, "Witness for the defense"), (((TMPro.TMP_Text)Get(canvas, "witnessNameText")).text, ((TMPro.TMP_Text)Get(canvas, "witnessForText")).text));
+        Assert.Equal(0.125f * System.Array.IndexOf(Prefabs.WitnessRefs, Witness("witnessDataDef").witness_ref), SignPicture((WitnessSign)Get(host.PlayerWitness, "witnessSign")));
+        Type("as Carol PlayerJudge.CallWitness DEFENSE", "wait 1");
+        Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Chair").transform.position, host.transform.position);
+        Assert.False(canvas.GetComponent<Canvas>().enabled);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
