@@ -16,6 +16,7 @@ using UnityEngine.InputSystem;
 public class Commands
 {
     public readonly Dictionary<string, RemoteGame> remotes = new Dictionary<string, RemoteGame>();
+    private readonly Dictionary<string, CSteamID> lobbies = new Dictionary<string, CSteamID>();
 
     public void Run(string line)
     {
@@ -47,10 +48,10 @@ public class Commands
                 Join(rest[0]);
                 break;
             case "lobby":
-                Host(rest[0], rest.Length > 1 && rest[1] == "locked");
+                lobbies[rest[0]] = Host(rest[0], rest.Length > 1 && rest[1] == "locked");
                 break;
             case "invite":
-                SteamUsers.InviteLocalUser(SteamUsers.Create(rest[0]), SteamLobby.instance.connectedLobbyId);
+                SteamUsers.InviteLocalUser(SteamUsers.Create(rest[0]), lobbies.TryGetValue(rest[0], out var hosted) ? hosted : SteamLobby.instance.connectedLobbyId);
                 break;
             case "leave":
                 remotes[rest[0]].Leave();
@@ -108,10 +109,10 @@ public class Commands
 
     private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    // "Type", or "Type:Name" for the one whose object is named so or shows that text (`_` for a space).
+    // "Type", or "Type:Name" (or "Type@Name") for the one whose object is named so or shows that text (`_` for a space).
     private static Component Find(string typeName)
     {
-        var name = typeName.Split(':');
+        var name = typeName.Split(':', '@');
         bool Named(Component c, string n) => c.name == n || c.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == n);
         var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == name[0] && (name.Length == 1 || Named(c, name[1]) || Named(c, name[1].Replace('_', ' ')))).ToList();
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled)) ?? found.FirstOrDefault() ?? throw new ArgumentException("no " + typeName);
