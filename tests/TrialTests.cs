@@ -5,21 +5,10 @@ using Xunit;
 using static SceneKit;
 
 // The trial: the court's start, the evidence hand, the accusation, cards on the board, the floor and the witness.
-public class TrialTests : Play
+public class TrialTests : Trial
 {
-    private Player Of(string name) => name == "host" ? Player.LocalPlayer : input.remotes[name].Player;
-
-    private static readonly string[] names = { "Alice", "Bob", "Carol" };
-
-    // The host takes seat `host`, the others (Alice, Bob, Carol) the given seats or the rest of prosecutor, defense, judge; all ready, the host starts.
-    private void Start(int host, params int[] seats)
-    {
-        if (seats.Length == 0) seats = new[] { 1, 2, 3 }.Where(s => s != host).ToArray();
-        var others = names.Take(seats.Length).ToArray();
-        Type("call MainMenu StartMenu 1", "wait 3");
-        Type(others.Select(n => "join " + n).Append("call SelectRoleUI SelectRole " + host).Concat(others.Select((n, i) => $"as {n} SelectRole {seats[i]}"))
-            .Append("call SelectRoleUI SetReady true").Concat(others.Select(n => $"as {n} Ready true")).Append("call SelectRoleUI StartGame").Append("wait 10").ToArray());
-    }
+    // The host takes seat `host`, Alice and Bob the rest of prosecutor, defense and judge.
+    private void Start(int host) => Start(host, new[] { 1, 2, 3 }.Where(s => s != host).Zip(new[] { "Alice", "Bob" }, (s, n) => (n, s)).ToArray());
 
     [Fact]
     public void J8_the_court_seats_everyone_and_stands_in_for_the_missing_witness_and_bailiff()
@@ -169,7 +158,7 @@ public class TrialTests : Play
     [Fact]
     public void A_witness_player_called_for_the_defense_goes_to_the_stand_and_back_to_the_chair()
     {
-        Start(4, 1, 2, 3);
+        Start(4, ("Alice", 1), ("Bob", 2), ("Carol", 3));
         Type("as Carol PlayerJudge.CallWitness DEFENSE", "wait 1");
         var host = Player.LocalPlayer;
         Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Stand").transform.position, host.transform.position);
