@@ -53,7 +53,7 @@ public static class CourtScene
             Obj("Bird_Juror_" + sides[i], seat);
             Obj("CR_02_JuryChair_" + sides[i], seat);
             Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
-            var buzzers = Animated(Networked<NetworkAnimator>("Buzzer", seat).gameObject);
+            var buzzers = Animated(Obj("Buzzer", seat).Add<NetworkIdentity>().gameObject);
             foreach (var (vote, x) in new[] { (ERole.PROSECUTOR, -0.4f), (ERole.DEFENSE, 0.4f) })
                 Prop<Buzzer>(vote + "_Buzzer", buzzers, x).Set("emplacementIndex", 7 + i).vote = vote;
         }
@@ -80,7 +80,7 @@ public static class CourtScene
         var smoke = Add<ParticleSystem>("SmokeHide", stand);
         var bot = Add<WitnessBot>("WitnessBot", at["Witness_Chair"]);
         bot.Set("chair", Obj("Chair", at["Witness_Chair"])).Set("witnessObj", Obj("Puppet", bot)).Set("standTr", stand.transform)
-            .Set("animator", bot.gameObject.Add<Animator>()).Set("smokeHide", smoke).Set("witnessSign", Sign(bot.gameObject));
+            .Set("animator", bot.gameObject.Add<Animator>()).Set("smokeHide", smoke).Set("witnessSign", Prefabs.Sign(bot.gameObject));
 
         var accused = Networked<AccusedFaces>("Accused", null);
         accused.transform.position = new Vector3(0, 0, 6);
@@ -167,29 +167,18 @@ public static class CourtScene
 
     private static T Networked<T>(GameObject go) where T : Component => go.Add<NetworkIdentity>().gameObject.Add<T>();
 
-    private static GameObject Animated(GameObject go)
-    {
-        go.Add<NetworkAnimator>().animator = go.Add<Animator>();
-        return go;
-    }
-
-    private static WitnessSign Sign(GameObject parent)
-    {
-        var sign = Obj("WitnessSign", parent, typeof(MeshRenderer));
-        sign.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material(), new Material() };
-        return sign.Add<WitnessSign>().Set("witnessNames", Prefabs.WitnessRefs.ToList());
-    }
-
-    private static T Canvas<T>(string name, Component parent, params Type[] more) where T : Component
-    {
-        var go = Obj(name, parent, new[] { typeof(Canvas), typeof(CanvasGroup), typeof(T) }.Concat(more).Distinct().ToArray());
-        go.GetComponent<Canvas>().enabled = false;
-        return go.GetComponent<T>();
-    }
 }
 
 public static partial class Prefabs
 {
+    // A witness's sign: its picture is one of the witnesses' atlas, on the second and third of its three materials.
+    public static WitnessSign Sign(GameObject parent)
+    {
+        var sign = Obj("WitnessSign", parent, typeof(MeshRenderer));
+        sign.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material(), new Material() };
+        return sign.Add<WitnessSign>().Set("witnessNames", WitnessRefs.ToList());
+    }
+
     public static GameObject JudgeHammer => Get("JudgeHammer", go =>
     {
         go.Add<NetworkIdentity>().gameObject.Add<NetworkTransformReliable>().gameObject.Add<JudgeHammer>();

@@ -55,13 +55,6 @@ public static class LobbyScene
         Obj("EventSystem", null, typeof(EventSystem), typeof(InputSystemUIInputModule));
         Complete(scene);
     }
-
-    private static T Canvas<T>(string name, Component parent, params Type[] more) where T : Component
-    {
-        var go = Obj(name, parent, new[] { typeof(Canvas), typeof(CanvasGroup), typeof(T) }.Concat(more).ToArray());
-        go.GetComponent<Canvas>().enabled = false;
-        return go.GetComponent<T>();
-    }
 }
 
 public static partial class Prefabs
@@ -74,9 +67,9 @@ public static partial class Prefabs
             go.AddComponent(t);
         foreach (var b in go.GetComponents<MonoBehaviour>().Where(b => b is PlayerAttorney or PlayerJudge or PlayerJuror or PlayerJournalist or PlayerWitness or PlayerBailiff or Stunner or StudioListener)) b.enabled = false;
         var player = go.GetComponent<Player>();
-        var animator = Animated("Puppet", go);
+        var animator = Animated(Obj("Puppet", go));
         var puppet = animator.gameObject;
-        puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated("File", puppet)).Set("witnessPancarteNetworkAnimator", Animated("Pancarte", puppet));
+        puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated(Obj("File", puppet))).Set("witnessPancarteNetworkAnimator", Animated(Obj("Pancarte", puppet)));
         player.Set("_networkAnimator", animator);
         go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
             .Set("emoteNameList", new[] { "Wave", "Clap", "Laugh", "Point", "Facepalm", "Shrug", "Cheer", "Cry", "Dance", "Objection" }.Select(n => new EmoteStruct { name = n, holdTime = 2 }).ToList());
@@ -104,11 +97,9 @@ public static partial class Prefabs
             lips.Set(side, lip);
         }
         go.GetComponent<StunHandler>().Set("bird", Obj("Bird", go, typeof(BoxCollider), typeof(Animator))).Set("sock", Obj("Sock", go, typeof(BoxCollider)));
-        go.GetComponent<PlayerBailiff>().Set("cuffs", Animated("Cuffs", puppet).gameObject);
+        go.GetComponent<PlayerBailiff>().Set("cuffs", Animated(Obj("Cuffs", puppet)).gameObject);
         go.GetComponent<PlayerJudge>().Set("hammerPrefab", JudgeHammer);
-        var sign = Obj("WitnessSign", puppet, typeof(MeshRenderer), typeof(WitnessSign));
-        sign.GetComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material(), new Material() };
-        go.GetComponent<PlayerWitness>().Set("witnessSign", sign.GetComponent<WitnessSign>().Set("witnessNames", WitnessRefs.ToList()));
+        go.GetComponent<PlayerWitness>().Set("witnessSign", Sign(puppet));
         Obj("PlayerCanvas", go, typeof(Canvas), typeof(PlayerCanvas));
         Complete(go);
     });
@@ -128,13 +119,6 @@ public static partial class Prefabs
     public static GameObject VoicePlayerUI => Get("VoicePlayerUI", go => go.Add<NetworkIdentity>().gameObject.Add<VoicePlayerUI>());
 
     public static GameObject GameManager => Get("GameManager", go => go.Add<NetworkIdentity>().gameObject.Add<GameManager>().Set("witnessReferences", WitnessRefs.ToList()));
-
-    private static NetworkAnimator Animated(string name, GameObject parent)
-    {
-        var go = Obj(name, parent, typeof(Animator), typeof(NetworkAnimator));
-        go.GetComponent<NetworkAnimator>().animator = go.GetComponent<Animator>();
-        return go.GetComponent<NetworkAnimator>();
-    }
 
     private static CustomPlayerCamera Cam(string name, GameObject parent, Type rig) =>
         Obj(name, parent, typeof(CinemachineCamera), rig, typeof(CinemachineInputAxisController), typeof(CinemachineBasicMultiChannelPerlin), typeof(CustomPlayerCamera)).GetComponent<CustomPlayerCamera>();
