@@ -35,7 +35,17 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
         public bool activeSelf => active;
-        public bool activeInHierarchy => active && !destroyed && !IsPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (var t = transform; ; t = t.parent)
+                {
+                    if (!t.gameObject.active || t.gameObject.destroyed) return false;
+                    if (t.parent == null) return !t.gameObject.prefab;
+                }
+            }
+        }
         internal bool IsPrefab => transform.root.gameObject.prefab;
         public Scene scene => new Scene(transform.root.gameObject.sceneData);
         public bool isStatic { get; set; }
