@@ -9,12 +9,16 @@ namespace UnityEngine
         public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
         public int cullingMask = -1;
 
+        static readonly List<Camera> all = new List<Camera>();
+        public Camera() => all.Add(this);
+
         public static Camera main
         {
             get
             {
                 Camera first = null;
-                foreach (var c in Object.FindObjectsByType<Camera>(FindObjectsSortMode.None))
+                all.RemoveAll(c => !c);
+                foreach (var c in all)
                 {
                     if (!c.isActiveAndEnabled) continue;
                     if (c.CompareTag("MainCamera")) return c;
