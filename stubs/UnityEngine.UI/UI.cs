@@ -16,9 +16,10 @@ namespace UnityEngine.UI
 
         internal bool Hit(Vector2 point)
         {
+            if (!raycastTarget || !IsActive()) return false;
             var rt = rectTransform;
             var c = canvas;
-            if (!raycastTarget || !IsActive() || rt == null || c == null || !c.isActiveAndEnabled) return false;
+            if (rt == null || c == null || !c.isActiveAndEnabled) return false;
             if (!CanvasGroup.Allows(transform, g => g.blocksRaycasts)) return false;
             Vector3 local = rt.InverseTransformPoint(new Vector3(point.x, point.y, rt.position.z));
             return rt.rect.Contains(new Vector2(local.x, local.y));

@@ -116,7 +116,16 @@ namespace UnityEngine
             foreach (var child in t.children.ToArray()) CollectChildren(child, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
+        public T GetComponentInParent<T>(bool includeInactive = false)
+        {
+            for (var t = transform; t != null; t = t.parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy && !t.gameObject.IsPrefab) continue;
+                var found = t.gameObject.GetComponents<T>();
+                if (found.Length > 0) return found[0];
+            }
+            return default;
+        }
 
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
