@@ -26,9 +26,6 @@ public class LobbyTests : Play
 
     private static CustomButton SeatButton(int i) => Roles.GetComponentsInChildren<CustomButton>().First(b => b.name == "Seat " + i);
 
-    private void SeatAndReady() => Type("call SelectRoleUI SelectRole 1", "as Alice SelectRole 2", "as Bob SelectRole 3",
-        "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true");
-
     [Fact]
     public void J6_seats_and_ready_show_the_host_the_start_button()
     {
@@ -69,12 +66,22 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J8_the_host_starts_and_the_chosen_court_loads()
+    public void J8_the_host_starts_and_every_player_begins_the_trial_in_the_chosen_court()
     {
         Host("Alice", "Bob");
-        SeatAndReady();
-        Type("call SelectRoleUI StartMapSelection", "call MapSelector:SPACE_MAP OnSelectMap", "call SelectRoleUI StartGame", "wait 6");
+        Type("call SelectRoleUI SelectRole 3", "as Alice SelectRole 1", "as Bob SelectRole 2", "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true",
+            "call SelectRoleUI StartMapSelection", "call MapSelector:SPACE_MAP OnSelectMap", "call SelectRoleUI StartGame", "wait 8");
         Assert.True(SceneManager.GetSceneByName("[MAP] Sci-fi Court").isLoaded);
+        var gm = GameManager.instance;
+        Assert.True(gm.gameStarted && gm.netId != 0);
+        Assert.Equal(new[] { ERole.JUDGE, ERole.PROSECUTOR, ERole.DEFENSE }, gm.rolesInTrial.Select(p => p.playerRole));
+        Assert.All(gm.stats, s => Assert.NotEmpty(s.stats));
+        Assert.True(Of("host").PlayerJudge.enabled && Of("host").Stunner.enabled && Of("Alice").PlayerAttorney.enabled && Of("Bob").PlayerAttorney.enabled);
+        Assert.Equal(GameObject.Find("Puppet_Rig_Judge").transform.position, Of("host").transform.position);
+        Assert.True(((Canvas)Get(GameUI.instance, "waitingProcCanvas")).enabled);
+        Assert.False(Roles.GetComponent<Canvas>().enabled);
+        Assert.All(input.remotes.Values, r => Assert.Contains(r.connection.received, m => m.name == "gameStarted"));
+        Assert.Empty(EngineLoop.Exceptions);
     }
 
     [Fact]
