@@ -69,6 +69,9 @@ public class Commands
             case "file":
                 StandaloneFileBrowser.NextPath = string.Join(" ", rest);
                 break;
+            case "players":
+                foreach (var p in UnityEngine.Object.FindObjectsByType<Player>(FindObjectsSortMode.None)) Console.WriteLine(Describe(p));
+                break;
             case "wait":
                 EngineLoop.RunSeconds(Number(rest[0]));
                 break;
@@ -103,6 +106,14 @@ public class Commands
         var lobby = SteamUsers.HostLobby(user, ELobbyType.k_ELobbyTypePublic, 9, "HostAdress", user.ToString(), "showLobby", "1", "name", name, "playerCount", "1", "access", locked ? "0" : "1", "inGame", "0", "ID", name.ToUpperInvariant().PadRight(6, '0').Substring(0, 6));
         SteamUsers.SetLobbyData(user, lobby, "lobbyID", lobby.ToString());
         return lobby;
+    }
+
+    // A player as the others see it: name, role and seat, ready, and where its puppet stands.
+    public static string Describe(Player p)
+    {
+        var ui = p.playerUiGo ? p.playerUiGo.GetComponent<PlayerLobbyUI>() : null;
+        var seat = UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.None).FirstOrDefault(t => t.name.StartsWith("Puppet_Rig_") && t.position == p.transform.position);
+        return $"[Players] {SteamFriends.GetFriendPersonaName(new CSteamID(p.steamID))}: {p.playerRole} seat {p.emplacementIndex}{(ui && ui.isReady ? ", ready" : "")}{(seat ? ", at " + seat.name : "")}";
     }
 
     private static InputAction Action(string name) => InputAction.Find(name) ?? throw new ArgumentException("no enabled action " + name);

@@ -49,6 +49,7 @@ namespace Steamworks
             Steam.Queue = new List<object>();
             foreach (object payload in due)
             {
+                Debug.Log("[Steam] " + payload.GetType().Name + " " + string.Join(", ", Array.ConvertAll(payload.GetType().GetFields(), f => f.Name + "=" + f.GetValue(payload))));
                 foreach (Action<object> handler in Steam.Handlers.ToArray())
                 {
                     if (!Steam.Handlers.Contains(handler)) continue;

@@ -138,6 +138,7 @@ namespace UnityEngine.SceneManagement
             }
             data.loaded = true;
             if (mode == LoadSceneMode.Single || activeScene == null) SetActiveScene(new Scene(data));
+            Debug.Log("[Scene] loaded " + sceneName);
             foreach (var root in new Scene(data).GetRootGameObjects()) EngineLoop.RefreshTree(root);
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
@@ -166,6 +167,7 @@ namespace UnityEngine.SceneManagement
             scenes.Remove(data);
             data.loaded = false;
             if (activeScene == data) activeScene = scenes.FirstOrDefault();
+            Debug.Log("[Scene] unloaded " + data.name);
             sceneUnloaded?.Invoke(new Scene(data));
         }
 
