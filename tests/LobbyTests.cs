@@ -8,7 +8,7 @@ using Xunit;
 using static SceneKit;
 
 // The lobby: hosting, seats and ready, map and deck, the start of the trial, kick, pause and leave.
-public class LobbyTests : Play
+public class LobbyTests : Trial
 {
     private void Host(params string[] players)
     {
@@ -20,7 +20,6 @@ public class LobbyTests : Play
 
     private static bool Shown(string field) => ((Component)Get(Roles, field)).gameObject.activeSelf;
 
-    private Player Of(string name) => name == "host" ? Player.LocalPlayer : input.remotes[name].Player;
 
     private string Seat(string name) => Of(name).playerUiGo.transform.parent.name;
 
