@@ -20,7 +20,6 @@ public class LobbyTests : Trial
 
     private static bool Shown(string field) => ((Component)Get(Roles, field)).gameObject.activeSelf;
 
-
     private string Seat(string name) => Of(name).playerUiGo.transform.parent.name;
 
     private static CustomButton SeatButton(int i) => Roles.GetComponentsInChildren<CustomButton>().First(b => b.name == "Seat " + i);
