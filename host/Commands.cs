@@ -7,6 +7,7 @@ using System.Reflection;
 using Mirror;
 using SFB;
 using Steamworks;
+using TMPro;
 using TwitchIntegration;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -92,10 +93,12 @@ public class Commands
 
     private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+    // "Type", or "Type:Name" for the one whose object is named so or shows that text (`_` for a space).
     private static Component Find(string typeName)
     {
-        var names = typeName.Split('@');
-        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == names[0] && (names.Length == 1 || c.gameObject.name == names[1].Replace('_', ' '))).ToList();
+        var name = typeName.Split(':');
+        bool Named(Component c, string n) => c.name == n || c.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == n);
+        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == name[0] && (name.Length == 1 || Named(c, name[1]) || Named(c, name[1].Replace('_', ' ')))).ToList();
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled)) ?? found.FirstOrDefault() ?? throw new ArgumentException("no " + typeName);
     }
 

@@ -47,9 +47,9 @@ public static class LobbyScene
         ui.Set("mapSelectionUI", maps);
 
         var pause = Canvas<PauseUI>("PauseUI", ui);
-        pause.Set("settingsCanvas", Canvas<Settings>("Settings", pause).Set("inGameSettings", true).GetComponent<Canvas>());
+        pause.Set("settingsCanvas", MenuScene.SettingsScreen(MenuScene.Screen("Settings", pause), true));
         ui.Set("pauseUi", pause);
-        ui.Set("customisation", Canvas<CustomisationMenu>("CustomisationMenu", ui).Set("isGameCustom", true));
+        ui.Set("customisation", MenuScene.CustomisationScreen(MenuScene.Screen("CustomisationMenu", ui), true).GetComponent<CustomisationMenu>());
 
         Obj("Voice", null, typeof(DissonanceComms), typeof(VoiceBroadcastTrigger), typeof(VoiceManager));
         Add<CameraManager>("CameraManager");
@@ -90,13 +90,7 @@ public static partial class Prefabs
         player.headObjects.Add(Obj("Head", spine));
         go.GetComponent<PlayerLookIk>().Set("bodyTr", spine.transform);
         Obj("Body", puppet, typeof(MeshRenderer), typeof(Outline));
-        var custom = go.GetComponent<PlayerCustomisation>();
-        foreach (var part in new[] { "eyeR", "eyeL", "suit", "hat", "accessory" })
-        {
-            var categorie = Add<CustomisationCategorie>(part, puppet);
-            for (int i = 0; i < 4; i++) Obj(part + i, categorie, typeof(MeshRenderer)).SetActive(false);
-            custom.Set(part, categorie);
-        }
+        MenuScene.Puppet(puppet, go.GetComponent<PlayerCustomisation>());
         var lips = go.GetComponent<PlayerLipsync>();
         foreach (var side in new[] { "rLipTarget", "lLipTarget" })
         {

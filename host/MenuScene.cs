@@ -139,7 +139,7 @@ public static class MenuScene
             if (i == 2) shown.Add(puppet.body.gameObject);
             suits.transform.GetChild(i).GetComponent<ItemUI>().Set("toActivateOnSelected", shown);
         }
-        Category("Skin", ECATEGORIE.SKIN, puppet.skin, typeof(ItemShaderHolderUI));
+        Category("Skin", ECATEGORIE.SKIN, puppet.head.transform, typeof(ItemShaderHolderUI));
         menu.Set("_categories", categories);
         return canvas;
     }
@@ -155,21 +155,25 @@ public static class MenuScene
     public class PuppetParts
     {
         public CustomisationCategorie hat, eyeR, eyeL, accessory, suit;
-        public Transform skin, body;
+        public MeshRenderer head, body;
     }
 
-    // The character's customisable parts (3 of each; the suits and skin are renderers whose material takes "_Index").
-    public static PuppetParts Puppet(Component parent)
+    // The character's customisable parts, 3 hidden items each (the suits, head and body are renderers whose material takes "_Index"), for a preview or a player's PlayerCustomisation.
+    public static PuppetParts Puppet(UnityEngine.Object parent, PlayerCustomisation custom = null)
     {
         var root = Obj("Puppet", parent);
         var none = Obj("No more items", root).transform;
         CustomisationCategorie Part(string name, bool rendered)
         {
             var part = Obj(name, root);
-            for (int i = 0; i < 3; i++) Obj(name + " " + i, part, rendered ? new[] { typeof(MeshRenderer) } : new Type[0]);
+            for (int i = 0; i < 3; i++) Obj(name + " " + i, part, rendered ? new[] { typeof(MeshRenderer) } : new Type[0]).SetActive(false);
             return part.Add<CustomisationCategorie>().Set("t1", none).Set("t2", none);
         }
-        return new PuppetParts { hat = Part("Hats", false), eyeR = Part("EyesR", false), eyeL = Part("EyesL", false), accessory = Part("Accessories", false), suit = Part("Suits", true), skin = Obj("Skin", root, typeof(MeshRenderer)).transform, body = Obj("Body", root, typeof(MeshRenderer)).transform };
+        var p = new PuppetParts { hat = Part("Hats", false), eyeR = Part("EyesR", false), eyeL = Part("EyesL", false), accessory = Part("Accessories", false), suit = Part("Suits", true), head = Add<MeshRenderer>("Head", root), body = Add<MeshRenderer>("Body", root) };
+        var robe = Obj("Judge robe", p.suit);
+        robe.SetActive(false);
+        custom?.Set("hat", p.hat).Set("eyeR", p.eyeR).Set("eyeL", p.eyeL).Set("accessory", p.accessory).Set("suit", p.suit).Set("head", p.head).Set("body", p.body).Set("judgeClothingList", new List<GameObject> { robe });
+        return p;
     }
 }
 

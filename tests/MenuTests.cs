@@ -52,7 +52,7 @@ public class MenuTests : Play
         foreach (var (code, who) in new[] { ("CARL00", "Carl"), ("DAN000", "Dan") })
         {
             NetworkManager.singleton.StopClient();
-            if (who == "Carl") Type("call TMP_InputField@CodeField set_text " + code, "call LobbyListManager JoinWithID", "wait 1");
+            if (who == "Carl") Type("call TMP_InputField:CodeField set_text " + code, "call LobbyListManager JoinWithID", "wait 1");
             else Type("invite Dan", "wait 1");
             Assert.Equal(SteamUsers.Create(who).ToString(), NetworkManager.singleton.networkAddress);
             Assert.True(NetworkClient.isConnecting);
@@ -63,9 +63,9 @@ public class MenuTests : Play
     [Fact]
     public void JoinRefusesBadCodesFullInGameAndLockedLobbies()
     {
-        Type("lobby Carl locked", "call TMP_InputField@CodeField set_text CARL0", "call LobbyListManager JoinWithID", "wait 1");
+        Type("lobby Carl locked", "call TMP_InputField:CodeField set_text CARL0", "call LobbyListManager JoinWithID", "wait 1");
         Assert.Equal("event:/UI/Button_Cancel", RuntimeManager.Played.Last());
-        Type("call TMP_InputField@CodeField set_text ZZZZZZ", "call LobbyListManager JoinWithID", "wait 1");
+        Type("call TMP_InputField:CodeField set_text ZZZZZZ", "call LobbyListManager JoinWithID", "wait 1");
         foreach (var (key, value) in new[] { ("playerCount", "9"), ("inGame", "1"), ("access", "0") })
         {
             var user = SteamUsers.Create("Host of " + key);
@@ -87,6 +87,25 @@ public class MenuTests : Play
         Assert.Equal(new[] { SteamUser.GetSteamID().ToString(), "Host", "1", "0", "0", "1" }, data);
         Assert.Matches("^[A-Z0-9]{6}$", SteamMatchmaking.GetLobbyData(lobby, "ID"));
         Assert.True(NetworkServer.active);
+        Assert.Equal("Seat 0", ((GameObject)Player.LocalPlayer.playerUiGo).GetComponent<PlayerLobbyUI>().transform.parent.name);
+        Assert.Equal("event:/Music/Lobby", RuntimeManager.Played.Last());
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void LobbyCodeShowsAndTheLockTogglesUntilTheNinthPlayer()
+    {
+        Type("call MainMenu StartMenu 1", "wait 4", "call CodeLobby ToggleVisibility");
+        var lobby = SteamLobby.instance.connectedLobbyId;
+        Assert.Equal(SteamMatchmaking.GetLobbyData(lobby, "ID"), ((TMPro.TMP_Text)Get(UnityEngine.Object.FindAnyObjectByType<CodeLobby>(), "codeText")).text);
+        foreach (var access in new[] { "1", "0", "1" })
+        {
+            Type("call LockLobby ChangeLockStatus");
+            Assert.Equal(access, SteamMatchmaking.GetLobbyData(lobby, "access"));
+        }
+        Type(Enumerable.Range(1, 8).Select(i => "join P" + i).Append("call LockLobby ChangeLockStatus").ToArray());
+        Assert.Equal("0", SteamMatchmaking.GetLobbyData(lobby, "access"));
+        Assert.Equal("event:/UI/Button_Cancel", RuntimeManager.Played.Last());
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -103,7 +122,7 @@ public class MenuTests : Play
         Assert.True(Canvas("creditsCanvas").enabled);
         var output = new StringWriter();
         Console.SetOut(output);
-        Type("call Intergration@DISCORD OpenUrl");
+        Type("call Intergration:DISCORD OpenUrl");
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         Assert.Contains("[Application] OpenURL https://chat.community.example/invite", output.ToString());
         Assert.Empty(EngineLoop.Exceptions);
