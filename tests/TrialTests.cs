@@ -1,0 +1,124 @@
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+using static SceneKit;
+
+// The trial: the court's start, the evidence hand, the accusation, cards on the board, the floor and the witness.
+public class TrialTests : Play
+{
+    private Player Of(string name) => name == "host" ? Player.LocalPlayer : input.remotes[name].Player;
+
+    // The host takes seat `host`, Alice and Bob the next two of prosecutor, defense, judge; all ready, the host starts.
+    private void Start(int host)
+    {
+        Type("call MainMenu StartMenu 1", "wait 3", "join Alice", "join Bob");
+        var others = new[] { 1, 2, 3 }.Where(s => s != host).ToArray();
+        Type("call SelectRoleUI SelectRole " + host, "as Alice SelectRole " + others[0], "as Bob SelectRole " + others[1],
+            "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true", "call SelectRoleUI StartGame", "wait 10");
+    }
+
+    [Fact]
+    public void J8_the_court_seats_everyone_and_stands_in_for_the_missing_witness_and_bailiff()
+    {
+        Start(1);
+        Assert.True(GameManager.instance.gameStarted);
+        foreach (var (p, seat) in new[] { ("host", "Prosecutor"), ("Alice", "Defense"), ("Bob", "Judge") })
+            Assert.Equal(GameObject.Find("Puppet_Rig_" + seat).transform.position, Of(p).transform.position);
+        Assert.True(Of("host").PlayerAttorney.enabled && Of("Alice").PlayerAttorney.enabled && Of("Bob").PlayerJudge.enabled);
+        Assert.True(Object.FindAnyObjectByType<ChargeUI>().GetComponent<Canvas>().enabled);
+        var bot = Object.FindAnyObjectByType<WitnessBot>(FindObjectsInactive.Include);
+        Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Stand").transform.position, bot.transform.position);
+        Assert.False(Object.FindAnyObjectByType<Dog>(FindObjectsInactive.Include).gameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    private static string[] Hand() => Object.FindAnyObjectByType<HandUI>().GetComponentsInChildren<HandCardUI>(true).Select(c => (string)Get(c, "title")).ToArray();
+
+    private ProofStruct[] Sent(string name) => input.remotes[name].connection.Rpcs("TargetProofSelected").Select(a => ((System.Collections.Generic.List<ProofStruct>)a[0]).ToArray()).SingleOrDefault();
+
+    private void Accuse() => Type("call TMP_InputField:defandInput set_text The_Butler", "call TMP_InputField:chargeInput set_text stealing_the_cookies", "call ChargeUI SendAccusation", "wait 5");
+
+    // The host opens its evidence folder and clicks the first card of its hand.
+    private void PlayCard() => Type("look EvidenceFile:Prosecutor_File", "press Interact", "release Interact", "wait 1.5", "call HandCardUI OnPointerDown", "wait 1.5");
+
+    private static int Revealed(string slots) => ((System.Collections.Generic.List<ProofBoardUI>)Get(Object.FindAnyObjectByType<BoardUI>(), slots)).Count(s => s.Revealed);
+
+    [Fact]
+    public void J14_each_attorney_gets_ten_different_cards_of_the_deck_in_its_hand()
+    {
+        Start(1);
+        var deck = ((EvidenceDeck)Get(GameManager.instance, "_deckToUse")).proofs.Select(p => p.content).ToList();
+        var mine = Hand();
+        var his = Sent("Alice").Select(p => p.content).ToArray();
+        Assert.Equal((10, 10), (mine.Length, his.Length));
+        Assert.Equal(20, mine.Concat(his).Distinct().Count(deck.Contains));
+        Assert.Null(Sent("Bob"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J15_the_prosecutors_accusation_and_picture_reach_everyone()
+    {
+        Start(1);
+        var picture = new Texture2D(8, 8);
+        picture.SetPixels(Enumerable.Repeat(Color.red, 64).ToArray());
+        var path = System.IO.Path.Combine(Application.persistentDataPath, "accused.png");
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+        System.IO.File.WriteAllBytes(path, picture.EncodeToPNG());
+        Type("file " + path, "call ChargeUI LoadTexture", "call TMP_InputField:defandInput set_text The_Butler",
+            "call TMP_InputField:chargeInput set_text stealing_the_cookies", "call ChargeUI SendAccusation", "wait 5");
+        var popUp = Object.FindAnyObjectByType<ChargePopUp>();
+        Assert.True(popUp.GetComponent<Canvas>().enabled);
+        Assert.Equal(("The Butler", "stealing the cookies"), (((TMPro.TMP_Text)Get(popUp, "defendantsName")).text, ((TMPro.TMP_Text)Get(popUp, "chargesTxt")).text));
+        var photo = (Texture2D)((Renderer)Get(Object.FindAnyObjectByType<AccusedFaces>(), "photoRenderer")).material.GetTexture("_BaseMap");
+        Assert.Equal((256, Color.red), (photo.width, photo.GetPixel(100, 100)));
+        foreach (var p in new[] { "Alice", "Bob" })
+            Assert.Equal("The Butler", input.remotes[p].connection.Rpcs("RpcAccusationSent").Single()[0]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J16_on_its_turn_an_attorney_plays_at_most_five_cards_onto_every_board()
+    {
+        Start(1);
+        Accuse();
+        PlayCard();
+        Type("press Cancel", "release Cancel", "as Bob PlayerJudge.GiveSpeech PROSECUTOR");
+        Assert.Equal(0, Revealed("prosecutorProofs"));
+        for (int i = 0; i < 4; i++) PlayCard();
+        Assert.DoesNotContain("event:/Music/Trial/Base_Middle", FMODUnity.RuntimeManager.Played);
+        PlayCard();
+        PlayCard();
+        Assert.Equal((5, 5), (Revealed("prosecutorProofs"), GameManager.instance.UsedProofCount));
+        Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(5, input.remotes[p].connection.Rpcs("RpcUsedProof").Count()));
+        Assert.Equal(5, Hand().Length - Object.FindAnyObjectByType<HandUI>().GetComponentsInChildren<HandCardUI>().Length);
+        Assert.Contains("event:/Music/Trial/Base_Middle", FMODUnity.RuntimeManager.Played);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // The host's judge strikes what it looks at with the gavel in hand.
+    private void Strike(string target) => Type("look " + target, "press Use", "release Use", "wait 1");
+
+    [Fact]
+    public void J17_the_judge_gives_and_takes_back_the_floor_and_the_attorney_hands_it_back()
+    {
+        Start(3);
+        var alice = Of("Alice").PlayerAttorney;
+        var sirene = GameObject.Find("Prosecutor_Beacon").GetComponent<Sirene>();
+        bool Shows(string light) => ((GameObject)Get(sirene, light)).activeSelf;
+        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1");
+        Strike("JudgeButton:PROSECUTOR_Button");
+        Assert.True(alice.myTurn && Shows("turnGo") && GameObject.Find("Prosecutor_Bell"));
+        Strike("JudgeButton:PROSECUTOR_Button");
+        Assert.False(alice.myTurn || Shows("turnGo"));
+        Strike("JudgeButton:PROSECUTOR_Button");
+        input.remotes["Alice"].connection.SendCommand(alice, "CmdGiveBackSpeech", Vector3.zero);
+        Type("wait 0.5");
+        Assert.False(alice.myTurn || Shows("turnGo"));
+        Assert.Single(input.remotes["Alice"].connection.Rpcs("TargetSpeechGivenBack"));
+        Strike("Player:Player_[connId=1]");
+        Assert.True(Shows("muteGo"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}
