@@ -300,6 +300,7 @@ namespace Mirror
         private static void Reset()
         {
             Clear();
+            nextConnectionId = 0;
             NetworkClient.Reset();
             NetworkManager.ResetStatics();
         }
