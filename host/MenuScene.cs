@@ -170,9 +170,10 @@ public static class MenuScene
             return part.Add<CustomisationCategorie>().Set("t1", none).Set("t2", none);
         }
         var p = new PuppetParts { hat = Part("Hats", false), eyeR = Part("EyesR", false), eyeL = Part("EyesL", false), accessory = Part("Accessories", false), suit = Part("Suits", true), head = Add<MeshRenderer>("Head", root), body = Add<MeshRenderer>("Body", root) };
-        var robe = Obj("Judge robe", p.suit);
-        robe.SetActive(false);
-        custom?.Set("hat", p.hat).Set("eyeR", p.eyeR).Set("eyeL", p.eyeL).Set("accessory", p.accessory).Set("suit", p.suit).Set("head", p.head).Set("body", p.body).Set("judgeClothingList", new List<GameObject> { robe });
+        var robes = new[] { Obj("Judge robe", p.suit), Obj("Attorney robe", root) };
+        Array.ForEach(robes, r => r.SetActive(false));
+        custom?.Set("hat", p.hat).Set("eyeR", p.eyeR).Set("eyeL", p.eyeL).Set("accessory", p.accessory).Set("suit", p.suit).Set("head", p.head).Set("body", p.body)
+            .Set("judgeClothingList", new List<GameObject> { robes[0] }).Set("attorneyClothingList", new List<GameObject> { robes[1] });
         return p;
     }
 }

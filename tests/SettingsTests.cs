@@ -102,4 +102,15 @@ public class SettingsTests : Play
         Assert.Contains(input.remotes["Alice"].connection.received, r => r.target == custom && r.name == "_eyeIndex" && (float)r.args[0] == 1);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void TheJudgeCostumeToggleIsKeptForTheTrial()
+    {
+        Type("call MainMenu StartMenu 7", "call JudgeClothingToggle ToggleJudgeClothing", "call MainMenu StartMenu 0", "call MainMenu StartMenu 1", "wait 3", "join Alice", "join Bob",
+            "call SelectRoleUI SelectRole 3", "as Alice SelectRole 1", "as Bob SelectRole 2", "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true", "call SelectRoleUI StartGame", "wait 10");
+        Assert.True(GameManager.instance.gameStarted);
+        var custom = Player.LocalPlayer.GetComponent<PlayerCustomisation>();
+        Assert.Equal(new[] { false, true }, new[] { "judgeClothingList", "attorneyClothingList" }.Select(l => ((System.Collections.Generic.List<GameObject>)Get(custom, l))[0].activeSelf));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
