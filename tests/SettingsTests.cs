@@ -9,7 +9,7 @@ using Xunit;
 using static SceneKit;
 
 // The settings, Twitch sign-in and customisation screens, and what they save.
-public class SettingsTests : Play
+public class SettingsTests : Trial
 {
     private static float Saved(string key) => SaveService.Client.Load<float>(key, "-1").Result;
 
@@ -106,8 +106,8 @@ public class SettingsTests : Play
     [Fact]
     public void TheJudgeCostumeToggleIsKeptForTheTrial()
     {
-        Type("call MainMenu StartMenu 7", "call JudgeClothingToggle ToggleJudgeClothing", "call MainMenu StartMenu 0", "call MainMenu StartMenu 1", "wait 3", "join Alice", "join Bob",
-            "call SelectRoleUI SelectRole 3", "as Alice SelectRole 1", "as Bob SelectRole 2", "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true", "call SelectRoleUI StartGame", "wait 10");
+        Type("call MainMenu StartMenu 7", "call JudgeClothingToggle ToggleJudgeClothing", "call MainMenu StartMenu 0");
+        Start(3, ("Alice", 1), ("Bob", 2));
         Assert.True(GameManager.instance.gameStarted);
         var custom = Player.LocalPlayer.GetComponent<PlayerCustomisation>();
         Assert.Equal(new[] { false, true }, new[] { "judgeClothingList", "attorneyClothingList" }.Select(l => ((System.Collections.Generic.List<GameObject>)Get(custom, l))[0].activeSelf));
