@@ -31,8 +31,8 @@ public static class CourtScene
         {
             var seat = at[s.name] = Obj("Puppet_Rig_" + s.name);
             seat.transform.SetPositionAndRotation(s.at, Quaternion.Euler(0, s.yaw, 0));
-            Prop<NotePad>("NotePad", seat, -1.2f).Set("_role", s.role).Set("emplacementIndex", s.index);
-            Prop<RuleBook>("RuleBook", seat, 1.2f).Set("_role", s.role);
+            Prop<NotePad>(s.name + "_NotePad", seat, -1.2f).Set("_role", s.role).Set("emplacementIndex", s.index);
+            Prop<RuleBook>(s.name + "_RuleBook", seat, 1.2f).Set("_role", s.role);
             var spawner = Networked<PaperBallSpawner>("PaperBallSpawner", seat);
             (spawner.role, spawner.emplacementIndex) = (s.role, s.index);
         }
