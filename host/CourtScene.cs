@@ -35,6 +35,7 @@ public static class CourtScene
             Prop<RuleBook>(s.name + "_RuleBook", seat, 1.2f).Set("_role", s.role);
             var spawner = Networked<PaperBallSpawner>("PaperBallSpawner", seat);
             (spawner.role, spawner.emplacementIndex) = (s.role, s.index);
+            spawner.Set("projectilePrefab", new List<GameObject> { Prefabs.PaperBall, Prefabs.PaperBall }).Set("trs", new[] { 0.6f, 0.8f }.Select(x => Slot(spawner, x)).ToList());
         }
         foreach (var (side, role) in new[] { ("Prosecutor", ERole.PROSECUTOR), ("Defense", ERole.DEFENSE) })
         {
@@ -163,6 +164,13 @@ public static class CourtScene
         return typeof(NetworkBehaviour).IsAssignableFrom(typeof(T)) && !go.GetComponentInParent<NetworkIdentity>() ? Networked<T>(go) : go.Add<T>();
     }
 
+    private static Transform Slot(Component parent, float x)
+    {
+        var slot = Obj("Slot", parent).transform;
+        slot.localPosition = new Vector3(x, 0.9f, 0.3f);
+        return slot;
+    }
+
     private static T Networked<T>(string name, UnityEngine.Object parent) where T : Component => Networked<T>(Obj(name, parent));
 
     private static T Networked<T>(GameObject go) where T : Component => go.Add<NetworkIdentity>().gameObject.Add<T>();
@@ -190,6 +198,20 @@ public static class CourtScene
 
 public static partial class Prefabs
 {
+    // A paper ball that folds into a plane: the ball falls, the plane glides.
+    public static GameObject PaperBall => Get("PaperBall", go =>
+    {
+        var rb = go.Add<NetworkIdentity>().gameObject.Add<Rigidbody>();
+        go.Add<BoxCollider>().size = Vector3.one * 0.2f;
+        go.Add<Outline>();
+        var ball = Obj("Ball", go);
+        ball.Add<PaperBallPhysics>().Set("_rb", rb).Set("forwardForce", 300f);
+        var plane = Obj("Plane", go);
+        plane.Add<PaperPlanePhysics>().Set("_rb", rb).Set("forwardForce", 500f);
+        plane.SetActive(false);
+        go.Add<Projectile>().Set("projectiles", new List<GameObject> { ball, plane }).Set("holdingOffset", new Vector3(0, 0, 0.8f));
+    });
+
     public static GameObject JudgeHammer => Get("JudgeHammer", go =>
     {
         go.Add<NetworkIdentity>().gameObject.Add<NetworkTransformReliable>().gameObject.Add<JudgeHammer>();

@@ -70,6 +70,7 @@ public static partial class Prefabs
 
     public static GameObject Player => Get("Player", go =>
     {
+        go.tag = "Player";
         foreach (var t in new[] { typeof(NetworkIdentity), typeof(Player), typeof(PlayerControls), typeof(PlayerInteraction), typeof(PlayerAttorney), typeof(PlayerJudge), typeof(PlayerJuror), typeof(PlayerJournalist), typeof(PlayerWitness), typeof(PlayerBailiff), typeof(Stunner), typeof(StunHandler), typeof(PlayerStunInteractable), typeof(PlayerCollision), typeof(PlayerLookIk), typeof(PlayerArmIK), typeof(PlayerCustomisation), typeof(PlayerLipsync), typeof(PlayerEmote), typeof(SpecEmote), typeof(MirrorIgnorancePlayer), typeof(StudioListener), typeof(CapsuleCollider) })
             go.AddComponent(t);
         foreach (var b in go.GetComponents<MonoBehaviour>().Where(b => b is PlayerAttorney or PlayerJudge or PlayerJuror or PlayerJournalist or PlayerWitness or PlayerBailiff or Stunner or StudioListener)) b.enabled = false;

@@ -37,6 +37,24 @@ public class TableTests : Trial
     }
 
     [Fact]
+    public void J26_a_paper_ball_folded_into_a_plane_hits_a_player_on_every_client_and_is_used_up()
+    {
+        Journalist();
+        Use("Projectile");
+        var plane = (Projectile)Of("host").PlayerInteraction.currentInteraction;
+        Type("value Select 0 1", "value Select 0 0", "wait 0.5");
+        Assert.True(plane.transform.Find("Plane").gameObject.activeSelf);
+        Type("look Player:" + Of("Alice").name.Replace(' ', '_'), "press Use", "release Use", "wait 2");
+        Assert.Contains("event:/SFX/Paper_Ball/Hit", FMODUnity.RuntimeManager.Played);
+        Assert.All(new[] { "Alice", "Bob", "Carol" }, p => Assert.Equal(Of("Alice").GetComponent<PlayerCollision>(), input.remotes[p].connection.received.Single(r => r.name == "RpcHit").target));
+        Assert.Equal(1, Stat("JOURNALIST", "stat_04"));
+        Assert.Equal(2, Object.FindObjectsByType<Projectile>(FindObjectsSortMode.None).Count(p => !p.Used));
+        Type("look Projectile", "press Interact", "release Interact");
+        Assert.Null(Of("host").PlayerInteraction.currentInteraction);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void J27_the_notepad_keeps_the_notes_and_counts_them_and_the_rule_book_opens_and_closes()
     {
         Journalist();

@@ -89,9 +89,10 @@ namespace Mirror
         {
             if (clientStarted) return;
             clientStarted = isClient = true;
-            isOwned = OwnedByHost;
+            bool owned = isOwned = OwnedByHost;
             Each(b => b.OnStartClient());
-            if (isOwned) Each(b => b.OnStartAuthority());
+            // Authority given during OnStartClient has already started it (NotifyAuthority).
+            if (owned && isOwned) Each(b => b.OnStartAuthority());
             if (isLocalPlayer) Each(b => b.OnStartLocalPlayer());
         }
 
