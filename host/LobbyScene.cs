@@ -81,7 +81,7 @@ public static partial class Prefabs
         player.Set("_networkAnimator", animator);
         go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
             .Set("emoteNameList", new[] { "Wave", "Clap", "Laugh", "Point", "Facepalm", "Shrug", "Cheer", "Cry", "Dance", "Objection" }.Select(n => new EmoteStruct { name = n, holdTime = 2 }).ToList());
-        player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true));
+        player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true).Set("zoomSpeed", 4f).Set("zoomedFov", 30f));
         player.Set("customPlayerCameraTPS", Cam("TPS Camera", go, typeof(CinemachineOrbitalFollow)));
         player.Set("playerUiPrefab", PlayerLobbyUI).Set("voicePlayerUiPrefab", VoicePlayerUI);
         var spine = Obj("Spine", puppet);

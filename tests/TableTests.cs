@@ -1,5 +1,6 @@
 using System.Linq;
 using TMPro;
+using Unity.Cinemachine;
 using UnityEngine;
 using Xunit;
 using static SceneKit;
@@ -68,6 +69,45 @@ public class TableTests : Trial
         Assert.True(Shown<RuleBookUI>());
         Type("press Cancel", "release Cancel", "wait 1");
         Assert.False(Shown<RuleBookUI>());
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    private static CinemachineVirtualCameraBase Live() => Camera.main.GetComponent<CinemachineBrain>().ActiveVirtualCamera;
+
+    [Fact]
+    public void J28_looking_turns_the_camera_using_a_prop_goes_third_person_and_zoom_narrows_the_view()
+    {
+        Journalist();
+        var cam = Of("host").CustomPlayerCameraFPS;
+        var pan = cam.GetComponent<CinemachinePanTilt>();
+        float from = pan.PanAxis.Value, gain = cam.GetComponent<CinemachineInputAxisController>().Controllers[0].Input.Gain;
+        Type("value Look 40 0", "value Look 0 0");
+        Assert.Equal(from + 40 * gain, pan.PanAxis.Value, 3);
+        Assert.Equal(cam.transform.rotation, Camera.main.transform.rotation);
+        Use("Typewritter");
+        Assert.True(Shown<ArticleCreationUICanvas>());
+        Assert.Equal(Of("host").CustomPlayerCameraTPS.Vcam, Live());
+        Type("press Cancel", "release Cancel", "wait 1");
+        Assert.Equal(cam.Vcam, Live());
+        Type("press Zoom", "wait 1");
+        Assert.Equal(30, Camera.main.fieldOfView, 3);
+        Type("release Zoom", "wait 1");
+        Assert.Equal(60, Camera.main.fieldOfView, 3);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void A_witness_on_the_stand_stays_in_third_person_until_sent_back()
+    {
+        Start(4, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        var host = Of("host");
+        Type("as Carol PlayerJudge.CallWitness PROSECUTOR", "wait 1");
+        Assert.Equal(host.CustomPlayerCameraTPS.Vcam, Live());
+        Type("press Emote1", "release Emote1", "wait 3");
+        Assert.False(host.PlayerEmote.InEmote || host.FPSMode);
+        Assert.Equal(host.CustomPlayerCameraTPS.Vcam, Live());
+        Type("as Carol PlayerJudge.CallWitness PROSECUTOR", "wait 1");
+        Assert.Equal(host.CustomPlayerCameraFPS.Vcam, Live());
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

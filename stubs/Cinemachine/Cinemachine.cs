@@ -97,6 +97,26 @@ namespace Unity.Cinemachine
             new Controller { Name = "Look X (Pan)" },
             new Controller { Name = "Look Y (Tilt)", Input = new Reader { Gain = -1 } },
         };
+
+        // The player's Look input turns the axes of this camera's rig: x the first (pan, orbit), y the second (tilt, height).
+        void Update()
+        {
+            var look = UnityEngine.InputSystem.InputAction.Find("Look");
+            if (look == null) return;
+            var d = look.ReadValue<Vector2>();
+            var pt = GetComponent<CinemachinePanTilt>();
+            var orbit = GetComponent<CinemachineOrbitalFollow>();
+            if (pt) (pt.PanAxis, pt.TiltAxis) = (Drive(pt.PanAxis, 0, d.x), Drive(pt.TiltAxis, 1, d.y));
+            if (orbit) (orbit.HorizontalAxis, orbit.VerticalAxis) = (Drive(orbit.HorizontalAxis, 0, d.x), Drive(orbit.VerticalAxis, 1, d.y));
+        }
+
+        InputAxis Drive(InputAxis axis, int i, float input)
+        {
+            if (!Controllers[i].Enabled || input == 0) return axis;
+            float v = axis.Value + input * Controllers[i].Input.Gain, span = axis.Range.y - axis.Range.x;
+            axis.Value = axis.Wrap ? Mathf.Repeat(v - axis.Range.x, span) + axis.Range.x : Mathf.Clamp(v, axis.Range.x, axis.Range.y);
+            return axis;
+        }
     }
 
     public class CinemachineBrain : MonoBehaviour

@@ -178,6 +178,7 @@ public class GameUI : MonoBehaviour
             case ERole.PRESS:
             case ERole.BAILIFF:
             case ERole.JOURNALIST:
+            case ERole.WITNESS:
             yield return StartCoroutine(TransitionToGameCo(
                 () => waitingProcCanvas.enabled = true
                 ));
