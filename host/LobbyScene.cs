@@ -80,7 +80,8 @@ public static partial class Prefabs
         puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated("File", puppet)).Set("witnessPancarteNetworkAnimator", Animated("Pancarte", puppet));
         player.Set("_networkAnimator", animator);
         go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
-            .Set("emoteNameList", new[] { "Wave", "Clap", "Laugh", "Point", "Facepalm", "Shrug", "Cheer", "Cry", "Dance", "Objection" }.Select(n => new EmoteStruct { name = n, holdTime = 2 }).ToList());
+            .Set("emoteNameList", new[] { ("RaiseHand", 12), ("Pointing", 8), ("Nope", 10), ("Taunt", 11), ("HitDesk", 7), ("Sleep", 13), ("Panic", 33), ("Chockbar", 9), ("Fart", 6), ("MiddleFinger", 5) }
+                .Select(e => new EmoteStruct { name = e.Item1, holdTime = 2, fx = Add<ParticleSystem>(e.Item1 + " FX", puppet), fxDelay = 0.2f, sfx = EventReference.Find("event:/SFX/Emotes/" + e.Item1), achievementID = $"achievement_{e.Item2:00}" }).ToList());
         player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true).Set("zoomSpeed", 4f).Set("zoomedFov", 30f));
         player.Set("customPlayerCameraTPS", Cam("TPS Camera", go, typeof(CinemachineOrbitalFollow)));
         player.Set("playerUiPrefab", PlayerLobbyUI).Set("voicePlayerUiPrefab", VoicePlayerUI);

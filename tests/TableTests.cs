@@ -110,4 +110,33 @@ public class TableTests : Trial
         Assert.Equal(host.CustomPlayerCameraFPS.Vcam, Live());
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    private void Emote(int key, int times = 1)
+    {
+        for (int i = 0; i < times; i++) Type("press Emote" + key, "release Emote" + key);
+    }
+
+    [Fact]
+    public void J30_an_emote_from_the_wheel_or_a_key_plays_on_every_client_and_the_250th_unlocks_its_achievement()
+    {
+        Journalist();
+        var host = Of("host");
+        Type("press Emote", "call WheelUIButton:Emote_3 OnPointerEnter", "release Emote", "wait 0.5");
+        Assert.True(host.PlayerEmote.InEmote && host.GetComponentsInChildren<ParticleSystem>().Single(p => p.name == "Taunt FX").isPlaying);
+        Assert.Equal(host.CustomPlayerCameraTPS.Vcam, Live());
+        Assert.Contains("event:/SFX/Emotes/Taunt", FMODUnity.RuntimeManager.Played);
+        Assert.All(input.remotes.Values, r => Assert.Equal(new object[] { 3, true }, r.connection.Rpcs("RpcManageEmoteFx").Single()));
+        Assert.All(input.remotes.Values, r => Assert.Equal("Taunt_Trigger", r.connection.Rpcs("SetTrigger").Last()[0]));
+        Type("wait 2");
+        Assert.False(host.PlayerEmote.InEmote);
+        Assert.Equal(host.CustomPlayerCameraFPS.Vcam, Live());
+        Emote(1, 249);
+        Steamworks.SteamUserStats.GetAchievement("achievement_12", out bool unlocked);
+        Assert.False(unlocked);
+        Emote(1);
+        Steamworks.SteamUserStats.GetAchievement("achievement_12", out unlocked);
+        Assert.True(unlocked);
+        Assert.Equal(251, Stat("JOURNALIST", "stat_18"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
