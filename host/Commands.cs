@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Dissonance;
 using Mirror;
 using SFB;
 using Steamworks;
@@ -62,6 +63,10 @@ public class Commands
                 var part = rest[1].Split('.');
                 object target = part.Length > 1 ? remote.Player.GetComponents<Component>().First(c => c.GetType().Name == part[0]) : remote.Player;
                 remote.connection.Run(() => Call(target, part[^1], rest.Skip(2).ToArray()));
+                break;
+            case "speak":
+                var comms = UnityEngine.Object.FindAnyObjectByType<DissonanceComms>();
+                comms.FindPlayer(rest[0] == "host" ? comms.LocalPlayerName : rest[0]).Speak(Number(rest[1]));
                 break;
             case "chat":
                 TwitchManager.PostChatMessage(rest[0], string.Join(" ", rest.Skip(1)));
@@ -162,6 +167,7 @@ public class RemoteGame
         SteamUsers.JoinLobby(user, SteamLobby.instance.connectedLobbyId);
         connection = NetworkServer.ConnectRemote(user.ToString()) ?? throw new InvalidOperationException("the server refused " + name);
         connection.onReceived += Received;
+        UnityEngine.Object.FindAnyObjectByType<DissonanceComms>().PlayerJoined(name);
         connection.Run(() =>
         {
             Commands.Call(Player, "JoinLobby", user.m_SteamID.ToString());
@@ -208,6 +214,7 @@ public class RemoteGame
     public void Leave()
     {
         SteamUsers.LeaveLobby(user, SteamLobby.instance.connectedLobbyId);
+        UnityEngine.Object.FindAnyObjectByType<DissonanceComms>()?.PlayerLeft(name);
         connection.Disconnect();
     }
 }

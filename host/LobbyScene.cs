@@ -95,8 +95,9 @@ public static partial class Prefabs
         foreach (var side in new[] { "rLipTarget", "lLipTarget" })
         {
             var lip = Add<LipTarget>(side, spine);
-            lip.start = Obj("Start", lip).transform;
-            lip.end = Obj("End", lip).transform;
+            lip.start = Obj(side + " Start", spine).transform;
+            lip.end = Obj(side + " End", spine).transform;
+            lip.end.localPosition = Vector3.down * 0.05f;
             lips.Set(side, lip);
         }
         go.GetComponent<StunHandler>().Set("bird", Obj("Bird", go, typeof(BoxCollider), typeof(Animator))).Set("sock", Obj("Sock", go, typeof(BoxCollider)));

@@ -111,6 +111,29 @@ public class TableTests : Trial
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    private static bool Icon(Player p, string image) => ((UnityEngine.UI.Image)Get(p.GetComponentInChildren<PlayerCanvas>(), image)).enabled;
+
+    [Fact]
+    public void J29_push_to_talk_drives_the_speaking_icon_and_the_lips_and_a_stunned_player_is_muted_for_everyone()
+    {
+        Start(3, ("Alice", 1), ("Bob", 2), ("Carol", 5));
+        var (host, alice) = (Of("host"), Of("Alice"));
+        var lip = (LipTarget)Get(host.PlayerLipsync, "rLipTarget");
+        Type("call PauseUI GoToSettings", "call TMP_Dropdown:VoiceActivation set_value 0", "call PauseUI BackFromSettings", "speak host 0.1", "wait 0.5");
+        Assert.False(Icon(host, "speechDetectedImg"));
+        Type("press PTT", "wait 0.2");
+        Assert.True(Icon(host, "speechDetectedImg") && lip.transform.position.y < lip.start.position.y);
+        Assert.All(input.remotes.Values, r => Assert.Contains(r.connection.received, m => m.name == "voiceEnergy" && m.target == host.PlayerLipsync));
+        Type("release PTT", "wait 0.2");
+        Assert.False(Icon(host, "speechDetectedImg"));
+        Type("speak Alice 0.1", "wait 0.2");
+        Assert.True(Icon(alice, "speechDetectedImg"));
+        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1", "look Player:" + alice.name.Replace(' ', '_'), "press Use", "release Use", "wait 1");
+        Assert.True(!Icon(alice, "speechDetectedImg") && Icon(alice, "micMutedImg"));
+        Assert.All(new[] { "Bob", "Carol" }, p => Assert.Contains(input.remotes[p].connection.received, m => m.name == "stunData" && m.target == alice.PlayerStun));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     private void Emote(int key, int times = 1)
     {
         for (int i = 0; i < times; i++) Type("press Emote" + key, "release Emote" + key);
