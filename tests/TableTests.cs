@@ -38,6 +38,37 @@ public class TableTests : Trial
     }
 
     [Fact]
+    public void An_article_needs_a_title_and_the_journalist_publishes_three_at_most()
+    {
+        Journalist();
+        Use("Typewritter");
+        Type("call ArticleCreationUICanvas Publish");
+        Assert.Equal("0/3", Text(Ui<ArticleCreationUICanvas>(), "publishedCountText"));
+        for (int i = 1; i <= 3; i++)
+        {
+            Type($"call TMP_InputField:titleInput set_text News_{i}", "call ArticleCreationUICanvas Publish");
+            Use("Typewritter");
+        }
+        Type("call TMP_InputField:titleInput set_text News_4", "call ArticleCreationUICanvas Publish", "wait 1");
+        Assert.True(Shown<ArticleCreationUICanvas>());
+        Assert.False(((UnityEngine.UI.Button)Get(Ui<ArticleCreationUICanvas>(), "publishButton")).interactable);
+        Assert.Equal("3/3", Text(Ui<ArticleCreationUICanvas>(), "publishedCountText"));
+        Assert.Equal(new object[] { "News 1", "News 2", "News 3" }, input.remotes["Alice"].connection.Rpcs("RpcPublish").Select(a => a[0]));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void Another_seats_notepad_and_rule_book_do_not_open()
+    {
+        Journalist();
+        Use("NotePad:Defense_NotePad");
+        Use("RuleBook:Jury_1_RuleBook");
+        Assert.False(Shown<NotePadUI>() || Shown<RuleBookUI>());
+        Assert.Null(Of("host").PlayerInteraction.currentInteraction);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void J26_a_paper_ball_folded_into_a_plane_hits_a_player_on_every_client_and_is_used_up()
     {
         Journalist();
