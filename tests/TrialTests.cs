@@ -5,18 +5,10 @@ using Xunit;
 using static SceneKit;
 
 // The trial: the court's start, the evidence hand, the accusation, cards on the board, the floor and the witness.
-public class TrialTests : Play
+public class TrialTests : Trial
 {
-    private Player Of(string name) => name == "host" ? Player.LocalPlayer : input.remotes[name].Player;
-
-    // The host takes seat `host`, Alice and Bob the next two of prosecutor, defense, judge; all ready, the host starts.
-    private void Start(int host)
-    {
-        Type("call MainMenu StartMenu 1", "wait 3", "join Alice", "join Bob");
-        var others = new[] { 1, 2, 3 }.Where(s => s != host).ToArray();
-        Type("call SelectRoleUI SelectRole " + host, "as Alice SelectRole " + others[0], "as Bob SelectRole " + others[1],
-            "call SelectRoleUI SetReady true", "as Alice Ready true", "as Bob Ready true", "call SelectRoleUI StartGame", "wait 10");
-    }
+    // The host takes seat `host`, Alice and Bob the rest of prosecutor, defense and judge.
+    private void Start(int host) => Start(host, new[] { 1, 2, 3 }.Where(s => s != host).Zip(new[] { "Alice", "Bob" }, (s, n) => (n, s)).ToArray());
 
     [Fact]
     public void J8_the_court_seats_everyone_and_stands_in_for_the_missing_witness_and_bailiff()
@@ -119,6 +111,64 @@ public class TrialTests : Play
         Assert.Single(input.remotes["Alice"].connection.Rpcs("TargetSpeechGivenBack"));
         Strike("Player:Player_[connId=1]");
         Assert.True(Shows("muteGo"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void J18_the_board_shows_the_trial_and_the_judge_rejects_and_restores_a_card_on_every_board()
+    {
+        Start(3);
+        Type("as Alice PlayerAttorney.UseProof A_rubber_duck It_saw_everything Object", "wait 1", "press ShowBoard", "wait 1");
+        var board = Object.FindAnyObjectByType<BoardUI>();
+        Assert.True(((Canvas)Get(board, "boardCanvas")).enabled);
+        Assert.Equal(Extentions.GetTimeWithFormat(GameManager.instance.GameDuration), ((TMPro.TMP_Text)Get(board, "gameDurationTxt")).text);
+        Assert.Equal(1, GameManager.instance.stats.Single(s => s.playerData.role == ERole.JUDGE).stats.Single(s => s.name == "stat_17").value);
+        var card = ((System.Collections.Generic.List<ProofBoardUI>)Get(board, "prosecutorProofs"))[0];
+        Type("call ProofBoardUI ToggleRejected");
+        Assert.True(card.IsRejected && ((GameObject)Get(card, "_rejected")).activeSelf);
+        Type("call ProofBoardUI ToggleRejected", "release ShowBoard", "wait 0.5");
+        Assert.False(card.IsRejected || ((Canvas)Get(board, "boardCanvas")).enabled);
+        Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(new[] { true, false }, input.remotes[p].connection.Rpcs("RpcToggleRejected").Select(a => (bool)a[0])));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    private static WitnessGameData Witness(string field) => (WitnessGameData)Get(GameManager.instance, field);
+
+    private static float SignPicture(WitnessSign sign) => ((Material)Get(sign, "frontMat")).GetTextureOffset("_BaseMap").x;
+
+    [Fact]
+    public void J19_the_judge_hears_the_request_and_calls_then_dismisses_the_witness_bot()
+    {
+        Start(3);
+        Type("as Alice PlayerAttorney.AskWitness", "wait 1");
+        var notification = Object.FindAnyObjectByType<WitnessNotificationUI>();
+        Assert.True(notification.GetComponent<Canvas>().enabled);
+        Assert.Equal(Witness("witnessDataProc").witnessName, ((TMPro.TMP_Text)Get(notification, "witnessNameText")).text);
+        Assert.Equal(Witness("witnessDataProc").witness_ref, ((UnityEngine.UI.Image)Get(notification, "witnessImage")).sprite.name);
+        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1", "value Select 0 1", "wait 0.5");
+        Strike("JudgeButton:PROSECUTOR_Button");
+        var bot = Object.FindAnyObjectByType<WitnessBot>(FindObjectsInactive.Include);
+        Assert.True(bot.gameObject.activeSelf && ((Animator)Get(bot, "animator")).GetBool("Pleading_Bool"));
+        Assert.Equal(0.125f * System.Array.IndexOf(Prefabs.WitnessRefs, Witness("witnessDataProc").witness_ref), SignPicture((WitnessSign)Get(bot, "witnessSign")));
+        Strike("JudgeButton:PROSECUTOR_Button");
+        Assert.False(bot.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void A_witness_player_called_for_the_defense_goes_to_the_stand_and_back_to_the_chair()
+    {
+        Start(4, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        Type("as Carol PlayerJudge.CallWitness DEFENSE", "wait 1");
+        var host = Player.LocalPlayer;
+        Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Stand").transform.position, host.transform.position);
+        var canvas = Object.FindAnyObjectByType<WitnessCanvas>();
+        Assert.True(canvas.GetComponent<Canvas>().enabled);
+        Assert.Equal((Witness("witnessDataDef").witnessName, "Witness for the defense"), (((TMPro.TMP_Text)Get(canvas, "witnessNameText")).text, ((TMPro.TMP_Text)Get(canvas, "witnessForText")).text));
+        Assert.Equal(0.125f * System.Array.IndexOf(Prefabs.WitnessRefs, Witness("witnessDataDef").witness_ref), SignPicture((WitnessSign)Get(host.PlayerWitness, "witnessSign")));
+        Type("as Carol PlayerJudge.CallWitness DEFENSE", "wait 1");
+        Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Chair").transform.position, host.transform.position);
+        Assert.False(canvas.GetComponent<Canvas>().enabled);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
