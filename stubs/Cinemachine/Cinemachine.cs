@@ -1,4 +1,4 @@
-// Stands in for Cinemachine: virtual cameras with priorities, lens, noise and axes; the brain puts the Unity camera where the live one is.
+// Stands in for Cinemachine: virtual cameras with priorities, lens, noise and axes; the input axis controller turns the axes with the Look action; the brain puts the Unity camera where the live one is.
 using System.Collections.Generic;
 using UnityEngine;
 
