@@ -63,6 +63,7 @@ public static partial class Prefabs
 
     public static GameObject Player => Get("Player", go =>
     {
+        go.tag = "Player";
         foreach (var t in new[] { typeof(NetworkIdentity), typeof(Player), typeof(PlayerControls), typeof(PlayerInteraction), typeof(PlayerAttorney), typeof(PlayerJudge), typeof(PlayerJuror), typeof(PlayerJournalist), typeof(PlayerWitness), typeof(PlayerBailiff), typeof(Stunner), typeof(StunHandler), typeof(PlayerStunInteractable), typeof(PlayerCollision), typeof(PlayerLookIk), typeof(PlayerArmIK), typeof(PlayerCustomisation), typeof(PlayerLipsync), typeof(PlayerEmote), typeof(SpecEmote), typeof(MirrorIgnorancePlayer), typeof(StudioListener), typeof(CapsuleCollider) })
             go.AddComponent(t);
         foreach (var b in go.GetComponents<MonoBehaviour>().Where(b => b is PlayerAttorney or PlayerJudge or PlayerJuror or PlayerJournalist or PlayerWitness or PlayerBailiff or Stunner or StudioListener)) b.enabled = false;
@@ -72,8 +73,9 @@ public static partial class Prefabs
         puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated(Obj("File", puppet))).Set("witnessPancarteNetworkAnimator", Animated(Obj("Pancarte", puppet)));
         player.Set("_networkAnimator", animator);
         go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
-            .Set("emoteNameList", new[] { "Wave", "Clap", "Laugh", "Point", "Facepalm", "Shrug", "Cheer", "Cry", "Dance", "Objection" }.Select(n => new EmoteStruct { name = n, holdTime = 2 }).ToList());
-        player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true));
+            .Set("emoteNameList", new[] { ("RaiseHand", 12), ("Pointing", 8), ("Nope", 10), ("Taunt", 11), ("HitDesk", 7), ("Sleep", 13), ("Panic", 33), ("Chockbar", 9), ("Fart", 6), ("MiddleFinger", 5) }
+                .Select(e => new EmoteStruct { name = e.Item1, holdTime = 2, fx = Add<ParticleSystem>(e.Item1 + " FX", puppet), fxDelay = 0.2f, sfx = EventReference.Find("event:/SFX/Emotes/" + e.Item1), achievementID = $"achievement_{e.Item2:00}" }).ToList());
+        player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true).Set("zoomSpeed", 4f).Set("zoomedFov", 30f));
         player.Set("customPlayerCameraTPS", Cam("TPS Camera", go, typeof(CinemachineOrbitalFollow)));
         player.Set("playerUiPrefab", PlayerLobbyUI).Set("voicePlayerUiPrefab", VoicePlayerUI);
         var spine = Obj("Spine", puppet);
@@ -86,8 +88,9 @@ public static partial class Prefabs
         foreach (var side in new[] { "rLipTarget", "lLipTarget" })
         {
             var lip = Add<LipTarget>(side, spine);
-            lip.start = Obj("Start", lip).transform;
-            lip.end = Obj("End", lip).transform;
+            lip.start = Obj(side + " Start", spine).transform;
+            lip.end = Obj(side + " End", spine).transform;
+            lip.end.localPosition = Vector3.down * 0.05f;
             lips.Set(side, lip);
         }
         go.GetComponent<StunHandler>().Set("bird", Obj("Bird", go, typeof(BoxCollider), typeof(Animator))).Set("sock", Obj("Sock", go, typeof(BoxCollider)));
