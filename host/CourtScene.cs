@@ -60,6 +60,7 @@ public static class CourtScene
 
         var judge = at["Judge"];
         var desk = Prop<JudgeDesk>("JudgeDesk", judge, 0);
+        foreach (var (shake, v) in new[] { ("startingIntensity", 1f), ("maxStartingIntensity", 3f), ("frequencyGain", 1f), ("maxFrequencyGain", 2f), ("totalTime", 0.5f), ("maxTotalTime", 1f) }) desk.Set(shake, v);
         foreach (var (role, x) in new[] { (ERole.PROSECUTOR, -0.6f), (ERole.DEFENSE, 0.6f) })
             Animated(Prop<JudgeButton>(role + "_Button", desk, x).Set("role", role).gameObject);
         Obj("TR_Hammer", judge).transform.localPosition = new Vector3(0.3f, 0.9f, 0.6f);

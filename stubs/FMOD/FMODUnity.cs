@@ -31,6 +31,7 @@ namespace FMODUnity
         internal static readonly Dictionary<string, float> Globals = new Dictionary<string, float>();
         static readonly Dictionary<string, Fader> faders = new Dictionary<string, Fader>();
         static readonly List<EventState> live = new List<EventState>();
+        static readonly Dictionary<string, EventState> last = new Dictionary<string, EventState>();
 
         static RuntimeManager()
         {
@@ -40,6 +41,7 @@ namespace FMODUnity
                 Globals.Clear();
                 faders.Clear();
                 live.Clear();
+                last.Clear();
             };
         }
 
@@ -47,14 +49,18 @@ namespace FMODUnity
 
         public static IEnumerable<string> Playing => live.Where(s => s.playing && !s.released).Select(s => s.path);
 
+        // The parameters that the event had when it last started.
+        public static IReadOnlyDictionary<string, float> Parameters(string path) => last[path].parameters;
+
         public static bool IsPlaying(string path) => Playing.Contains(path);
 
         internal static void Log(string what, string path) => UnityEngine.Debug.Log($"[FMOD] {what} {path}");
 
         internal static void Started(EventState s)
         {
-            Log("play", s.path);
+            Log("play", s.path + string.Concat(s.parameters.Select(p => $" {p.Key}={p.Value}")));
             Played.Add(s.path);
+            last[s.path] = s;
             live.RemoveAll(e => !e.playing || e.released);
             live.Add(s);
         }
