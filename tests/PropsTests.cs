@@ -34,4 +34,65 @@ public class PropsTests : Trial
         Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(true, input.remotes[p].connection.Rpcs("RpcHammerHit").Single()[3]));
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    private static float Stat(ERole role, string name) => GameManager.instance.stats.First(s => s.playerData.role == role).stats.First(s => s.name == name).value;
+
+    private const string Alice = "Player:Player_[connId=1]";
+
+    [Fact]
+    public void J21_the_bailiffs_baton_handcuffs_and_wand_stun_a_player_but_not_the_judge()
+    {
+        Start(6, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        Type("as Carol PlayerJudge.GiveSpeech PROSECUTOR");
+        var alice = Of("Alice");
+        var stun = alice.PlayerStun;
+        Assert.True(alice.PlayerAttorney.myTurn);
+        Pick("Baton");
+        Use(Alice);
+        Assert.Equal(ESTUN_TYPE.ACTION_SPEECH_TIMED, stun.stunData.stunType);
+        Assert.True(alice.isMuted && ((ParticleSystem)Get(stun, "hitFx")).isPlaying && ((UnityEngine.UI.Image)Get(Get(stun, "_playerCanvas"), "micMutedImg")).enabled);
+        Assert.False(alice.PlayerAttorney.myTurn);
+        Assert.Equal((1f, 1f, 1f), (Stat(ERole.PROSECUTOR, "stat_01"), Stat(ERole.BAILIFF, "stat_02"), Stat(ERole.BAILIFF, "stat_12")));
+        Assert.Contains(input.remotes["Alice"].connection.Rpcs("stunData"), a => ((StunData)a[0]).stunType == ESTUN_TYPE.ACTION_SPEECH_TIMED);
+        Type("wait 3");
+        Assert.False(alice.isMuted || stun.stunData.stunType != ESTUN_TYPE.NONE);
+        Type("press Cancel", "release Cancel");
+        Pick("Handcuff");
+        Use(Alice);
+        Assert.Equal((ESTUN_TYPE.ACTION, Vector3.one), (stun.stunData.stunType, ((GameObject)Get(stun, "handcuff")).transform.localScale));
+        Use("StunDummy");
+        var dummy = Object.FindAnyObjectByType<StunDummy>();
+        Assert.True(((GameObject)Get(dummy, "handcuffs")).activeSelf && dummy.GetComponent<Animator>().GetBool("Handcuffed_Bool"));
+        Type("press Cancel", "release Cancel");
+        Pick("Wand");
+        Use("Player:Player_[connId=3]");
+        Assert.Equal(ESTUN_TYPE.NONE, Of("Carol").PlayerStun.stunData.stunType);
+        Use(Alice);
+        Assert.Equal(ESTUN_TYPE.ACTION_SPEECH_NOT_TIMED, stun.stunData.stunType);
+        Type("wait 5");
+        Assert.True(alice.isMuted);
+        Use(Alice);
+        Assert.False(alice.isMuted || stun.stunData.stunType != ESTUN_TYPE.NONE);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void The_gavel_stuns_a_player_three_seconds_or_five_when_charged_and_stuns_the_dummy()
+    {
+        Start(3, ("Alice", 1), ("Bob", 2));
+        var stun = Of("Alice").PlayerStun;
+        Pick("JudgeHammer");
+        foreach (var (hold, time) in new[] { (0f, 3f), (1.5f, 5f) })
+        {
+            Use(Alice, hold);
+            Type("wait " + (time - 0.6f));
+            Assert.Equal((ESTUN_TYPE.ACTION_SPEECH_TIMED, hold > 0), (stun.stunData.stunType, stun.stunData.loaded));
+            Type("wait 0.5");
+            Assert.Equal(ESTUN_TYPE.NONE, stun.stunData.stunType);
+        }
+        Use("StunDummy", 1.5f);
+        var dummy = Object.FindAnyObjectByType<StunDummy>();
+        Assert.True(dummy.GetComponent<Animator>().GetBool("Stun_Bool") && ((ParticleSystem)Get(dummy, "loadedPs")).isPlaying);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
