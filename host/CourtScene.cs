@@ -20,8 +20,8 @@ public static class CourtScene
         ("Journalist", ERole.JOURNALIST, 5, new Vector3(0, 0, -3), 0),
         ("Bailiff", ERole.BAILIFF, 6, new Vector3(-5, 0, 9), 135),
         ("Jury_1", ERole.JURORS, 7, new Vector3(-8, 0, 4), 90),
-        ("Jury_2", ERole.JURORS, 8, new Vector3(-8, 0, 5.5f), 90),
-        ("Jury_3", ERole.JURORS, 9, new Vector3(-8, 0, 7), 90),
+        ("Jury_2", ERole.JURORS, 8, new Vector3(-8, 0, 7), 90),
+        ("Jury_3", ERole.JURORS, 9, new Vector3(-8, 0, 10), 90),
     };
 
     public static void Build(Scene scene)

@@ -95,4 +95,21 @@ public class PropsTests : Trial
         Assert.True(dummy.GetComponent<Animator>().GetBool("Stun_Bool") && ((ParticleSystem)Get(dummy, "loadedPs")).isPlaying);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void J22_a_juror_votes_with_the_buzzer_and_voting_the_same_again_takes_it_back()
+    {
+        Start(7, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        var buzzers = Object.FindObjectsByType<Buzzer>(FindObjectsSortMode.None).Where(b => b.EmplacementIndex == 7).ToDictionary(b => b.vote);
+        ERole Lit() => buzzers.Keys.SingleOrDefault(v => ((Material)Get(buzzers[v], "mat")).IsKeywordEnabled("_EMISSION"));
+        foreach (var (buzzer, shown) in new[] { (ERole.PROSECUTOR, ERole.PROSECUTOR), (ERole.PROSECUTOR, ERole.NONE), (ERole.DEFENSE, ERole.DEFENSE) })
+        {
+            Type($"look Buzzer:{buzzer}_Buzzer", "press Interact", "release Interact", "wait 5.5");
+            Assert.Equal((shown, shown), (Of("host").PlayerJuror.CurrentVote, Lit()));
+        }
+        Assert.Equal(1, ((Renderer)Get(buzzers[ERole.DEFENSE], "flagRenderer")).materials[0].GetInt("_Attorney"));
+        Assert.All(new[] { "Alice", "Bob", "Carol" }, p => Assert.Equal(new object[] { ERole.PROSECUTOR, ERole.NONE, ERole.DEFENSE }, input.remotes[p].connection.Rpcs("currentVote").Select(a => a[0])));
+        Assert.Equal(3, GameManager.instance.stats.Single(s => s.playerData.emplacementIndex == 7).stats.First(s => s.name == "stat_08").value);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -143,6 +143,7 @@ namespace UnityEngine
                 foreach (var item in list) copy.Add(Copy(item, map, depth + 1, out _));
                 return copy;
             }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(HashSet<>)) return Activator.CreateInstance(type, value);
             if (value is IDictionary dict && type.IsGenericType)
             {
                 var copy = (IDictionary)Activator.CreateInstance(type);
