@@ -52,7 +52,10 @@ public static class CourtScene
             var seat = at["Jury_" + (i + 1)];
             Obj("Bird_Juror_" + sides[i], seat);
             Obj("CR_02_JuryChair_" + sides[i], seat);
-            Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
+            var slate = Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
+            var rest = Obj("SlateRest", seat).transform;
+            rest.localPosition = slate.transform.localPosition;
+            slate.Set("deskTr", rest).Set("showingSpeed", 4f);
             var buzzers = Animated(Networked<NetworkAnimator>("Buzzer", seat).gameObject);
             foreach (var (vote, x) in new[] { (ERole.PROSECUTOR, -0.4f), (ERole.DEFENSE, 0.4f) })
                 Prop<Buzzer>(vote + "_Buzzer", buzzers, x).Set("emplacementIndex", 7 + i).vote = vote;
@@ -149,10 +152,10 @@ public static class CourtScene
     // A drawing pad: the drawing, the pen, the eraser, the clear button, colours and brush sizes.
     private static DrawUI Draw(string name, Component parent)
     {
-        var go = Obj(name, parent, typeof(Draw), typeof(DrawUI));
-        return go.GetComponent<DrawUI>().Set("_draw", go.GetComponent<Draw>()).Set("pen", Add<BaseTool>("Pen", go)).Set("eraser", Add<BaseTool>("Eraser", go).Set("isEraser", true)).Set("clear", Add<ClearTool>("Clear", go))
-            .Set("colorTools", new[] { Color.black, Color.red, Color.blue }.Select(c => Add<ColorTool>("Color", go).Set("color", c)).ToList())
-            .Set("sizeTools", Enumerable.Range(0, 3).Select(i => Add<SizeTool>("Size " + i, go)).ToList());
+        var go = Obj(name, parent, typeof(RectTransform), typeof(Draw), typeof(DrawUI));
+        return go.GetComponent<DrawUI>().Set("_draw", go.GetComponent<Draw>()).Set("pen", Add<BaseTool>(name + " Pen", go)).Set("eraser", Add<BaseTool>(name + " Eraser", go).Set("isEraser", true)).Set("clear", Add<ClearTool>(name + " Clear", go))
+            .Set("colorTools", new[] { Color.black, Color.red, Color.blue }.Select((c, i) => Add<ColorTool>(name + " Color " + i, go).Set("color", c)).ToList())
+            .Set("sizeTools", Enumerable.Range(0, 3).Select(i => Add<SizeTool>(name + " Size " + i, go).Set("size", 2 << i)).ToList());
     }
 
     // A prop a player looks at to use: in front of its seat, with a collider and a hover outline; a networked one has its identity.

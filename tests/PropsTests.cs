@@ -112,4 +112,46 @@ public class PropsTests : Trial
         Assert.Equal(3, GameManager.instance.stats.Single(s => s.playerData.emplacementIndex == 7).stats.First(s => s.name == "stat_08").value);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void J23_a_juror_draws_on_the_slate_every_client_gets_the_picture_and_shows_it_until_stunned()
+    {
+        Start(7, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        var slate = Object.FindObjectsByType<Slate>(FindObjectsSortMode.None).Single(s => s.EmplacementIndex == 7);
+        var canvas = Object.FindAnyObjectByType<SlateUICanvas>().GetComponent<Canvas>();
+        Pick("Slate");
+        Assert.True(canvas.enabled);
+        Type("call ColorTool:SlateDraw_Color_1 OnPointerDown", "call SizeTool:SlateDraw_Size_2 OnPointerDown", "mouse -20 0 down", "mouse 20 0 down", "mouse 20 0 up");
+        var drawn = (Texture2D)Get(slate, "generatedTex");
+        Assert.Equal((Color.red, Color.red, Color.white), (drawn.GetPixel(128, 128), drawn.GetPixel(128, 136), drawn.GetPixel(128, 140)));
+        Type("press Cancel", "release Cancel", "wait 0.5");
+        Assert.False(canvas.enabled);
+        var shown = (Texture2D)((Renderer)Get(slate, "drawRenderer")).materials[0].GetTexture("_BaseMap");
+        Assert.Equal((256, Color.red), (shown.width, shown.GetPixel(128, 128)));
+        Assert.All(new[] { "Alice", "Bob", "Carol" }, p => Assert.Equal(drawn.EncodeToPNG(), ((TextureStruct)input.remotes[p].connection.Rpcs("RpcSlateTextureReceived").Single()[0]).pngTex));
+        Pick("Slate");
+        Type("call ClearTool:SlateDraw_Clear OnPointerDown");
+        Assert.Equal(Color.white, drawn.GetPixel(128, 128));
+        Type("press Show", "wait 1");
+        Assert.Equal((Of("host").PlayerJuror.ShowTr, Of("host").PlayerJuror.ShowTr.position), (slate.transform.parent, slate.transform.position));
+        input.remotes["Carol"].connection.SendCommand(Of("Carol").Stunner, "CmdStunPlayer", ERole.JURORS, 7, false, ESTUN_TYPE.ACTION_SPEECH_TIMED, ERole.JUDGE);
+        Type("wait 1");
+        Assert.Equal("SlateRest", slate.transform.parent.name);
+        Assert.True(Of("host").IsStunned && ((UnityEngine.UI.Image)Get(GameUI.instance, "stunTimer")).enabled);
+        Assert.Null(UnityEngine.InputSystem.InputAction.Find("Interact"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void The_server_passes_on_only_a_png_of_at_most_256_pixels_from_a_slate()
+    {
+        Start(7, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        var slate = Object.FindObjectsByType<Slate>(FindObjectsSortMode.None).Single(s => s.EmplacementIndex == 7);
+        var big = new Texture2D(300, 300).EncodeToPNG();
+        var small = new Texture2D(256, 256).EncodeToPNG();
+        foreach (var (size, png) in new[] { (256, new byte[64]), (256, big), (300, big), (256, small) })
+            typeof(Slate).GetMethod("CmdSendSlateTextureMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(slate, new object[] { new TextureStruct { width = size, height = size, pngTex = png } });
+        Assert.Equal(small, ((TextureStruct)input.remotes["Alice"].connection.Rpcs("RpcSlateTextureReceived").Single()[0]).pngTex);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
