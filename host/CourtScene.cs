@@ -75,7 +75,9 @@ public static class CourtScene
         Prop<Baton>("Baton", bailiff, -0.8f);
         Prop<Handcuff>("Handcuff", bailiff, -0.4f);
         Prop<Wand>("Wand", bailiff, 0);
-        Prop<Dog>("Dog", bailiff, 0.4f).gameObject.Add<Animator>();
+        var dog = Prop<Dog>("Dog", bailiff, 0.4f).Set("animationCurve", AnimationCurve.Linear(0, 0, 1, 1));
+        dog.gameObject.Add<Animator>();
+        dog.transform.localPosition = new Vector3(0.4f, -0.5f, 0.6f);
         Prop<StunDummy>("StunDummy", bailiff, 0.8f).gameObject.Add<Animator>();
         Prop<Typewritter>("Typewritter", at["Journalist"], 0).Set("_role", ERole.JOURNALIST);
 

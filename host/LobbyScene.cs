@@ -78,6 +78,7 @@ public static partial class Prefabs
         var puppet = animator.gameObject;
         puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated("File", puppet)).Set("witnessPancarteNetworkAnimator", Animated("Pancarte", puppet));
         player.Set("_networkAnimator", animator);
+        animator.animator.runtimeAnimatorController = new RuntimeAnimatorController { events = { ("Pet_Dog_Trigger", 0.5f, "PlayDogPetted"), ("Pet_Dog_Trigger", 1.5f, "DogPettedInteractionDone") } };
         go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
             .Set("emoteNameList", new[] { "Wave", "Clap", "Laugh", "Point", "Facepalm", "Shrug", "Cheer", "Cry", "Dance", "Objection" }.Select(n => new EmoteStruct { name = n, holdTime = 2 }).ToList());
         player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true));

@@ -154,4 +154,31 @@ public class PropsTests : Trial
         Assert.Equal(small, ((TextureStruct)input.remotes["Alice"].connection.Rpcs("RpcSlateTextureReceived").Single()[0]).pngTex);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void J24_the_bailiff_picks_up_and_drops_each_tool_and_pets_the_dog_that_looks_at_him()
+    {
+        Start(6, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        var bailiff = Of("host").PlayerBailiff;
+        foreach (var (prop, model) in new[] { ("Baton", "baton"), ("Handcuff", "cuffs"), ("Wand", "wand") })
+        {
+            Pick(prop);
+            Assert.Equal(Vector3.one, ((GameObject)Get(bailiff, model)).transform.localScale);
+            Type("press Cancel", "release Cancel", "wait 0.5");
+            Assert.Equal(Vector3.zero, ((GameObject)Get(bailiff, model)).transform.localScale);
+        }
+        Assert.All(new[] { "Alice", "Bob", "Carol" }, p => Assert.Equal("True BATON False BATON True HANDCUFF False HANDCUFF True WAND False WAND", string.Join(" ", input.remotes[p].connection.Rpcs("RpcChangeToolStatus").SelectMany(a => a))));
+        var dog = Object.FindAnyObjectByType<Dog>();
+        var aim = (UnityEngine.Animations.Rigging.MultiAimConstraint)Get(dog, "multiAimConstraint");
+        Type("look Dog", "wait 1.5");
+        Assert.Equal((1f, 1f), (dog.targetRigWeight, aim.weight));
+        Type("press Interact", "wait 1");
+        Assert.Null(UnityEngine.InputSystem.InputAction.Find("Interact"));
+        Assert.Contains("event:/SFX/Bailiff/Dog_Petted", RuntimeManager.Played);
+        Type("wait 1", "release Interact");
+        Assert.Null(Of("host").PlayerInteraction.currentInteraction);
+        Type("look Wand", "wait 1.5");
+        Assert.Equal((0f, 0f), (dog.targetRigWeight, aim.weight));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

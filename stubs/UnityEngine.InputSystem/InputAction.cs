@@ -91,11 +91,12 @@ namespace UnityEngine.InputSystem
             if (EqualityComparer<T>.Default.Equals(value, default))
             {
                 if (inProgress) Raise(InputActionPhase.Canceled, canceled);
-                phase = InputActionPhase.Waiting;
+                if (enabled) phase = InputActionPhase.Waiting;
                 return;
             }
             if (!inProgress) Raise(InputActionPhase.Started, started);
-            Raise(InputActionPhase.Performed, performed);
+            // A handler may have disabled the action.
+            if (enabled) Raise(InputActionPhase.Performed, performed);
         }
 
         private void Raise(InputActionPhase p, Action<CallbackContext> handlers)

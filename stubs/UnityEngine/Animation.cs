@@ -1,4 +1,4 @@
-// Stands in for Unity: the Animator, keeping its parameters, current state, transitions and layer weights, advanced each frame.
+// Stands in for Unity: the Animator, keeping its parameters, current state, transitions and layer weights, advanced each frame; its clips' events.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -17,7 +17,11 @@ namespace UnityEngine
         public int nameHash => Animator.StringToHash(name);
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        // Its clips' events: after the trigger, the function is sent to the animator's object at that time.
+        public readonly List<(string trigger, float time, string function)> events = new List<(string, float, string)>();
+    }
 
     public struct AnimatorStateInfo
     {
@@ -37,7 +41,8 @@ namespace UnityEngine
         readonly Dictionary<int, (AnimatorControllerParameterType type, float v)> prm = new Dictionary<int, (AnimatorControllerParameterType, float)>();
         readonly Dictionary<int, float> layers = new Dictionary<int, float>();
         (int shortHash, int full) state, next;
-        float time, fade;
+        float time, fade, clock;
+        readonly List<(float at, string function)> pending = new List<(float, string)>();
         public float speed = 1;
         public bool applyRootMotion;
         public RuntimeAnimatorController runtimeAnimatorController;
@@ -77,6 +82,12 @@ namespace UnityEngine
                 StartTransition(state, DefaultTransition);
             }
             time += dt / Length;
+            clock += dt;
+            foreach (var e in pending.Where(e => e.at <= clock).ToList())
+            {
+                pending.Remove(e);
+                gameObject.SendMessage(e.function, null, SendMessageOptions.DontRequireReceiver);
+            }
             if (fade > 0 && (fade -= dt) <= 0)
             {
                 state = next;
@@ -128,7 +139,11 @@ namespace UnityEngine
         public int GetInteger(string n) => GetInteger(StringToHash(n));
         public int GetInteger(int id) => (int)Get(id);
         public void SetTrigger(string n) => SetTrigger(StringToHash(n));
-        public void SetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, 1);
+        public void SetTrigger(int id)
+        {
+            Set(id, AnimatorControllerParameterType.Trigger, 1);
+            if (runtimeAnimatorController) pending.AddRange(runtimeAnimatorController.events.Where(e => StringToHash(e.trigger) == id).Select(e => (clock + e.time, e.function)));
+        }
         public void ResetTrigger(string n) => ResetTrigger(StringToHash(n));
         public void ResetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, 0);
 
