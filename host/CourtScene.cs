@@ -21,8 +21,8 @@ public static class CourtScene
         ("Journalist", ERole.JOURNALIST, 5, new Vector3(0, 0, -3), 0),
         ("Bailiff", ERole.BAILIFF, 6, new Vector3(-5, 0, 9), 135),
         ("Jury_1", ERole.JURORS, 7, new Vector3(-8, 0, 4), 90),
-        ("Jury_2", ERole.JURORS, 8, new Vector3(-8, 0, 5.5f), 90),
-        ("Jury_3", ERole.JURORS, 9, new Vector3(-8, 0, 7), 90),
+        ("Jury_2", ERole.JURORS, 8, new Vector3(-8, 0, 7), 90),
+        ("Jury_3", ERole.JURORS, 9, new Vector3(-8, 0, 10), 90),
     };
 
     public static void Build(Scene scene)
@@ -54,7 +54,10 @@ public static class CourtScene
             var seat = at["Jury_" + (i + 1)];
             Obj("Bird_Juror_" + sides[i], seat);
             Obj("CR_02_JuryChair_" + sides[i], seat);
-            Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
+            var slate = Prop<Slate>("Slate", seat, 0).Set("_role", ERole.JURORS).Set("emplacementIndex", 7 + i).Set("drawRenderer", Obj("Drawing", seat, typeof(MeshRenderer)).GetComponent<Renderer>());
+            var rest = Obj("SlateRest", seat).transform;
+            rest.localPosition = slate.transform.localPosition;
+            slate.Set("deskTr", rest).Set("showingSpeed", 4f);
             var buzzers = Animated(Obj("Buzzer", seat).Add<NetworkIdentity>().gameObject);
             foreach (var (vote, x) in new[] { (ERole.PROSECUTOR, -0.4f), (ERole.DEFENSE, 0.4f) })
                 Prop<Buzzer>(vote + "_Buzzer", buzzers, x).Set("emplacementIndex", 7 + i).vote = vote;
@@ -62,6 +65,7 @@ public static class CourtScene
 
         var judge = at["Judge"];
         var desk = Prop<JudgeDesk>("JudgeDesk", judge, 0);
+        foreach (var (shake, v) in new[] { ("startingIntensity", 1f), ("maxStartingIntensity", 3f), ("frequencyGain", 1f), ("maxFrequencyGain", 2f), ("totalTime", 0.5f), ("maxTotalTime", 1f) }) desk.Set(shake, v);
         foreach (var (role, x) in new[] { (ERole.PROSECUTOR, -0.6f), (ERole.DEFENSE, 0.6f) })
             Animated(Prop<JudgeButton>(role + "_Button", desk, x).Set("role", role).gameObject);
         Obj("TR_Hammer", judge).transform.localPosition = new Vector3(0.3f, 0.9f, 0.6f);
@@ -73,7 +77,9 @@ public static class CourtScene
         Prop<Baton>("Baton", bailiff, -0.8f);
         Prop<Handcuff>("Handcuff", bailiff, -0.4f);
         Prop<Wand>("Wand", bailiff, 0);
-        Prop<Dog>("Dog", bailiff, 0.4f).gameObject.Add<Animator>();
+        var dog = Prop<Dog>("Dog", bailiff, 0.4f).Set("animationCurve", AnimationCurve.Linear(0, 0, 1, 1));
+        dog.gameObject.Add<Animator>();
+        dog.transform.localPosition = new Vector3(0.4f, -0.5f, 0.6f);
         Prop<StunDummy>("StunDummy", bailiff, 0.8f).gameObject.Add<Animator>();
         Prop<Typewritter>("Typewritter", at["Journalist"], 0).Set("_role", ERole.JOURNALIST);
 
@@ -167,10 +173,10 @@ public static class CourtScene
     // A drawing pad: the drawing, the pen, the eraser, the clear button, colours and brush sizes.
     private static DrawUI Draw(string name, Component parent)
     {
-        var go = Obj(name, parent, typeof(Draw), typeof(DrawUI));
-        return go.GetComponent<DrawUI>().Set("_draw", go.GetComponent<Draw>()).Set("pen", Add<BaseTool>("Pen", go)).Set("eraser", Add<BaseTool>("Eraser", go).Set("isEraser", true)).Set("clear", Add<ClearTool>("Clear", go))
-            .Set("colorTools", new[] { Color.black, Color.red, Color.blue }.Select(c => Add<ColorTool>("Color", go).Set("color", c)).ToList())
-            .Set("sizeTools", Enumerable.Range(0, 3).Select(i => Add<SizeTool>("Size " + i, go)).ToList());
+        var go = Obj(name, parent, typeof(RectTransform), typeof(Draw), typeof(DrawUI));
+        return go.GetComponent<DrawUI>().Set("_draw", go.GetComponent<Draw>()).Set("pen", Add<BaseTool>(name + " Pen", go)).Set("eraser", Add<BaseTool>(name + " Eraser", go).Set("isEraser", true)).Set("clear", Add<ClearTool>(name + " Clear", go))
+            .Set("colorTools", new[] { Color.black, Color.red, Color.blue }.Select((c, i) => Add<ColorTool>(name + " Color " + i, go).Set("color", c)).ToList())
+            .Set("sizeTools", Enumerable.Range(0, 3).Select(i => Add<SizeTool>(name + " Size " + i, go).Set("size", 2 << i)).ToList());
     }
 
     // A prop a player looks at to use: in front of its seat, with a collider and a hover outline; a networked one has its identity.

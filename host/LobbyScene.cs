@@ -72,6 +72,7 @@ public static partial class Prefabs
         var puppet = animator.gameObject;
         puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated(Obj("File", puppet))).Set("witnessPancarteNetworkAnimator", Animated(Obj("Pancarte", puppet)));
         player.Set("_networkAnimator", animator);
+        animator.animator.runtimeAnimatorController = new RuntimeAnimatorController { events = { ("Pet_Dog_Trigger", 0.5f, "PlayDogPetted"), ("Pet_Dog_Trigger", 1.5f, "DogPettedInteractionDone") } };
         go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
             .Set("emoteNameList", new[] { ("RaiseHand", 12), ("Pointing", 8), ("Nope", 10), ("Taunt", 11), ("HitDesk", 7), ("Sleep", 13), ("Panic", 33), ("Chockbar", 9), ("Fart", 6), ("MiddleFinger", 5) }
                 .Select(e => new EmoteStruct { name = e.Item1, holdTime = 2, fx = Add<ParticleSystem>(e.Item1 + " FX", puppet), fxDelay = 0.2f, sfx = EventReference.Find("event:/SFX/Emotes/" + e.Item1), achievementID = $"achievement_{e.Item2:00}" }).ToList());

@@ -91,7 +91,7 @@ namespace UnityEngine.InputSystem
             if (EqualityComparer<T>.Default.Equals(value, default))
             {
                 if (inProgress) Raise(InputActionPhase.Canceled, canceled);
-                phase = InputActionPhase.Waiting;
+                if (enabled) phase = InputActionPhase.Waiting;
                 return;
             }
             if (!inProgress) Raise(InputActionPhase.Started, started);
