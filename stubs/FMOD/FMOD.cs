@@ -1,4 +1,4 @@
-// Stands in for FMOD (core and Studio API): event instances, VCAs and buses that keep their state; no sound.
+// Stands in for FMOD (core and Studio API): event instances and VCAs that keep their state; no sound.
 using System.Collections.Generic;
 
 namespace FMOD
@@ -138,53 +138,6 @@ namespace FMOD.Studio
         {
             volume = f?.volume ?? 0f;
             return f == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-    }
-
-    public struct Bus
-    {
-        internal Fader f;
-
-        public bool isValid() => f != null;
-
-        public RESULT setVolume(float volume)
-        {
-            if (f == null)
-                return RESULT.ERR_INVALID_HANDLE;
-            f.volume = volume;
-            return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume)
-        {
-            volume = f?.volume ?? 0f;
-            return f == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-    }
-
-    public struct System
-    {
-        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
-        {
-            FMODUnity.RuntimeManager.Globals[name] = value;
-            return RESULT.OK;
-        }
-
-        public RESULT getParameterByName(string name, out float value)
-        {
-            return FMODUnity.RuntimeManager.Globals.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
-        }
-
-        public RESULT getVCA(string path, out VCA vca)
-        {
-            vca = FMODUnity.RuntimeManager.GetVCA(path);
-            return RESULT.OK;
-        }
-
-        public RESULT getBus(string path, out Bus bus)
-        {
-            bus = FMODUnity.RuntimeManager.GetBus(path);
-            return RESULT.OK;
         }
     }
 }

@@ -28,7 +28,6 @@ namespace FMODUnity
     public static class RuntimeManager
     {
         public static readonly List<string> Played = new List<string>();
-        internal static readonly Dictionary<string, float> Globals = new Dictionary<string, float>();
         static readonly Dictionary<string, Fader> faders = new Dictionary<string, Fader>();
         static readonly List<EventState> live = new List<EventState>();
         static readonly Dictionary<string, EventState> last = new Dictionary<string, EventState>();
@@ -38,14 +37,11 @@ namespace FMODUnity
             EngineLoop.OnReset += () =>
             {
                 Played.Clear();
-                Globals.Clear();
                 faders.Clear();
                 live.Clear();
                 last.Clear();
             };
         }
-
-        public static FMOD.Studio.System StudioSystem => default;
 
         public static IEnumerable<string> Playing => live.Where(s => s.playing && !s.released).Select(s => s.path);
 
@@ -109,9 +105,7 @@ namespace FMODUnity
             instance.set3DAttributes(gameObject.To3DAttributes());
         }
 
-        public static VCA GetVCA(string path) => new VCA { f = GetFader("vca " + path) };
-
-        public static Bus GetBus(string path) => new Bus { f = GetFader("bus " + path) };
+        public static VCA GetVCA(string path) => new VCA { f = GetFader(path) };
 
         static Fader GetFader(string key)
         {
