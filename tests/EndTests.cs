@@ -9,12 +9,6 @@ using static SceneKit;
 // The end of the trial: the Twitch viewers' votes, the verdict, the end stats and achievements, playing again.
 public class EndTests : Trial
 {
-    private static T Screen<T>() where T : Component => Object.FindAnyObjectByType<T>(FindObjectsInactive.Include);
-
-    private static bool Shown<T>() where T : Component => Screen<T>().GetComponent<Canvas>().enabled;
-
-    private static string Text(object screen, string field) => ((TMP_Text)Get(screen, field)).text;
-
     private static bool Active(object screen, string field) => ((GameObject)Get(screen, field)).activeSelf;
 
     private string[] Rpcs(string name) => new[] { "Alice", "Bob" }.SelectMany(p => input.remotes[p].connection.Rpcs(name)).Select(a => string.Join(",", a)).ToArray();
@@ -28,10 +22,6 @@ public class EndTests : Trial
         Start(3, ("Alice", 1), ("Bob", 2));
     }
 
-    private void Gavel() => Type("look JudgeHammer", "press Interact", "release Interact", "wait 1");
-
-    private void Strike(string target) => Type("look " + target, "press Use", "release Use", "wait 1");
-
     // The judge turns the gavel to decide and strikes a side's button: the prosecutor's is guilty.
     private void Verdict(string side, bool confirm = true)
     {
@@ -44,21 +34,21 @@ public class EndTests : Trial
     public void J31_viewers_vote_in_the_judges_poll_and_on_the_verdict()
     {
         StartAsJudge(twitch: true);
-        var poll = Screen<TwitchPollUI>();
+        var poll = Ui<TwitchPollUI>();
         Type("look TwitchPollIInteractable", "press Interact");
         Assert.True(Shown<CreateTwitchPollUI>());
         Type("call TMP_InputField:pollInput set_text Is_the_butler_lying?", "call Button:startPollButton OnPointerClick",
             "chat viewer1 !yes", "chat viewer2 !no", "chat viewer1 !no", "chat viewer3 !a", "chat viewer4 !d", "chat viewer5 !guilty", "wait 1.5");
         Assert.True(Shown<TwitchPollUI>() && !Shown<CreateTwitchPollUI>());
         Assert.Equal(("Is the butler lying?", "0%", "100%", "28"), (Text(poll, "pollSubjectText"), Text(poll, "yesPercentText"), Text(poll, "noPercentText"), Text(poll, "timerCountText")));
-        Assert.Equal(2f / 3, ((Image)Get(Screen<TwitchVerdictUI>(), "guiltyImg")).fillAmount, 3);
+        Assert.Equal(2f / 3, ((Image)Get(Ui<TwitchVerdictUI>(), "guiltyImg")).fillAmount, 3);
         Type("wait 30");
         Assert.Equal(2, Rpcs("RpcTwitchPollStoped").Length);
         Assert.InRange(Rpcs("RpcTwitchPollDataUpdated").Length / 2, 27, 30);
         Type("chat viewer2 !yes", "wait 5");
         Assert.False(Shown<TwitchPollUI>());
         Assert.Equal("0%", Text(poll, "yesPercentText"));
-        Gavel();
+        Pick("JudgeHammer");
         Verdict("PROSECUTOR", confirm: false);
         Assert.True(((Canvas)Get(GameUI.instance, "confirmationCanvas")).enabled);
         Assert.Empty(EngineLoop.Exceptions);
@@ -68,7 +58,7 @@ public class EndTests : Trial
     public void J31_without_twitch_the_poll_and_the_viewers_screens_are_hidden()
     {
         StartAsJudge();
-        Assert.False(Screen<TwitchPollIInteractable>().gameObject.activeSelf);
+        Assert.False(Ui<TwitchPollIInteractable>().gameObject.activeSelf);
         Type("call TwitchPollUI StartPoll Anyone?", "call TwitchVerdictUI EnableTwitchUI Butler cookies");
         Assert.False(Shown<TwitchPollUI>() || Shown<TwitchVerdictUI>());
         Assert.Empty(EngineLoop.Exceptions);
@@ -79,14 +69,14 @@ public class EndTests : Trial
     {
         StartAsJudge();
         for (int i = 0; i < 5; i++) Type($"as Alice PlayerAttorney.CmdUseProof Card_{i} Tagline Object PROSECUTOR");
-        Gavel();
+        Pick("JudgeHammer");
         Verdict("PROSECUTOR", confirm: false);
         Type("wait 2");
-        var result = Screen<ResultCanvasUI>();
+        var result = Ui<ResultCanvasUI>();
         Assert.True(Shown<ResultCanvasUI>() && Active(result, "guiltyText") && !Active(result, "notGuiltyText") && Active(result, "leave"));
         var punchlines = ((EndPunchlineScriptable)Get(result, "_punchlineScriptable")).guiltyPunchLines;
         Assert.Equal(punchlines[LobbyManager.instance.punchLineIndex], Text(result, "punchlineText"));
-        var accused = Screen<AccusedFaces>();
+        var accused = Ui<AccusedFaces>();
         Assert.Same(Get(accused, "guiltyHead"), ((Renderer)Get(accused, "headRenderer")).material.GetTexture("_BaseMap"));
         Assert.Contains("event:/Music/Jingles/Guilty", FMODUnity.RuntimeManager.Played);
         Assert.Equal(2, Rpcs("RpcRenderJudgement").Count(r => r.StartsWith("True,")));
@@ -98,7 +88,7 @@ public class EndTests : Trial
     public void J32_under_five_cards_the_verdict_waits_for_the_judges_confirmation()
     {
         StartAsJudge();
-        Gavel();
+        Pick("JudgeHammer");
         Verdict("DEFENSE", confirm: false);
         var confirmation = (Canvas)Get(GameUI.instance, "confirmationCanvas");
         Assert.True(confirmation.enabled);
@@ -107,7 +97,7 @@ public class EndTests : Trial
         Assert.True(GameManager.instance);
         Assert.Empty(Rpcs("RpcRenderJudgement"));
         Verdict("DEFENSE");
-        Assert.True(Shown<ResultCanvasUI>() && Active(Screen<ResultCanvasUI>(), "notGuiltyText"));
+        Assert.True(Shown<ResultCanvasUI>() && Active(Ui<ResultCanvasUI>(), "notGuiltyText"));
         Assert.Contains("event:/Music/Jingles/Not_Guilty", FMODUnity.RuntimeManager.Played);
         Assert.Empty(EngineLoop.Exceptions);
     }
@@ -117,10 +107,10 @@ public class EndTests : Trial
     {
         SaveService.Client.Save("JUDGE_VERDICT", 9f);
         StartAsJudge();
-        Gavel();
+        Pick("JudgeHammer");
         Strike("Player:Player_[connId=1]");
         Verdict("DEFENSE");
-        var result = Screen<ResultCanvasUI>();
+        var result = Ui<ResultCanvasUI>();
         var rows = ((Transform)Get(result, "statHolder")).GetComponentsInChildren<GameStatUI>();
         Assert.Equal(new[] { SteamFriends.GetFriendPersonaName(SteamUser.GetSteamID()), "Alice", "Bob" }, rows.Select(r => Text(r, "pNameText")));
         var stuns = ((System.Collections.Generic.List<StatArrayUI>)Get(rows[1], "_stunCountUI"))[0];
@@ -144,7 +134,7 @@ public class EndTests : Trial
     public void J34_a_player_leaves_and_the_host_takes_the_others_back_to_the_lobby()
     {
         StartAsJudge();
-        Gavel();
+        Pick("JudgeHammer");
         Type("call Button:PlayAgain OnPointerClick");
         Assert.True(GameManager.instance);
         Verdict("DEFENSE");

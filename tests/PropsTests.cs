@@ -9,8 +9,6 @@ public class PropsTests : Trial
 {
     private void Use(string target, float hold = 0) => Type("look " + target, "press Use", "wait " + hold, "release Use", "wait 0.5");
 
-    private void Pick(string prop) => Type("look " + prop, "press Interact", "release Interact", "wait 1");
-
     [Fact]
     public void J20_the_judge_chooses_the_gavels_mode_charges_it_and_strikes_the_desk()
     {
@@ -34,8 +32,6 @@ public class PropsTests : Trial
         Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal(true, input.remotes[p].connection.Rpcs("RpcHammerHit").Single()[3]));
         Assert.Empty(EngineLoop.Exceptions);
     }
-
-    private static float Stat(ERole role, string name) => GameManager.instance.stats.First(s => s.playerData.role == role).stats.First(s => s.name == name).value;
 
     private const string Alice = "Player:Player_[connId=1]";
 

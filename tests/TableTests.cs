@@ -10,21 +10,11 @@ public class TableTests : Trial
 {
     private void Journalist() => Start(5, ("Alice", 1), ("Bob", 2), ("Carol", 3));
 
-    private static T Ui<T>() where T : Object => Object.FindAnyObjectByType<T>(FindObjectsInactive.Include);
-
-    private static bool Shown<T>() where T : Component => Ui<T>().GetComponent<Canvas>().enabled;
-
-    private static string Text(object holder, string field) => ((TMP_Text)Get(holder, field)).text;
-
-    private float Stat(string role, string name) => GameManager.instance.stats.First(s => s.playerData.role.ToString() == role).stats.First(s => s.name == name).value;
-
-    private void Use(string prop) => Type("look " + prop, "press Interact", "release Interact", "wait 1");
-
     [Fact]
     public void J25_the_journalist_publishes_an_article_onto_every_board()
     {
         Journalist();
-        Use("Typewritter");
+        Pick("Typewritter");
         Assert.True(Shown<ArticleCreationUICanvas>());
         Type("call TMP_InputField:titleInput set_text Judge_Sleeps_In_Court", "call ArticleCreationUICanvas Publish", "wait 3");
         Assert.False(Shown<ArticleCreationUICanvas>());
@@ -32,7 +22,7 @@ public class TableTests : Trial
         Assert.Equal("Judge Sleeps In Court", Text(Ui<ArticlePopUpCanvas>(), "articleTitleTxt"));
         Assert.True(Shown<ArticlePopUpCanvas>());
         Assert.Equal("1/3", Text(Ui<ArticleCreationUICanvas>(), "publishedCountText"));
-        Assert.Equal(1, Stat("JOURNALIST", "stat_07"));
+        Assert.Equal(1, Stat(ERole.JOURNALIST, "stat_07"));
         Assert.All(new[] { "Alice", "Bob" }, p => Assert.Equal("Judge Sleeps In Court", input.remotes[p].connection.Rpcs("RpcPublish").Single()[0]));
         Assert.Empty(EngineLoop.Exceptions);
     }
@@ -41,13 +31,13 @@ public class TableTests : Trial
     public void An_article_needs_a_title_and_the_journalist_publishes_three_at_most()
     {
         Journalist();
-        Use("Typewritter");
+        Pick("Typewritter");
         Type("call ArticleCreationUICanvas Publish");
         Assert.Equal("0/3", Text(Ui<ArticleCreationUICanvas>(), "publishedCountText"));
         for (int i = 1; i <= 3; i++)
         {
             Type($"call TMP_InputField:titleInput set_text News_{i}", "call ArticleCreationUICanvas Publish");
-            Use("Typewritter");
+            Pick("Typewritter");
         }
         Type("call TMP_InputField:titleInput set_text News_4", "call ArticleCreationUICanvas Publish", "wait 1");
         Assert.True(Shown<ArticleCreationUICanvas>());
@@ -61,8 +51,8 @@ public class TableTests : Trial
     public void Another_seats_notepad_and_rule_book_do_not_open()
     {
         Journalist();
-        Use("NotePad:Defense_NotePad");
-        Use("RuleBook:Jury_1_RuleBook");
+        Pick("NotePad:Defense_NotePad");
+        Pick("RuleBook:Jury_1_RuleBook");
         Assert.False(Shown<NotePadUI>() || Shown<RuleBookUI>());
         Assert.Null(Of("host").PlayerInteraction.currentInteraction);
         Assert.Empty(EngineLoop.Exceptions);
@@ -72,14 +62,14 @@ public class TableTests : Trial
     public void J26_a_paper_ball_folded_into_a_plane_hits_a_player_on_every_client_and_is_used_up()
     {
         Journalist();
-        Use("Projectile");
+        Pick("Projectile");
         var plane = (Projectile)Of("host").PlayerInteraction.currentInteraction;
         Type("value Select 0 1", "value Select 0 0", "wait 0.5");
         Assert.True(plane.transform.Find("Plane").gameObject.activeSelf);
         Type("look Player:" + Of("Alice").name.Replace(' ', '_'), "press Use", "release Use", "wait 2");
         Assert.Contains("event:/SFX/Paper_Ball/Hit", FMODUnity.RuntimeManager.Played);
         Assert.All(new[] { "Alice", "Bob", "Carol" }, p => Assert.Equal(Of("Alice").GetComponent<PlayerCollision>(), input.remotes[p].connection.received.Single(r => r.name == "RpcHit").target));
-        Assert.Equal(1, Stat("JOURNALIST", "stat_04"));
+        Assert.Equal(1, Stat(ERole.JOURNALIST, "stat_04"));
         Assert.Equal(2, Object.FindObjectsByType<Projectile>(FindObjectsSortMode.None).Count(p => !p.Used));
         Type("look Projectile", "press Interact", "release Interact");
         Assert.Null(Of("host").PlayerInteraction.currentInteraction);
@@ -90,13 +80,13 @@ public class TableTests : Trial
     public void J27_the_notepad_keeps_the_notes_and_counts_them_and_the_rule_book_opens_and_closes()
     {
         Journalist();
-        Use("NotePad:Journalist_NotePad");
+        Pick("NotePad:Journalist_NotePad");
         Assert.True(Shown<NotePadUI>());
         Type("call TMP_InputField:notePadInputField set_text the_butler_lies", "press Cancel", "release Cancel", "wait 1");
         Assert.False(Shown<NotePadUI>());
         Assert.Equal("the butler lies", Text(GameObject.Find("Journalist_NotePad").GetComponent<NotePad>(), "wsNotePadText"));
-        Assert.Equal(15, Stat("JOURNALIST", "stat_16"));
-        Use("RuleBook:Journalist_RuleBook");
+        Assert.Equal(15, Stat(ERole.JOURNALIST, "stat_16"));
+        Pick("RuleBook:Journalist_RuleBook");
         Assert.True(Shown<RuleBookUI>());
         Type("press Cancel", "release Cancel", "wait 1");
         Assert.False(Shown<RuleBookUI>());
@@ -115,7 +105,7 @@ public class TableTests : Trial
         Type("value Look 40 0", "value Look 0 0");
         Assert.Equal(from + 40 * gain, pan.PanAxis.Value, 3);
         Assert.Equal(cam.transform.rotation, Camera.main.transform.rotation);
-        Use("Typewritter");
+        Pick("Typewritter");
         Assert.True(Shown<ArticleCreationUICanvas>());
         Assert.Equal(Of("host").CustomPlayerCameraTPS.Vcam, Live());
         Type("press Cancel", "release Cancel", "wait 1");
@@ -159,7 +149,8 @@ public class TableTests : Trial
         Assert.False(Icon(host, "speechDetectedImg"));
         Type("speak Alice 0.1", "wait 0.2");
         Assert.True(Icon(alice, "speechDetectedImg"));
-        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1", "look Player:" + alice.name.Replace(' ', '_'), "press Use", "release Use", "wait 1");
+        Pick("JudgeHammer");
+        Strike("Player:" + alice.name.Replace(' ', '_'));
         Assert.True(!Icon(alice, "speechDetectedImg") && Icon(alice, "micMutedImg"));
         Assert.All(new[] { "Bob", "Carol" }, p => Assert.Contains(input.remotes[p].connection.received, m => m.name == "stunData" && m.target == alice.PlayerStun));
         Assert.Empty(EngineLoop.Exceptions);
@@ -190,7 +181,7 @@ public class TableTests : Trial
         Emote(1);
         Steamworks.SteamUserStats.GetAchievement("achievement_12", out unlocked);
         Assert.True(unlocked);
-        Assert.Equal(251, Stat("JOURNALIST", "stat_18"));
+        Assert.Equal(251, Stat(ERole.JOURNALIST, "stat_18"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -89,9 +89,6 @@ public class TrialTests : Trial
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // The host's judge strikes what it looks at with the gavel in hand.
-    private void Strike(string target) => Type("look " + target, "press Use", "release Use", "wait 1");
-
     [Fact]
     public void J17_the_judge_gives_and_takes_back_the_floor_and_the_attorney_hands_it_back()
     {
@@ -99,7 +96,7 @@ public class TrialTests : Trial
         var alice = Of("Alice").PlayerAttorney;
         var sirene = GameObject.Find("Prosecutor_Beacon").GetComponent<Sirene>();
         bool Shows(string light) => ((GameObject)Get(sirene, light)).activeSelf;
-        Type("look JudgeHammer", "press Interact", "release Interact", "wait 1");
+        Pick("JudgeHammer");
         Strike("JudgeButton:PROSECUTOR_Button");
         Assert.True(alice.myTurn && Shows("turnGo") && GameObject.Find("Prosecutor_Bell"));
         Strike("JudgeButton:PROSECUTOR_Button");
