@@ -185,7 +185,7 @@ public static class CourtScene
         var go = Obj(name, parent, typeof(BoxCollider), typeof(Outline), typeof(MeshRenderer));
         go.transform.localPosition = new Vector3(x, 0.9f, 0.6f);
         go.GetComponent<BoxCollider>().size = Vector3.one * 0.3f;
-        return typeof(NetworkBehaviour).IsAssignableFrom(typeof(T)) && !go.GetComponentInParent<NetworkIdentity>() ? Networked<T>(go) : go.Add<T>();
+        return typeof(NetworkBehaviour).IsAssignableFrom(typeof(T)) && !go.GetComponentInParent<NetworkIdentity>() ? SceneKit.Networked<T>(go) : go.Add<T>();
     }
 
     private static Transform Slot(Component parent, float x)
@@ -195,9 +195,7 @@ public static class CourtScene
         return slot;
     }
 
-    private static T Networked<T>(string name, UnityEngine.Object parent) where T : Component => Networked<T>(Obj(name, parent));
-
-    private static T Networked<T>(GameObject go) where T : Component => go.Add<NetworkIdentity>().gameObject.Add<T>();
+    private static T Networked<T>(string name, UnityEngine.Object parent) where T : Component => SceneKit.Networked<T>(Obj(name, parent));
 }
 
 public static partial class Prefabs
@@ -215,7 +213,7 @@ public static partial class Prefabs
     // A paper ball that folds into a plane: the ball falls, the plane glides.
     public static GameObject PaperBall => Get("PaperBall", go =>
     {
-        var rb = go.Add<NetworkIdentity>().gameObject.Add<Rigidbody>();
+        var rb = SceneKit.Networked<Rigidbody>(go);
         go.Add<BoxCollider>().size = Vector3.one * 0.2f;
         go.Add<Outline>();
         var ball = Obj("Ball", go);

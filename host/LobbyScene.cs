@@ -114,9 +114,9 @@ public static partial class Prefabs
         }
     });
 
-    public static GameObject VoicePlayerUI => Get("VoicePlayerUI", go => go.Add<NetworkIdentity>().gameObject.Add<VoicePlayerUI>());
+    public static GameObject VoicePlayerUI => Get("VoicePlayerUI", go => Networked<VoicePlayerUI>(go));
 
-    public static GameObject GameManager => Get("GameManager", go => go.Add<NetworkIdentity>().gameObject.Add<GameManager>().Set("witnessReferences", WitnessRefs.ToList()));
+    public static GameObject GameManager => Get("GameManager", go => Networked<GameManager>(go).Set("witnessReferences", WitnessRefs.ToList()));
 
     private static CustomPlayerCamera Cam(string name, GameObject parent, Type rig) =>
         Obj(name, parent, typeof(CinemachineCamera), rig, typeof(CinemachineInputAxisController), typeof(CinemachineBasicMultiChannelPerlin), typeof(CustomPlayerCamera)).GetComponent<CustomPlayerCamera>();

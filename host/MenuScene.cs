@@ -63,9 +63,7 @@ public static class MenuScene
 
     public static Canvas Screen(string name, Component parent, params Type[] components)
     {
-        var canvas = Add<Canvas>(name, parent.transform);
-        canvas.gameObject.Add<CanvasGroup>();
-        foreach (var type in components) canvas.gameObject.AddComponent(type);
+        var canvas = Canvas<Canvas>(name, parent, components);
         canvas.enabled = name == "MainCanvas";
         return canvas;
     }
