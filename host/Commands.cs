@@ -77,6 +77,9 @@ public class Commands
             case "players":
                 foreach (var p in UnityEngine.Object.FindObjectsByType<Player>(FindObjectsSortMode.None)) Console.WriteLine(Describe(p));
                 break;
+            case "screen":
+                foreach (var text in UnityEngine.Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Where(Shown)) Console.WriteLine("[Screen] " + text.text.Replace('\n', ' '));
+                break;
             case "wait":
                 EngineLoop.RunSeconds(Number(rest[0]));
                 break;
@@ -119,6 +122,13 @@ public class Commands
         var ui = p.playerUiGo ? p.playerUiGo.GetComponent<PlayerLobbyUI>() : null;
         var seat = UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.None).FirstOrDefault(t => t.name.StartsWith("Puppet_Rig_") && t.position == p.transform.position);
         return $"[Players] {SteamFriends.GetFriendPersonaName(new CSteamID(p.steamID))}: {p.playerRole} seat {p.emplacementIndex}{(ui && ui.isReady ? ", ready" : "")}{(seat ? ", at " + seat.name : "")}";
+    }
+
+    // A text the player sees: not empty, under enabled canvases, none of its canvas groups faded out.
+    private static bool Shown(TMP_Text text)
+    {
+        var canvases = text.GetComponentsInParent<Canvas>(true);
+        return text.enabled && !string.IsNullOrEmpty(text.text) && canvases.Length > 0 && canvases.All(c => c.enabled) && text.GetComponentsInParent<CanvasGroup>(true).All(g => g.alpha > 0);
     }
 
     private static InputAction Action(string name) => InputAction.Find(name) ?? throw new ArgumentException("no enabled action " + name);
@@ -197,7 +207,13 @@ public class RemoteGame
         }
         else if (r.name == "gameStarted" && (bool)r.args[0])
         {
-            Later(() => { if (Player.PlayerAttorney) Commands.Call(Player.PlayerAttorney, "CmdSelectProofs", Player.playerRole.ToString()); });
+            // As its Player.InitializePlayer does: the lobby's ready button reset, then its role's start.
+            Later(() =>
+            {
+                Commands.Call(Player, "Ready", "false");
+                if (Player.PlayerAttorney) Commands.Call(Player.PlayerAttorney, "CmdSelectProofs", Player.playerRole.ToString());
+                if (Player.playerRole == ERole.JUDGE) Commands.Call(Player.GetComponent<PlayerJudge>(), "CmdSpawnHammer");
+            });
         }
     }
 

@@ -43,7 +43,7 @@ public static class CourtScene
             var seat = at[side];
             Prop<EvidenceFile>(side + "_File", seat, 0).Set("_role", role);
             Prop<TurnBell>(side + "_Bell", seat, 0.4f).role = role;
-            Networked<Sirene>(side + "_Beacon", seat).role = role;
+            Networked<Sirene>(side + "_Beacon", seat).Hidden("turnGo", "muteGo").role = role;
             Obj("Bird_" + side, seat);
         }
         Obj("Bird_Witness_Chair", at["Witness_Chair"]);
@@ -86,9 +86,10 @@ public static class CourtScene
         var stand = Obj("Puppet_Rig_Witness_Stand");
         stand.transform.SetPositionAndRotation(new Vector3(5, 0, 7), Quaternion.Euler(0, 270, 0));
         var smoke = Add<ParticleSystem>("SmokeHide", stand);
-        var bot = Add<WitnessBot>("WitnessBot", at["Witness_Chair"]);
-        bot.Set("chair", Obj("Chair", at["Witness_Chair"])).Set("witnessObj", Obj("Puppet", bot)).Set("standTr", stand.transform)
+        var bot = Add<WitnessBot>("WitnessBot");
+        bot.Set("chair", Obj("Chair", at["Witness_Chair"])).Set("witnessObj", at["Witness_Chair"]).Set("standTr", stand.transform)
             .Set("animator", bot.gameObject.Add<Animator>()).Set("smokeHide", smoke).Set("witnessSign", Prefabs.Sign(bot.gameObject));
+        bot.gameObject.SetActive(false);
 
         var accused = Networked<AccusedFaces>("Accused", null);
         accused.transform.position = new Vector3(0, 0, 6);
@@ -96,6 +97,10 @@ public static class CourtScene
             .Set("headTextures", Enumerable.Range(0, 3).Select(_ => (Texture)new Texture2D(1, 1)).ToList());
         accused.gameObject.Add<AccusedIK>();
         Obj("PaperBallBin");
+        var floor = Obj("Floor", null, typeof(BoxCollider));
+        floor.tag = "GROUND";
+        floor.transform.position = new Vector3(0, -1.5f, 0);
+        floor.GetComponent<BoxCollider>().size = new Vector3(60, 1, 60);
 
         GameUI();
         Complete(scene);
@@ -107,7 +112,9 @@ public static class CourtScene
         var ui = Add<GameUI>("GameUI");
         ui.gameObject.Add<ContextTutorial>();
         ui.gameObject.Add<TwitchChatVotes>();
-        ui.Set("toolTipTime", 3f).Set("waitingProcCanvas", Canvas<Canvas>("WaitingCanvas", ui));
+        ui.Set("toolTipTime", 3f).Set("waitingProcCanvas", Canvas<Canvas>("WaitingCanvas", ui)).Hidden("toolTipsObject");
+        var tips = (GameObject)Get(ui, "toolTipsObject");
+        ui.Set("tipsHolder", tips.Add<Canvas>().gameObject.Add<CanvasGroup>()).Set("toolTipContent", Add<TextMeshProUGUI>("toolTipContent", tips));
         foreach (var type in new[] { typeof(ChargePopUp), typeof(TwitchPollUI), typeof(TwitchVerdictUI), typeof(CreateTwitchPollUI), typeof(NotePadUI), typeof(ResultCanvasUI), typeof(WitnessNotificationUI), typeof(WitnessCanvas) })
             Canvas<Canvas>(type.Name, ui, type);
         Result(ui);
@@ -130,12 +137,15 @@ public static class CourtScene
             .Set("cardCounterSprites", Enumerable.Range(0, 6).Select(i => new Sprite { name = i + "/5" }).ToList());
 
         var board = Add<BoardUI>("BoardUI", ui);
-        board.Set("boardCanvas", Canvas<Canvas>("BoardCanvas", board)).Set("news", Enumerable.Range(0, 3).Select(i => Add<BoardNewsUI>("News " + i, board)).ToArray());
+        var boardCanvas = Canvas<Canvas>("BoardCanvas", board);
+        var news = Enumerable.Range(0, 3).Select(i => Add<BoardNewsUI>("News " + i, boardCanvas)).ToArray();
+        Array.ForEach(news, n => n.gameObject.SetActive(false));
+        board.Set("boardCanvas", boardCanvas).Set("news", news).Set("gameDurationTxt", Add<TextMeshProUGUI>("GameDuration", boardCanvas));
         foreach (var role in new[] { ERole.PROSECUTOR, ERole.DEFENSE })
         {
             board.Set(role == ERole.PROSECUTOR ? "prosecutorProofs" : "defenseProofs", Enumerable.Range(0, 5).Select(i =>
             {
-                var slot = Add<ProofBoardUI>(role + " Proof " + i, board).Set("playerRole", role);
+                var slot = Add<ProofBoardUI>(role + " Proof " + i, boardCanvas).Set("playerRole", role).Hidden("proofContent", "_rejected", "_hover");
                 slot.gameObject.Add<Button>().onClick.AddListener(slot.ToggleRejected);
                 return slot;
             }).ToList());
@@ -161,13 +171,8 @@ public static class CourtScene
         var result = ui.GetComponentInChildren<ResultCanvasUI>(true);
         var again = MenuScene.Button("PlayAgain", result, result.PlayAgain);
         again.interactable = false;
-        result.Set("playAgain", again).Set("leave", MenuScene.Button("Leave", result, result.LeaveLobby).gameObject).Set("gameStatPrefab", Prefabs.GameStatRow).Set("highlightPrefab", Prefabs.StatCard);
-        foreach (var hidden in new[] { "leave", "guiltyText", "notGuiltyText", "prisonnerGroup", "statsGo" })
-        {
-            var go = Get(result, hidden) as GameObject ?? Obj(hidden, result);
-            go.SetActive(false);
-            result.Set(hidden, go);
-        }
+        result.Set("playAgain", again).Set("leave", MenuScene.Button("Leave", result, result.LeaveLobby).gameObject).Set("gameStatPrefab", Prefabs.GameStatRow).Set("highlightPrefab", Prefabs.StatCard)
+            .Hidden("leave", "guiltyText", "notGuiltyText", "prisonnerGroup", "statsGo");
     }
 
     // A drawing pad: the drawing, the pen, the eraser, the clear button, colours and brush sizes.

@@ -49,6 +49,7 @@ public static class LobbyScene
         ui.Set("pauseUi", pause);
         ui.Set("customisation", MenuScene.CustomisationScreen(MenuScene.Screen("CustomisationMenu", ui), true).GetComponent<CustomisationMenu>());
 
+        Obj("AudioManager", null, typeof(AudioManager), typeof(FMODEvent));
         Obj("Voice", null, typeof(DissonanceComms), typeof(VoiceBroadcastTrigger), typeof(VoiceManager));
         Add<CameraManager>("CameraManager");
         Obj("Main Camera", null, typeof(Camera), typeof(CinemachineBrain)).tag = "MainCamera";
@@ -95,7 +96,9 @@ public static partial class Prefabs
             lips.Set(side, lip);
         }
         go.GetComponent<StunHandler>().Set("bird", Obj("Bird", go, typeof(BoxCollider), typeof(Animator))).Set("sock", Obj("Sock", go, typeof(BoxCollider)));
-        go.GetComponent<PlayerBailiff>().Set("cuffs", Animated(Obj("Cuffs", puppet)).gameObject);
+        var tools = new[] { Animated(Obj("Cuffs", puppet)).gameObject, Obj("Baton", puppet), Obj("Wand", puppet) };
+        foreach (var tool in tools) tool.transform.localScale = Vector3.zero;
+        go.GetComponent<PlayerBailiff>().Set("cuffs", tools[0]).Set("baton", tools[1]).Set("wand", tools[2]);
         go.GetComponent<PlayerJudge>().Set("hammerPrefab", JudgeHammer);
         go.GetComponent<PlayerWitness>().Set("witnessSign", Sign(puppet));
         Obj("PlayerCanvas", go, typeof(Canvas), typeof(PlayerCanvas));

@@ -28,7 +28,7 @@ public static class MenuScene
         var loading = Obj("LoadingCanvas", network, typeof(Canvas), typeof(CanvasGroup));
         loading.GetComponent<Canvas>().enabled = false;
         manager.Set("loadingCanvas", loading.GetComponent<Canvas>());
-        Obj("AudioManager", network, typeof(AudioManager), typeof(FMODEvent));
+        Obj("AudioManager", null, typeof(AudioManager), typeof(FMODEvent));
 
         Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
         Obj("EventSystem", null, typeof(EventSystem), typeof(InputSystemUIInputModule));
@@ -46,6 +46,8 @@ public static class MenuScene
         rules.Set("panels", Enumerable.Range(1, 3).Select(i => Obj("Page " + i, rules)).ToList());
         rules.nextButton = Button("Next", rules, rules.Next).gameObject;
         rules.prevButton = Button("Previous", rules, rules.Previous).gameObject;
+        rules.quitButton = Button("Quit", rules, () => menu.StartMenu(0)).gameObject;
+        rules.quitButton.SetActive(false);
         rules.Set("localsDropdown", Languages("RulesLanguage", rules));
         menu.Set("rulesCanvas", rules.GetComponent<Canvas>());
         menu.Set("settingsCanvas", SettingsScreen(Screen("SettingsCanvas", menu), false));
@@ -89,8 +91,11 @@ public static class MenuScene
     {
         var settings = canvas.gameObject.Add<Settings>().Set("inGameSettings", inGame);
         settings.Set("localsDropdown", Languages("Language", canvas));
-        settings.Set("screenDropdown", Dropdown<TMP_Dropdown>("Screen", canvas, new[] { "Windowed", "Full screen" }));
-        settings.Set("gfxDropdown", Dropdown<TMP_Dropdown>("Quality", canvas, new[] { "Low", "Medium", "High" }));
+        var screen = Dropdown<TMP_Dropdown>("Screen", canvas, new[] { "Full screen", "Windowed" });
+        screen.onValueChanged.AddListener(_ => settings.SetFullScreen());
+        var gfx = Dropdown<TMP_Dropdown>("Quality", canvas, QualitySettings.names);
+        gfx.onValueChanged.AddListener(_ => settings.SetGFXQuality());
+        settings.Set("screenDropdown", screen).Set("gfxDropdown", gfx);
         settings.Set("voiceActivationDropdown", Dropdown<TMP_Dropdown>("VoiceActivation", canvas, new[] { "Push to talk", "Voice activation", "Open" }));
         var mic = Dropdown<CustomDropDown>("Microphone", canvas, new string[0]);
         settings.Set("microphoneDropdown", mic);

@@ -135,6 +135,7 @@ public class SteamLobby : MonoBehaviour
 
         if (joinButtonClicked)
         {
+            joinButtonClicked = false;
             if (result.m_nLobbiesMatching <= 0)
             {
                 JoiningFailed();

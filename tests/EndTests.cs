@@ -113,8 +113,10 @@ public class EndTests : Trial
         var result = Ui<ResultCanvasUI>();
         var rows = ((Transform)Get(result, "statHolder")).GetComponentsInChildren<GameStatUI>();
         Assert.Equal(new[] { SteamFriends.GetFriendPersonaName(SteamUser.GetSteamID()), "Alice", "Bob" }, rows.Select(r => Text(r, "pNameText")));
-        var stuns = ((System.Collections.Generic.List<StatArrayUI>)Get(rows[1], "_stunCountUI"))[0];
-        Assert.Equal(("1", true), (stuns.count.text, stuns.higherImg.enabled));
+        StatArrayUI Shown(GameStatUI row, string stat) => ((System.Collections.Generic.List<StatArrayUI>)Get(row, stat))[0];
+        Assert.Equal(("1", true), (Shown(rows[1], "_stunCountUI").count.text, Shown(rows[1], "_stunCountUI").higherImg.enabled));
+        // Only the attorneys have a speaking time: one of them has the most.
+        Assert.Equal((false, 1), (Shown(rows[0], "_speakingTimeUI").higherImg.enabled, rows.Count(r => Shown(r, "_speakingTimeUI").higherImg.enabled)));
         var cards = ((Transform)Get(result, "highlightHolder")).GetComponentsInChildren<StatCard>();
         Assert.InRange(cards.Length, 1, 3);
         var titles = System.IO.File.ReadAllText("Data/Localization/Stats/Stats.json");
@@ -131,6 +133,17 @@ public class EndTests : Trial
     }
 
     [Fact]
+    public void A_prosecutors_win_is_counted_apart_from_the_defenses()
+    {
+        SaveService.Client.Save("DEFENSE_WIN", 9f);
+        Start(1, ("Alice", 2), ("Bob", 3));
+        Type("as Bob PlayerJudge.RenderJudgement true true", "wait 2");
+        Assert.Equal((1f, 9f), (SaveService.Client.Load<float>("PROSECUTION_WIN", "0").Result, SaveService.Client.Load<float>("DEFENSE_WIN", "0").Result));
+        Assert.False(SteamUserStats.GetAchievement("achievement_15", out bool unlocked) && unlocked);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void J34_a_player_leaves_and_the_host_takes_the_others_back_to_the_lobby()
     {
         StartAsJudge();
@@ -143,7 +156,7 @@ public class EndTests : Trial
         Assert.False(Object.FindAnyObjectByType<GameUI>());
         Assert.Contains(input.remotes["Bob"].connection.Messages<Mirror.SceneMessage>(), m => m.sceneOperation == Mirror.SceneOperation.UnloadAdditive);
         Assert.True(Object.FindAnyObjectByType<LobbyUI>().GetComponentInChildren<SelectRoleUI>().GetComponent<Canvas>().enabled);
-        Assert.All(new[] { Of("host"), Of("Bob") }, p => Assert.Equal((ERole.UNDEFINED, 0), (p.playerRole, p.emplacementIndex)));
+        Assert.All(new[] { Of("host"), Of("Bob") }, p => Assert.Equal((ERole.UNDEFINED, 0, false), (p.playerRole, p.emplacementIndex, p.playerUiGo.GetComponent<PlayerLobbyUI>().isReady)));
         Assert.DoesNotContain(true, ((System.Collections.Generic.Dictionary<Mirror.NetworkConnectionToClient, bool>)Get(LobbyManager.instance, "readyToPlay")).Values);
         Assert.Empty(LobbyManager.instance.lobbySlots);
         Assert.Equal("event:/Music/Lobby", FMODUnity.RuntimeManager.Played.Last());

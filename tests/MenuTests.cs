@@ -38,6 +38,8 @@ public class MenuTests : Play
         var shown = LobbyListManager.instance.listOfLobbies.Select(e => e.GetComponent<LobbyDataEntry>())
             .Select(e => $"{e.lobbyNameText.text} {e.playerLobbyCountText.text} {e.lockImg.color.a} {e.joinButton.gameObject.activeSelf}");
         Assert.Equal(new[] { "Bob's court 1/9 0 True", "Carl's court 1/9 1 False" }, shown);
+        Type("call TMP_Dropdown:Language set_value 1");
+        Assert.Equal("Tribunal de Bob", LobbyListManager.instance.listOfLobbies[0].GetComponent<LobbyDataEntry>().lobbyNameText.text);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -48,6 +50,11 @@ public class MenuTests : Play
         Type("lobby Bob", "lobby Carl locked", "lobby Dan locked", "call MainMenu StartMenu 2", "wait 1", "call LobbyDataEntry JoinLobby", "wait 1");
         Assert.True(NetworkClient.isConnecting);
         Assert.Equal(bob, NetworkManager.singleton.networkAddress);
+        NetworkManager.singleton.StopClient();
+        Type("wait 6", "call MainMenu StartMenu 2", "wait 1");
+        Assert.False(NetworkClient.active);
+        Type("call LobbyDataEntry JoinLobby", "wait 1");
+        Assert.True(NetworkClient.isConnecting);
 
         foreach (var (code, who) in new[] { ("CARL00", "Carl"), ("DAN000", "Dan") })
         {
@@ -114,11 +121,15 @@ public class MenuTests : Play
     {
         var rules = UnityEngine.Object.FindAnyObjectByType<HowToPlayPanel>();
         var pages = (System.Collections.Generic.List<GameObject>)Get(rules, "panels");
-        Type("call MainMenu StartMenu 3", "call HowToPlayPanel Next", "call HowToPlayPanel Next");
+        Type("call MainMenu StartMenu 3");
+        Assert.False(rules.quitButton.activeSelf);
+        Type("call HowToPlayPanel Next", "call HowToPlayPanel Next");
         Assert.Equal(new[] { false, false, true, false, true, true }, pages.Select(p => p.activeSelf).Concat(new[] { rules.nextButton.activeSelf, rules.quitButton.activeSelf, rules.prevButton.activeSelf }));
         Type("call HowToPlayPanel Previous");
         Assert.Equal(new[] { false, true, false }, pages.Select(p => p.activeSelf));
-        Type("call MainMenu StartMenu 0", "call MainMenu StartMenu 6", "wait 0.5");
+        Type("call HowToPlayPanel Next", "call Button:Quit OnPointerClick", "wait 0.5");
+        Assert.True(Canvas("mainCanvas").enabled && !Canvas("rulesCanvas").enabled);
+        Type("call MainMenu StartMenu 6", "wait 0.5");
         Assert.True(Canvas("creditsCanvas").enabled);
         var output = new StringWriter();
         Console.SetOut(output);

@@ -42,8 +42,12 @@ public class SettingsTests : Trial
     [Fact]
     public void InGameSettingsReachTheCameraAndVoice()
     {
-        Type("call MainMenu StartMenu 1", "wait 4", "call PauseUI GoToSettings", "call Slider:sensitivitySlider set_value 1", "call TMP_Dropdown:VoiceActivation set_value 2",
-            "call Slider:micVolumeSlider set_value 0.4", "call PauseUI BackFromSettings");
+        SaveService.Client.Save("Music", 0.3f);
+        Type("call MainMenu StartMenu 1", "wait 4", "call PauseUI GoToSettings");
+        Assert.Equal(0.3f, Named<Slider>("Music").value);
+        Type("call Slider:sensitivitySlider set_value 1", "call TMP_Dropdown:VoiceActivation set_value 2",
+            "call Slider:micVolumeSlider set_value 0.4", "call Slider:Music set_value 0.6", "call PauseUI BackFromSettings");
+        Assert.Equal(0.6f, Saved("Music"));
         Assert.Equal(5f, Player.LocalPlayer.CustomPlayerCameraFPS.GetComponent<Unity.Cinemachine.CinemachineInputAxisController>().Controllers[0].Input.Gain);
         Assert.Equal(0.4f, Object.FindAnyObjectByType<Dissonance.DissonanceComms>().MicrophoneVolume);
         Assert.Equal(Dissonance.CommActivationMode.Open, Object.FindAnyObjectByType<Dissonance.VoiceBroadcastTrigger>().Mode);

@@ -88,8 +88,10 @@ public class TableTests : Trial
         Assert.Equal(15, Stat(ERole.JOURNALIST, "stat_16"));
         Pick("RuleBook:Journalist_RuleBook");
         Assert.True(Shown<RuleBookUI>());
-        Type("press Cancel", "release Cancel", "wait 1");
+        Type("call RuleBookUI CloseRuleBook", "wait 1");
         Assert.False(Shown<RuleBookUI>());
+        Pick("NotePad:Journalist_NotePad");
+        Assert.True(Shown<NotePadUI>());
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -21,7 +21,10 @@ public class TrialTests : Trial
         Assert.True(Object.FindAnyObjectByType<ChargeUI>().GetComponent<Canvas>().enabled);
         var bot = Object.FindAnyObjectByType<WitnessBot>(FindObjectsInactive.Include);
         Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Stand").transform.position, bot.transform.position);
+        Assert.False(bot.gameObject.activeSelf || GameObject.Find("Puppet_Rig_Witness_Chair"));
         Assert.False(Object.FindAnyObjectByType<Dog>(FindObjectsInactive.Include).gameObject.activeSelf);
+        var hammer = Object.FindAnyObjectByType<JudgeHammer>();
+        Assert.Equal((GameObject.Find("TR_Hammer").transform, input.remotes["Bob"].connection), (hammer.transform.parent, hammer.connectionToClient));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -67,6 +70,17 @@ public class TrialTests : Trial
         Assert.Equal((256, Color.red), (photo.width, photo.GetPixel(100, 100)));
         foreach (var p in new[] { "Alice", "Bob" })
             Assert.Equal("The Butler", input.remotes[p].connection.Rpcs("RpcAccusationSent").Single()[0]);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void An_accusation_without_a_picture_keeps_the_accused_default_face()
+    {
+        Start(1);
+        var photo = ((Renderer)Get(Object.FindAnyObjectByType<AccusedFaces>(), "photoRenderer")).material.GetTexture("_BaseMap");
+        Accuse();
+        Assert.Equal(0, ((AccusedTexture)input.remotes["Alice"].connection.Rpcs("RpcAccusationSent").Single()[2]).width);
+        Assert.Same(photo, ((Renderer)Get(Object.FindAnyObjectByType<AccusedFaces>(), "photoRenderer")).material.GetTexture("_BaseMap"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -145,7 +159,7 @@ public class TrialTests : Trial
         Type("look JudgeHammer", "press Interact", "release Interact", "wait 1", "value Select 0 1", "wait 0.5");
         Strike("JudgeButton:PROSECUTOR_Button");
         var bot = Object.FindAnyObjectByType<WitnessBot>(FindObjectsInactive.Include);
-        Assert.True(bot.gameObject.activeSelf && ((Animator)Get(bot, "animator")).GetBool("Pleading_Bool"));
+        Assert.True(bot.GetComponentsInChildren<Transform>(true).All(t => t.gameObject.activeInHierarchy) && ((Animator)Get(bot, "animator")).GetBool("Pleading_Bool"));
         Assert.Equal(0.125f * System.Array.IndexOf(Prefabs.WitnessRefs, Witness("witnessDataProc").witness_ref), SignPicture((WitnessSign)Get(bot, "witnessSign")));
         Strike("JudgeButton:PROSECUTOR_Button");
         Assert.False(bot.gameObject.activeSelf);
@@ -156,6 +170,7 @@ public class TrialTests : Trial
     public void A_witness_player_called_for_the_defense_goes_to_the_stand_and_back_to_the_chair()
     {
         Start(4, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+        Assert.False(Object.FindAnyObjectByType<WitnessBot>(FindObjectsInactive.Include).gameObject.activeInHierarchy);
         Type("as Carol PlayerJudge.CallWitness DEFENSE", "wait 1");
         var host = Player.LocalPlayer;
         Assert.Equal(GameObject.Find("Puppet_Rig_Witness_Stand").transform.position, host.transform.position);

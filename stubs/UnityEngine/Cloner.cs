@@ -167,6 +167,7 @@ namespace UnityEngine
             foreach (var f in Fields(owner.GetType()))
             {
                 if (f.DeclaringType.Assembly == engine || f.GetValue(owner) != null) continue;
+                if (typeof(Object).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(Mirror.ReadOnlyAttribute))) continue; // only the code sets it
                 var blank = Blank(f.FieldType, f.Name, owner, 0);
                 if (blank != null) f.SetValue(owner, blank);
             }

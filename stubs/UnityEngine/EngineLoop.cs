@@ -150,7 +150,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManager.ResetScenes();
             PlayerPrefs.Reload();
-            Random.InitState(0);
+            Random.InitState(System.Environment.TickCount); // from the clock, as Unity seeds it at the start
             OnReset?.Invoke();
         }
 

@@ -254,7 +254,7 @@ namespace UnityEngine
         public static bool fullScreen
         {
             get => fullScreenMode != FullScreenMode.Windowed;
-            set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
+            set => SetResolution(width, height, value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         }
 
         static Screen()
@@ -262,13 +262,14 @@ namespace UnityEngine
             Clear();
             EngineLoop.OnReset += Clear;
         }
-        static void Clear() => SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
+        static void Clear() => (width, height, fullScreenMode) = (1920, 1080, FullScreenMode.FullScreenWindow);
         public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         public static void SetResolution(int w, int h, FullScreenMode mode)
         {
             width = w;
             height = h;
             fullScreenMode = mode;
+            Console.WriteLine($"[Window] {mode} {w}x{h}");
         }
     }
 
@@ -283,7 +284,11 @@ namespace UnityEngine
         }
         static void Clear() => level = 5;
         public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
+        {
+            level = Mathf.Clamp(index, 0, names.Length - 1);
+            Console.WriteLine($"[Quality] {names[level]}");
+        }
     }
 
     public enum CursorLockMode { None, Locked, Confined }

@@ -524,8 +524,8 @@ public class GameManager : NetworkBehaviour
         {
             var statX = x.stats.FirstOrDefault(stat => stat.name == name);
             var statY = y.stats.FirstOrDefault(stat => stat.name == name);
-            if (statX == null) return x;
-            if (statY == null) return y;
+            if (statX == null) return y;
+            if (statY == null) return x;
             return statX.value > statY.value ? x : y;
         });
 

@@ -164,7 +164,7 @@ public static class Const
 
     public const string JUGES_CLOTH = "JUGES_CLOTH";
     public const string DEFENSE_WIN = "DEFENSE_WIN";
-    public const string PROSECUTION_WIN = "DEFENSE_WIN";
+    public const string PROSECUTION_WIN = "PROSECUTION_WIN";
 
     public const string JUDGE_VERDICT = "JUDGE_VERDICT";
     public const string JOURNALIST_ARTICLE = "JOURNALIST_ARTICLE";

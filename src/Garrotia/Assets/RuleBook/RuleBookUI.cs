@@ -51,7 +51,7 @@ public class RuleBookUI : MonoBehaviour, ICanvas
 
     public void CloseRuleBook()
     {
-        ruleBook.CancelInteraction();
+        ((RuleBook)ruleBook).CloseRuleBook();
         ruleBook = null;
     }
 

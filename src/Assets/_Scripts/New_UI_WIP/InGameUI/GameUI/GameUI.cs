@@ -661,9 +661,9 @@ public class GameUI : MonoBehaviour
                 if (!guilty)
                     break;
 
-                float prosecutorWin = await SaveService.Client.Load<float>("DEFENSE_WIN", "0");
+                float prosecutorWin = await SaveService.Client.Load<float>("PROSECUTION_WIN", "0");
                 prosecutorWin += 1;
-                await SaveService.Client.Save("DEFENSE_WIN", prosecutorWin);
+                await SaveService.Client.Save("PROSECUTION_WIN", prosecutorWin);
 
                 if (Player.LocalPlayer.PlayerAttorney.usedProofCount == 0)
                     SteamAchievement.instance.FindAndUnlockAchievement("achievement_19"); // JUST ASSUME HE DID IT
