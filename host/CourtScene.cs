@@ -112,9 +112,10 @@ public static class CourtScene
         var ui = Add<GameUI>("GameUI");
         ui.gameObject.Add<ContextTutorial>();
         ui.gameObject.Add<TwitchChatVotes>();
-        ui.Set("toolTipTime", 3f).Set("waitingProcCanvas", Canvas<Canvas>("WaitingCanvas", ui)).Hidden("toolTipsObject");
-        var tips = (GameObject)Get(ui, "toolTipsObject");
-        ui.Set("tipsHolder", tips.Add<Canvas>().gameObject.Add<CanvasGroup>()).Set("toolTipContent", Add<TextMeshProUGUI>("toolTipContent", tips));
+        var tips = Obj("toolTipsObject", ui, typeof(Canvas), typeof(CanvasGroup));
+        tips.SetActive(false);
+        ui.Set("toolTipTime", 3f).Set("waitingProcCanvas", Canvas<Canvas>("WaitingCanvas", ui))
+            .Set("toolTipsObject", tips).Set("tipsHolder", tips.GetComponent<CanvasGroup>()).Set("toolTipContent", Add<TextMeshProUGUI>("toolTipContent", tips));
         foreach (var type in new[] { typeof(ChargePopUp), typeof(TwitchPollUI), typeof(TwitchVerdictUI), typeof(CreateTwitchPollUI), typeof(NotePadUI), typeof(ResultCanvasUI), typeof(WitnessNotificationUI), typeof(WitnessCanvas) })
             Canvas<Canvas>(type.Name, ui, type);
         Result(ui);

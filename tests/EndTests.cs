@@ -113,10 +113,11 @@ public class EndTests : Trial
         var result = Ui<ResultCanvasUI>();
         var rows = ((Transform)Get(result, "statHolder")).GetComponentsInChildren<GameStatUI>();
         Assert.Equal(new[] { SteamFriends.GetFriendPersonaName(SteamUser.GetSteamID()), "Alice", "Bob" }, rows.Select(r => Text(r, "pNameText")));
-        StatArrayUI Shown(GameStatUI row, string stat) => ((System.Collections.Generic.List<StatArrayUI>)Get(row, stat))[0];
-        Assert.Equal(("1", true), (Shown(rows[1], "_stunCountUI").count.text, Shown(rows[1], "_stunCountUI").higherImg.enabled));
+        StatArrayUI Cell(GameStatUI row, string stat) => ((System.Collections.Generic.List<StatArrayUI>)Get(row, stat))[0];
+        var stuns = Cell(rows[1], "_stunCountUI");
+        Assert.Equal(("1", true), (stuns.count.text, stuns.higherImg.enabled));
         // Only the attorneys have a speaking time: one of them has the most.
-        Assert.Equal((false, 1), (Shown(rows[0], "_speakingTimeUI").higherImg.enabled, rows.Count(r => Shown(r, "_speakingTimeUI").higherImg.enabled)));
+        Assert.Equal((false, 1), (Cell(rows[0], "_speakingTimeUI").higherImg.enabled, rows.Count(r => Cell(r, "_speakingTimeUI").higherImg.enabled)));
         var cards = ((Transform)Get(result, "highlightHolder")).GetComponentsInChildren<StatCard>();
         Assert.InRange(cards.Length, 1, 3);
         var titles = System.IO.File.ReadAllText("Data/Localization/Stats/Stats.json");
