@@ -36,7 +36,7 @@ public class LobbyTests : Trial
         Assert.True(bob is > 1 and < 9, "random seat " + bob);
         Assert.Equal(LobbyManager.instance.GetRoleWithLobbyIndex(bob), Of("Bob").playerRole);
         Assert.False(SeatButton(9).Interactable);
-        Type("as Alice SelectRole 2", "as Bob SelectRole 3", "call SelectRoleUI SetReady true", "as Alice Ready true");
+        Type("as Bob SelectRole 3", "as Alice SelectRole 2", "call SelectRoleUI SetReady true", "as Alice Ready true");
         Assert.False(Shown("startButton"));
         Type("as Bob Ready true");
         Assert.True(Shown("startButton"));
