@@ -29,6 +29,7 @@ public static class LobbyScene
         var seats = Enumerable.Range(0, 10).Select(i => Add<CustomButton>("Seat " + i, roles)).ToList();
         roles.Set("playerEmplacements", seats.Select(s => s.transform).ToList());
         foreach (var name in new[] { "readyButton", "startButton", "cancelButton", "jurorsCustom" }) roles.Set(name, Add<CustomButton>(name, roles));
+        foreach (var button in roles.GetComponentsInChildren<CustomButton>(true)) button.Set("disabledColor", new Color(0.5f, 0.5f, 0.5f, 0.5f));
         var start = (CustomButton)Get(roles, "startButton");
         (start.OnClick = new CustomButton.CustomUIEvent()).AddListener(roles.StartGame);
         start.gameObject.SetActive(false);

@@ -3,7 +3,7 @@ using FMODUnity;
 using Mirror;
 using UnityEngine;
 
-public class Slate : NetworkBehaviour, Interactable, IHoverable, IShowable
+public class Slate : NetworkBehaviour, Interactable, IHoverable, IShowable, IOwnable
 {
     [SerializeField] private ERole _role;
     [SerializeField] private int emplacementIndex;
@@ -93,6 +93,8 @@ public class Slate : NetworkBehaviour, Interactable, IHoverable, IShowable
     {
         return Player.LocalPlayer.playerRole == _role && Player.LocalPlayer.emplacementIndex == emplacementIndex;
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == _role && player.emplacementIndex == emplacementIndex;
 
     public bool CancelInteraction()
     {
@@ -307,7 +309,7 @@ public class Slate : NetworkBehaviour, Interactable, IHoverable, IShowable
         };
     }
 
-    private static bool IsValidSlateTexture(TextureStruct msg)
+    public static bool IsValidSlateTexture(TextureStruct msg)
     {
         if (msg.width != SlateTextureSize || msg.height != SlateTextureSize)
             return false;

@@ -116,6 +116,8 @@ public class SteamLobby : MonoBehaviour
     {
         if (inLobby) // In lobby
         {
+            for (int i = 0; i < result.m_nLobbiesMatching; ++i)
+                lobbyIDs.Add(SteamMatchmaking.GetLobbyByIndex(i));
             SetRandomIDToLobby();
             return;
         }
@@ -184,6 +186,7 @@ public class SteamLobby : MonoBehaviour
             lobbyCreated.Unregister();
             gameLobbyJoinRequested.Unregister();
             lobbyEntered.Unregister();
+            lobbyKicked.Unregister();
             lobbyList.Dispose();
             lobbyDataUpdated.Dispose();
         }

@@ -28,6 +28,7 @@ public class LobbyTests : Trial
     public void J6_seats_and_ready_show_the_host_the_start_button()
     {
         Host("Alice", "Bob");
+        var freeSeat = SeatButton(9).Image.color;
         Type("call SelectRoleUI SelectRole 1", "as Alice SelectRole 1");
         Assert.Equal(("Seat 1", "Seat 0"), (Seat("host"), Seat("Alice")));
         Type("as Alice SelectRole 9", "as Bob SelectRandomRole");
@@ -36,7 +37,9 @@ public class LobbyTests : Trial
         Assert.True(bob is > 1 and < 9, "random seat " + bob);
         Assert.Equal(LobbyManager.instance.GetRoleWithLobbyIndex(bob), Of("Bob").playerRole);
         Assert.False(SeatButton(9).Interactable);
-        Type("as Bob SelectRole 3", "as Alice SelectRole 2", "call SelectRoleUI SetReady true", "as Alice Ready true");
+        Type("as Bob SelectRole 3", "as Alice SelectRole 2");
+        Assert.Equal(freeSeat, SeatButton(9).Image.color);
+        Type("call SelectRoleUI SetReady true", "as Alice Ready true");
         Assert.False(Shown("startButton"));
         Type("as Bob Ready true");
         Assert.True(Shown("startButton"));

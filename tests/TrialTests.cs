@@ -126,6 +126,16 @@ public class TrialTests : Trial
     }
 
     [Fact]
+    public void The_floors_tooltip_stays_over_a_plain_one_while_its_timer_runs()
+    {
+        Start(1);
+        Accuse();
+        Type("as Bob PlayerJudge.GiveSpeech PROSECUTOR", "wait 1", "look NotePad:Prosecutor_NotePad", "wait 0.5");
+        Assert.Equal("You have the floor! Talk, play evidence or ask for your witness.", Text(GameUI.instance, "toolTipContent"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
     public void J18_the_board_shows_the_trial_and_the_judge_rejects_and_restores_a_card_on_every_board()
     {
         Start(3);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Mirror;
 using UnityEngine;
 
-public class PaperBallSpawner : NetworkBehaviour
+public class PaperBallSpawner : NetworkBehaviour, IOwnable
 {
     public ERole role;
     public int emplacementIndex;
@@ -20,6 +20,8 @@ public class PaperBallSpawner : NetworkBehaviour
             Player.LocalPlayer.AssignAuthority(netIdentity);    
         }
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == role && player.emplacementIndex == emplacementIndex;
 
     public void SpawnPaperBall(int index)
     {

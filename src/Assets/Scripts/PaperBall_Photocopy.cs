@@ -3,7 +3,7 @@ using UnityEngine;
 using Mirror;
 using UnityEngine.UI;
 
-public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHoverable
+public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHoverable, IOwnable
 {
     [SerializeField, SyncVar(hook = nameof(UpdatedRole))] private ERole role;
     [SerializeField, ReadOnly, SyncVar] private bool _used;
@@ -58,6 +58,8 @@ public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHover
         if (Player.LocalPlayer.playerRole == role)
             Player.LocalPlayer.AssignAuthority(this.netIdentity);
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == role;
     
     public void Hover()
     {

@@ -180,6 +180,7 @@ public class LobbyManager : NetworkBehaviour
 
         lobbyState = ELobbyState.Lobby;
         lobbySlots.Clear();
+        _jurorCount = 0;
         readyClientCount = 0;
 
 
@@ -286,7 +287,7 @@ public class LobbyManager : NetworkBehaviour
             return;
         
         if (lobbySlots.Contains(connsEmplacement[conn]))
-            lobbySlots.Remove(connsEmplacement[conn]);
+            RemoveSlot(connsEmplacement[conn]);
         
         connsEmplacement.Remove(conn);
     }

@@ -60,7 +60,7 @@ public class ClientAuthentification : MonoBehaviour
     {
         try
         {
-            await AuthenticationService.Instance.SignUpWithUsernamePasswordAsync(GetRandomMatchID(), "Placeholder#Pass1");
+            await AuthenticationService.Instance.SignUpWithUsernamePasswordAsync(GetRandomMatchID(), "Pw#1" + System.Convert.ToBase64String(System.Security.Cryptography.RandomNumberGenerator.GetBytes(18)));
             var playerName = GetRandomMatchID();
             await AuthenticationService.Instance.UpdatePlayerNameAsync(playerName);
             Debug.Log("SignUp is successful.");

@@ -210,7 +210,7 @@ public class CustomPlayerCamera : NetworkBehaviour
         {
             shakeCo = StartCoroutine(ShakeCoroutine(()=>
             {
-                StartCoroutine(ResetCameraNoise());
+                shakeCo = StartCoroutine(ResetCameraNoise());
             }));
         }
         else if (isStun && !isInfinit)
@@ -224,7 +224,6 @@ public class CustomPlayerCamera : NetworkBehaviour
         {
             shakeCo = StartCoroutine(InfiniteShakeCoroutine(() =>
             {
-                StartCoroutine(ResetCameraNoise());
             }));
         }
        
@@ -311,7 +310,7 @@ public class CustomPlayerCamera : NetworkBehaviour
 
         shakeCo = StartCoroutine(StunShakeCamera(()=>
         {
-            StartCoroutine(ResetCameraNoise());
+            shakeCo = StartCoroutine(ResetCameraNoise());
         }));
     }
 

@@ -1074,6 +1074,10 @@ public class Player : NetworkBehaviour
     [Command(requiresAuthority = false)]
     void CmdSetOwnerShip(NetworkIdentity identity, NetworkConnectionToClient sender = null)
     {
+        IOwnable ownable = identity.GetComponentInChildren<IOwnable>(true);
+        if (ownable == null || !ownable.CanBeOwnedBy(sender.identity.GetComponent<Player>()))
+            return;
+
         identity.AssignClientAuthority(sender);
     }
 

@@ -46,7 +46,7 @@ public class VoiceManager : MonoBehaviour
     {
         if (playerId == Comms.LocalPlayerName)
         {
-            Comms.IsMuted = mute;
+            MuteLocalPlayer(mute);
             return;
         }
 

@@ -37,7 +37,7 @@ public class DrawUI : MonoBehaviour
     /// <param name="button"></param>
     private void Clear(DrawUIButton button) => button.Select();
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         pen.onClick -= OnPenToolClicked;
         eraser.onClick -= OnEraseToolClicked;

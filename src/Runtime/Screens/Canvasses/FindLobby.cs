@@ -29,7 +29,6 @@ public  class FindLobby : MonoBehaviour, ICanvas
        /// </summary>
        public void DisableCanvas()
        {
-           _canvasGroup.DOFade(0, 0.2f);
-           _canvas.enabled = false;
+           _canvasGroup.DOFade(0, 0.2f).OnComplete(() => _canvas.enabled = false);
        }
     }

@@ -20,7 +20,7 @@ public class PlayerJournalist : NetworkBehaviour
         PublishedArticleCount++;
 
         TextureStruct networkableTex =
-            CreateNetworkableTexture(texture2D, texture2D.width, texture2D.height);
+            CreateNetworkableTexture(texture2D, texture2D.height, texture2D.width);
 
         CmdPublish(articleTitle, networkableTex, PublishedArticleCount);
     }
@@ -28,6 +28,9 @@ public class PlayerJournalist : NetworkBehaviour
     [Command]
     private void CmdPublish(string articleTitle, TextureStruct networkableTex, int publishedArticleCount)
     {
+        if (!Slate.IsValidSlateTexture(networkableTex))
+            return;
+
         GameManager.instance.ArticlePublished();
         TargetPublish(publishedArticleCount);
         RpcPublish(articleTitle, networkableTex);
@@ -36,6 +39,9 @@ public class PlayerJournalist : NetworkBehaviour
     [ClientRpc]
     private void RpcPublish(string articleTitle, TextureStruct networkableTex)
     {
+        if (!Slate.IsValidSlateTexture(networkableTex))
+            return;
+
         Texture2D texture2D =
             new Texture2D(networkableTex.width, networkableTex.height, TextureFormat.RGBA32, false);
         texture2D.LoadImage(networkableTex.pngTex);

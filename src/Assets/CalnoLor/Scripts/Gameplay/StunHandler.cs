@@ -109,11 +109,11 @@ public class StunHandler : NetworkBehaviour
         }
     }
 
-    int judgeStunCount = 0;
+    static int judgeStunCount = 0;
     int bailiffStunCount = 0;
     void UpdateStunCount(ERole stunner)
     {
-        if(stunner == ERole.JUDGE)
+        if(stunner == ERole.JUDGE && Player.LocalPlayer.playerRole == ERole.JUDGE)
         {
             judgeStunCount++;
             if(judgeStunCount >= 20)

@@ -85,6 +85,7 @@ public class AudioManager : MonoBehaviour
     public EventInstance PlayMusic(EventReference reference)
     {
         currentEventInstance.stop(STOP_MODE.ALLOWFADEOUT);
+        currentEventInstance.release();
 
         EventInstance instance = InitializeEventInstance(reference);
         currentEventInstance = instance;

@@ -20,6 +20,6 @@ public class InterpolatedStringUpdater : MonoBehaviour
         {
             variable.Value = playerName;
         }
-        Debug.Log(variable.Value);
+        Debug.Log(variable?.Value);
     }
 }

@@ -5,7 +5,7 @@ using Mirror;
 using Unity.Mathematics;
 using UnityEngine;
 
-public class Buzzer : NetworkBehaviour, Interactable, IHoverable
+public class Buzzer : NetworkBehaviour, Interactable, IHoverable, IOwnable
 {
     private ERole ownerRole = ERole.JURORS;
     private Outline _outline;
@@ -69,6 +69,8 @@ public class Buzzer : NetworkBehaviour, Interactable, IHoverable
             Player.LocalPlayer.AssignAuthority(netIdentity);
         }
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == ownerRole && player.emplacementIndex == emplacementIndex;
 
 
     public GameObject GetGameObject()

@@ -1,7 +1,7 @@
 using Mirror;
 using UnityEngine;
 
-public class JudgeDesk : NetworkBehaviour, IToolInteractble
+public class JudgeDesk : NetworkBehaviour, IToolInteractble, IOwnable
 {
     [SerializeField] private Transform armTr;
     [SerializeField, ReadOnly] private bool isVerdict;
@@ -34,6 +34,8 @@ public class JudgeDesk : NetworkBehaviour, IToolInteractble
             Player.LocalPlayer.AssignAuthority(netIdentity);
         }
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == ERole.JUDGE;
     
     public Transform InteractionTr => armTr;
 

@@ -501,10 +501,10 @@ public class GameUI : MonoBehaviour
     public void ShowToolTip(Tooltip tooltip)
     {
         string toolTip = tooltip.Content;
-        toolTipContent.text = toolTip;
 
         if (tooltip.IsOverride)
         {
+            toolTipContent.text = toolTip;
             toolTipTimer.gameObject.SetActive(true);
             if (toolTipCo != null)
             {
@@ -519,6 +519,7 @@ public class GameUI : MonoBehaviour
         }
         else if (currentToolTip == null || !currentToolTip.IsOverride)
         {
+            toolTipContent.text = toolTip;
             currentToolTip = tooltip;
 
             if (fadeCo != null)

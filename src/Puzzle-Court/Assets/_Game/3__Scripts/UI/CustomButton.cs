@@ -50,12 +50,12 @@ public class CustomButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
         if (_image != null)
         {
-            _image.color *= value ? new Color(255, 255, 255, 1.0f / disabledColor.a) : new Color(disabledColor.r, disabledColor.g, disabledColor.b, disabledColor.a);
+            _image.color *= value ? new Color(1.0f / disabledColor.r, 1.0f / disabledColor.g, 1.0f / disabledColor.b, 1.0f / disabledColor.a) : new Color(disabledColor.r, disabledColor.g, disabledColor.b, disabledColor.a);
         }
 
         affectedImages.ForEach(x =>
         {
-            x.color *= value ? new Color(255, 255, 255, 1.0f / disabledColor.a) : new Color(disabledColor.r, disabledColor.g, disabledColor.b, disabledColor.a);
+            x.color *= value ? new Color(1.0f / disabledColor.r, 1.0f / disabledColor.g, 1.0f / disabledColor.b, 1.0f / disabledColor.a) : new Color(disabledColor.r, disabledColor.g, disabledColor.b, disabledColor.a);
         });
         
         affectedText.ForEach(x =>

@@ -2,7 +2,7 @@ using Mirror;
 using System.Collections;
 using UnityEngine;
 
-public class Baton : NetworkBehaviour, ITool, IPlayableObject, Interactable, IHoverable {
+public class Baton : NetworkBehaviour, ITool, IPlayableObject, Interactable, IHoverable, IOwnable {
 
     [Header("Transforms")]
     [SerializeField] private Transform restTr;
@@ -37,6 +37,7 @@ public class Baton : NetworkBehaviour, ITool, IPlayableObject, Interactable, IHo
             Player.LocalPlayer.AssignAuthority(netIdentity);
         }
     }
+    public bool CanBeOwnedBy(Player player) => player.playerRole == role;
     public bool CancelInteraction() {
         if(resetCO != null) return false;
         GameUI.instance.ShowUsableCanvas(EUSABLE.NONE);

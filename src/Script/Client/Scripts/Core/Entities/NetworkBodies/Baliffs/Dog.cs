@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Animations.Rigging;
 using UnityEngine.InputSystem;
 
-public class Dog : NetworkBehaviour, Interactable, IHoverable {
+public class Dog : NetworkBehaviour, Interactable, IHoverable, IOwnable {
     [SerializeField] MultiAimConstraint multiAimConstraint;
     [ReadOnly][SyncVar(hook = nameof(UpdatedTargetRigWeight))] public float targetRigWeight = 0;
 
@@ -27,6 +27,8 @@ public class Dog : NetworkBehaviour, Interactable, IHoverable {
             Player.LocalPlayer.AssignAuthority(netIdentity);
         }
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == ERole.BAILIFF;
 
     private void OnDisable() {
         if(UpdatedWeightCo != null)

@@ -2,7 +2,7 @@ using Mirror;
 using System.Collections;
 using UnityEngine;
 
-public class Wand : NetworkBehaviour, ITool, IPlayableObject, Interactable, IHoverable {
+public class Wand : NetworkBehaviour, ITool, IPlayableObject, Interactable, IHoverable, IOwnable {
 
 
     [Header("Transforms")]
@@ -37,6 +37,7 @@ public class Wand : NetworkBehaviour, ITool, IPlayableObject, Interactable, IHov
             Player.LocalPlayer.AssignAuthority(netIdentity);
         }
     }
+    public bool CanBeOwnedBy(Player player) => player.playerRole == role;
     public bool CancelInteraction() {
         if (resetCO != null) return false;
         GameUI.instance.ShowUsableCanvas(EUSABLE.NONE);

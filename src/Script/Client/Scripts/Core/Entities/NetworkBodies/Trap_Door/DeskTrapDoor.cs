@@ -4,7 +4,7 @@ using UnityEngine;
 /*
  * Class used to change the desk of the NTC
  */
-public class DeskTrapDoor : NetworkBehaviour {
+public class DeskTrapDoor : NetworkBehaviour, IOwnable {
     
     // isVerdict is a boolean to know what is the desk mode
     private bool isVerdict;
@@ -23,6 +23,8 @@ public class DeskTrapDoor : NetworkBehaviour {
             InvokeRepeating(nameof(FindHammer), 0f, 0.1f);
         }
     }
+
+    public bool CanBeOwnedBy(Player player) => player.playerRole == ERole.JUDGE;
 
     #endregion
     

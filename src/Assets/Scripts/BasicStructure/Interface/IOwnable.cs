@@ -1,0 +1,4 @@
+public interface IOwnable
+{
+    bool CanBeOwnedBy(Player player);
+}
