@@ -56,7 +56,6 @@ public class Commands
                 break;
             case "leave":
                 remotes[rest[0]].Leave();
-                remotes.Remove(rest[0]);
                 break;
             case "as":
                 var remote = remotes[rest[0]];
@@ -105,6 +104,7 @@ public class Commands
     {
         var remote = new RemoteGame(name);
         remotes[name] = remote;
+        remote.Left += () => remotes.Remove(name);
         return remote;
     }
 
@@ -169,6 +169,7 @@ public class RemoteGame
     public readonly string name;
     public readonly CSteamID user;
     public readonly NetworkConnectionToClient connection;
+    public event Action Left;
 
     public RemoteGame(string name)
     {
@@ -181,7 +182,7 @@ public class RemoteGame
         connection.Run(() =>
         {
             Commands.Call(Player, "JoinLobby", user.m_SteamID.ToString());
-            Commands.Call(Player, "SetDissonancePlayerID", user.m_SteamID.ToString(), name);
+            Player.SetDissonancePlayerID(user.m_SteamID, name);
         });
     }
 
@@ -232,5 +233,6 @@ public class RemoteGame
         SteamUsers.LeaveLobby(user, SteamLobby.instance.connectedLobbyId);
         UnityEngine.Object.FindAnyObjectByType<DissonanceComms>()?.PlayerLeft(name);
         connection.Disconnect();
+        Left?.Invoke();
     }
 }

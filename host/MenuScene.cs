@@ -131,6 +131,13 @@ public static class MenuScene
         }
         Category("Hats", ECATEGORIE.HATS, puppet.hat.transform, typeof(ItemGoHolderUI));
         Category("Eyes", ECATEGORIE.EYES, puppet.eyeR.transform, typeof(ItemGoHolderUI));
+        // The preview's eyes go in pairs: each left eye stands in the right eye item of its index, so one item shows both.
+        for (int i = 0; i < 3; i++)
+        {
+            var left = puppet.eyeL.transform.GetChild(0);
+            left.SetParent(puppet.eyeR.transform.GetChild(i));
+            left.gameObject.SetActive(true);
+        }
         Category("Accessories", ECATEGORIE.ACCESORIES, puppet.accessory.transform, typeof(ItemGoHolderUI));
         var suits = Category("Suits", ECATEGORIE.SUITS, puppet.suit.transform, typeof(ItemGoHolderUI));
         var colors = Obj("Colors", suits.transform.parent);
