@@ -52,7 +52,7 @@ public class LobbyListManager : MonoBehaviour
             {
                 GameObject newEntry = Instantiate(lobbyDataItemPrefab, lobbyListContent.transform, true);
 
-                newEntry.GetComponent<LobbyDataEntry>().SetLobbyData((CSteamID)lobbyIDs[i].m_SteamID, i);
+                newEntry.GetComponent<LobbyDataEntry>().SetLobbyData(lobbyIDs[i], i);
 
                 listOfLobbies.Add(newEntry);
             }

@@ -110,9 +110,9 @@ public class LobbyUI : MonoBehaviour
         roleCanvas.PlayerReadyUpdated(readyCount);
     }
 
-    public void UpdatedFullStatus(bool areAllPlayerReady)
+    public void UpdatedAllReadyStatus(bool areAllPlayerReady)
     {
-        roleCanvas.UpdatedFullStatus(areAllPlayerReady);
+        roleCanvas.UpdatedAllReadyStatus(areAllPlayerReady);
     }
 
     public void PlayerReadyTarget(bool ready)
@@ -120,14 +120,14 @@ public class LobbyUI : MonoBehaviour
         roleCanvas.PlayerReadyTarget(ready);
     }
 
-    public void UpdatePlayerCount(int instanceCurrentPlayerCount)
+    public void UpdatePlayerCount(int playerCount)
     {
-        roleCanvas.UpdatePlayerCount(instanceCurrentPlayerCount);
+        roleCanvas.UpdatePlayerCount(playerCount);
     }
 
-    public void UpdateJurorCount(int instanceCurrentPlayerCount)
+    public void UpdateJurorCount(int jurorCount)
     {
-        roleCanvas.UpdateJurorCount(instanceCurrentPlayerCount);
+        roleCanvas.UpdateJurorCount(jurorCount);
     }
 
     public void StartCustomisation()

@@ -112,14 +112,14 @@ public static class StatSerialize
 
 public static class StatRangeSerialize
 {
-    public static void WriteStat(this NetworkWriter writer, StatRange stat)
+    public static void WriteStatRange(this NetworkWriter writer, StatRange range)
     {
-        writer.WriteFloat(stat.min);
-        writer.WriteFloat(stat.max);
-        writer.Write(stat.statCardContent);
+        writer.WriteFloat(range.min);
+        writer.WriteFloat(range.max);
+        writer.Write(range.statCardContent);
     }
 
-    public static StatRange ReadStat(this NetworkReader reader)
+    public static StatRange ReadStatRange(this NetworkReader reader)
     {
         return new StatRange()
         {
@@ -131,13 +131,13 @@ public static class StatRangeSerialize
 }
 public static class StatCardContentSerialize
 {
-    public static void WriteStat(this NetworkWriter writer, StatCardContent stat)
+    public static void WriteStatCardContent(this NetworkWriter writer, StatCardContent content)
     {
-        writer.WriteString(stat.title);
-        writer.WriteString(stat.categorie);
+        writer.WriteString(content.title);
+        writer.WriteString(content.categorie);
     }
 
-    public static StatCardContent ReadStat(this NetworkReader reader)
+    public static StatCardContent ReadStatCardContent(this NetworkReader reader)
     {
         return new StatCardContent()
         {

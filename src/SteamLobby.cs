@@ -203,12 +203,12 @@ public class SteamLobby : MonoBehaviour
             SteamMatchmaking.SetLobbyData(connectedLobbyId, "access", lobbyAccess);
     }
 
-    internal void SetGameStatus(string v)
+    internal void SetGameStatus(string inGame)
     {
         if (connectedLobbyId.ToString() != string.Empty)
         {
-            SteamMatchmaking.SetLobbyData(connectedLobbyId, "inGame", v);
-            SteamMatchmaking.SetLobbyJoinable(connectedLobbyId, v == "0");
+            SteamMatchmaking.SetLobbyData(connectedLobbyId, "inGame", inGame);
+            SteamMatchmaking.SetLobbyJoinable(connectedLobbyId, inGame == "0");
         }
     }
 
@@ -226,16 +226,16 @@ public class SteamLobby : MonoBehaviour
 
         _steamNetworkManager.StartHost();
         inLobby = true;
-        CSteamID tmp = new CSteamID(callback.m_ulSteamIDLobby);
-        connectedLobbyId = tmp;
-        SteamMatchmaking.SetLobbyMemberLimit(tmp, 9);
+        CSteamID lobbyId = new CSteamID(callback.m_ulSteamIDLobby);
+        connectedLobbyId = lobbyId;
+        SteamMatchmaking.SetLobbyMemberLimit(lobbyId, 9);
 
 
-        SteamMatchmaking.SetLobbyData(tmp, "lobbyID", tmp.ToString());
-        SteamMatchmaking.SetLobbyData(tmp, HostAddressKey, SteamUser.GetSteamID().ToString());
-        SteamMatchmaking.SetLobbyData(tmp, "showLobby", "1");
-        SteamMatchmaking.SetLobbyData(tmp, "name", SteamFriends.GetPersonaName() != null ? SteamFriends.GetPersonaName() : "");
-        SteamMatchmaking.SetLobbyData(tmp, "playerCount", "1");
+        SteamMatchmaking.SetLobbyData(lobbyId, "lobbyID", lobbyId.ToString());
+        SteamMatchmaking.SetLobbyData(lobbyId, HostAddressKey, SteamUser.GetSteamID().ToString());
+        SteamMatchmaking.SetLobbyData(lobbyId, "showLobby", "1");
+        SteamMatchmaking.SetLobbyData(lobbyId, "name", SteamFriends.GetPersonaName() != null ? SteamFriends.GetPersonaName() : "");
+        SteamMatchmaking.SetLobbyData(lobbyId, "playerCount", "1");
         SteamMatchmaking.SetLobbyData(connectedLobbyId, "access", "0");
         SteamMatchmaking.SetLobbyData(connectedLobbyId, "inGame", "0");
 
@@ -249,19 +249,19 @@ public class SteamLobby : MonoBehaviour
 
     private void OnLobbyEntered(LobbyEnter_t callback)
     {
-        CSteamID tmp = new CSteamID(callback.m_ulSteamIDLobby);
-        connectedLobbyId = tmp;
+        CSteamID lobbyId = new CSteamID(callback.m_ulSteamIDLobby);
+        connectedLobbyId = lobbyId;
 
         if (NetworkServer.active) { return; }
 
-        if (SteamMatchmaking.GetLobbyData(tmp, "inGame") == "1")
+        if (SteamMatchmaking.GetLobbyData(lobbyId, "inGame") == "1")
         {
 
-            SteamMatchmaking.LeaveLobby(tmp);
+            SteamMatchmaking.LeaveLobby(lobbyId);
             return;
         }
 
-        string hostAddress = SteamMatchmaking.GetLobbyData(new CSteamID(callback.m_ulSteamIDLobby), HostAddressKey);
+        string hostAddress = SteamMatchmaking.GetLobbyData(lobbyId, HostAddressKey);
 
         _steamNetworkManager.networkAddress = hostAddress;
         _steamNetworkManager.StartClient();
@@ -284,14 +284,14 @@ public class SteamLobby : MonoBehaviour
     {
         LobbyListManager.instance.DisableJoin();
 
-        string playerCountTmp = SteamMatchmaking.GetLobbyData(lobbyId, "playerCount");
-        if (playerCountTmp == string.Empty)
+        string playerCountData = SteamMatchmaking.GetLobbyData(lobbyId, "playerCount");
+        if (playerCountData == string.Empty)
         {
             JoiningFailed();
             return;
         }
 
-        if (int.Parse(playerCountTmp) >= 9)
+        if (int.Parse(playerCountData) >= 9)
         {
             JoiningFailed();
             return;

@@ -77,11 +77,10 @@ public class PlayerAttorney : NetworkBehaviour
     [Command]
     void CmdSelectProofs(ERole playerRole)
     {
-        List<ProofStruct> prs = new List<ProofStruct>();
-        GameManager.instance.SelectProofs(connectionToClient, playerRole, out prs);
+        GameManager.instance.SelectProofs(connectionToClient, playerRole, out List<ProofStruct> proofs);
 
         // Update UI
-        TargetProofSelected(prs, playerRole);
+        TargetProofSelected(proofs, playerRole);
     }
 
     [TargetRpc]

@@ -96,10 +96,10 @@ public class PaperBall : NetworkBehaviour, Interactable, IPlayableObject, IHover
         if (!isOwned || _used || !canBeUsed) return null;
 
         _hasCollided = false;
-        Transform player = Player.LocalPlayer.CustomPlayerCameraFPS.transform;
+        Transform cameraTr = Player.LocalPlayer.CustomPlayerCameraFPS.transform;
         AudioManager.instance.PlayOneShot(FMODEvent.instance.takePaperBall, new Vector3());
-        transform.position = player.position;
-        transform.SetParent(player);
+        transform.position = cameraTr.position;
+        transform.SetParent(cameraTr);
         transform.localPosition += offset;
         
         GameUI.instance.ShowUsableCanvas(EUSABLE.USABLESWITCH);

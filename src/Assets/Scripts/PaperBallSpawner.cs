@@ -56,7 +56,6 @@ public class PaperBallSpawner : NetworkBehaviour, IOwnable
         base.OnStartAuthority();
         for (int i = 0; i < trs.Count; i++)
         {
-            Transform t = trs[i];
             SpawnPaperBall(i);
         }
     }

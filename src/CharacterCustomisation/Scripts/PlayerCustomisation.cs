@@ -137,13 +137,13 @@ public class PlayerCustomisation : NetworkBehaviour
 
     public void JudgeClothingSetUp (ERole playerRole)
     {
-        bool juges = _judgeCloth >= 1;
+        bool judgeClothing = _judgeCloth >= 1;
         body.gameObject.SetActive(bodyActive);
         attorneyClothingList.ForEach(x => x.gameObject.SetActive(false));
         judgeClothingList.ForEach(x => x.gameObject.SetActive(false));
         bailiffClothingList.ForEach(x => x.gameObject.SetActive(false));
         journalistClothingList.ForEach(x => x.gameObject.SetActive(false));
-        if (juges)
+        if (judgeClothing)
             switch(playerRole)
             {
                 case (ERole.WITNESS):

@@ -81,15 +81,15 @@ public class ClientAuthentification : MonoBehaviour
         string randomString = string.Empty;
         for (int i = 0; i < 5; i++)
         {
-            var caracter = Random.Range(0, 36);
-            if (caracter < 26)
+            var symbolIndex = Random.Range(0, 36);
+            if (symbolIndex < 26)
             {
-                var c = (char)(caracter + 65);
+                var c = (char)(symbolIndex + 65);
                 randomString += c.ToString();
             }
             else
             {
-                randomString += (caracter - 26).ToString();
+                randomString += (symbolIndex - 26).ToString();
             }
         }
 

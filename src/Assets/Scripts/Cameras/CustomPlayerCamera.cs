@@ -83,8 +83,7 @@ public class CustomPlayerCamera : NetworkBehaviour
     public async void LoadSensitivity()
     {
         if (!_controller) return;
-        var load = await SaveService.Client.Load<float>("SENSITIVITY");
-        SetSensitivity(load);
+        SetSensitivity(await SaveService.Client.Load<float>("SENSITIVITY"));
     }
 
     public void SetSensitivity(float t)

@@ -289,8 +289,7 @@ public class Player : NetworkBehaviour
 
             this.cameraTpsInitialTargetOffet = this.customPlayerCameraTPS.GetComponent<CinemachineOrbitalFollow>().TargetOffset;
 
-            int hol = LayerMask.NameToLayer("FPS Layer");
-            hideHoleObj.layer = hol;
+            hideHoleObj.layer = LayerMask.NameToLayer("FPS Layer");
         }
 
         _playerCustomisation = GetComponent<PlayerCustomisation>();
@@ -529,18 +528,18 @@ public class Player : NetworkBehaviour
         LobbyUI.instance.PlayerReadyTarget(ready);
     }
 
-    public bool IsAbleToChangeCamera()
+    public bool IsCameraChangeBlocked()
     {
         bool isPleading = this.NetworkAnimator.animator.GetBool("Pleading_Bool");
-        bool isBeingFuckedWithFpsBanned = IsStunned && this.CurrentStunType == ESTUN_TYPE.ACTION;
-        bool isBeingFuckWithFPandTPSBanned = IsStunned && this.CurrentStunType == ESTUN_TYPE.ACTION_SPEECH_NOT_TIMED;
+        bool isFpsBanned = IsStunned && this.CurrentStunType == ESTUN_TYPE.ACTION;
+        bool isFpsAndTpsBanned = IsStunned && this.CurrentStunType == ESTUN_TYPE.ACTION_SPEECH_NOT_TIMED;
 
-        return isPleading || isBeingFuckedWithFpsBanned || isBeingFuckWithFPandTPSBanned;
+        return isPleading || isFpsBanned || isFpsAndTpsBanned;
     }
 
     public void SetFPSMode(bool fps, bool shouldHeadMove = true)
     {
-        if (IsAbleToChangeCamera() && fps) return;
+        if (IsCameraChangeBlocked() && fps) return;
         if (fps == FPSMode) return;
             FPSMode = fps;
 

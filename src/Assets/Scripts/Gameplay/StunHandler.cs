@@ -355,11 +355,11 @@ public class StunHandler : NetworkBehaviour
         }
     }
 
-    public void StartStunClient(bool loaded, ESTUN_TYPE eSTUN, ERole stunner)
+    public void StartStunClient(bool loaded, ESTUN_TYPE stunType, ERole stunner)
     {
         ManageStunOnClient();
 
-        switch (eSTUN)
+        switch (stunType)
         {
             case ESTUN_TYPE.ACTION:
                 Stun_Start_Action_Client();
@@ -373,13 +373,13 @@ public class StunHandler : NetworkBehaviour
         }
     }
 
-    public void StopStunClient(ESTUN_TYPE eSTUN, ESTUN_TYPE newStunType)
+    public void StopStunClient(ESTUN_TYPE oldStunType, ESTUN_TYPE newStunType)
     {
-        if (eSTUN == newStunType) return;
+        if (oldStunType == newStunType) return;
 
         bool hasNewStun = newStunType != ESTUN_TYPE.NONE;
 
-        switch (eSTUN)
+        switch (oldStunType)
         {
             case ESTUN_TYPE.ACTION:
                 Stun_Stop_Action_Client(hasNewStun);

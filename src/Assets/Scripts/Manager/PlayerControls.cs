@@ -192,16 +192,14 @@ public class PlayerControls : NetworkBehaviour
 
     public Vector3 GetScreenCenterPosition()
     {
-        Vector3 point = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)).GetPoint(3f);
-        return point;
+        return Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)).GetPoint(3f);
     }
 
     public Ray GetRayFromScreenCenterPosition(bool isPointerInteraction = false)
     {
-        Vector3 PointerPosition = Camera.main.ScreenToViewportPoint(playerAction.Player.Look.ReadValue<Vector2>());
-        Vector3 midViewportPosition = (isPointerInteraction) ? PointerPosition : new Vector3(0.5f, 0.5f, 0f);
-        Ray ray = Camera.main.ViewportPointToRay(midViewportPosition);
-        return ray;
+        Vector3 pointerViewportPosition = Camera.main.ScreenToViewportPoint(playerAction.Player.Look.ReadValue<Vector2>());
+        Vector3 viewportPosition = (isPointerInteraction) ? pointerViewportPosition : new Vector3(0.5f, 0.5f, 0f);
+        return Camera.main.ViewportPointToRay(viewportPosition);
     }
 
     public void Select(InputAction.CallbackContext callbackContext)

@@ -87,8 +87,7 @@ public class AudioManager : MonoBehaviour
         currentEventInstance.stop(STOP_MODE.ALLOWFADEOUT);
         currentEventInstance.release();
 
-        EventInstance instance = InitializeEventInstance(reference);
-        currentEventInstance = instance;
+        currentEventInstance = InitializeEventInstance(reference);
 
         return currentEventInstance;
     }

@@ -89,7 +89,7 @@ public class CustomNetworkManager : NetworkManager
         OnServerChangeScene(newSceneName);
 
         // set server flag to stop processing messages while changing scenes
-        // it will be re-enabled in FinishScene.
+        // it will be re-enabled in FinishLoadScene.
         NetworkServer.isLoadingScene = true;
 
         loadingCanvas.enabled = true;
@@ -110,12 +110,12 @@ public class CustomNetworkManager : NetworkManager
 
         AudioManager.instance.StopMusic();
 
-        var currentTime = 2f;
+        var remainingDelay = 2f;
 
         while (!loadingSceneAsync.isDone)
         {
-            currentTime -= Time.deltaTime;
-            if (loadingSceneAsync.progress >= .9f && currentTime < 0)
+            remainingDelay -= Time.deltaTime;
+            if (loadingSceneAsync.progress >= .9f && remainingDelay < 0)
             {
                 loadingSceneAsync.allowSceneActivation = true;
 
@@ -131,12 +131,12 @@ public class CustomNetworkManager : NetworkManager
         loadingSceneAsync = SceneManager.LoadSceneAsync(sceneReference, LoadSceneMode.Additive);
         loadingSceneAsync.allowSceneActivation = false;
 
-        var currentTime = 1f;
+        var remainingDelay = 1f;
 
         while (!loadingSceneAsync.isDone)
         {
-            currentTime -= Time.deltaTime;
-            if (loadingSceneAsync.progress >= .9f && currentTime < 0)
+            remainingDelay -= Time.deltaTime;
+            if (loadingSceneAsync.progress >= .9f && remainingDelay < 0)
             {
                 loadingSceneAsync.allowSceneActivation = true;
             }

@@ -132,12 +132,12 @@ public class GameManager : NetworkBehaviour
         _deckToUse = gameParams.evidenceDeck;
 
         // Initialize stats from default list
-        var list = JsonConvert.DeserializeObject<List<Stat>>(LocalizationSettings.AssetDatabase.GetLocalizedAsset<TextAsset>("Stats", "Stats").text);
-        _availableStats.AddRange(list);
+        var defaultStats = JsonConvert.DeserializeObject<List<Stat>>(LocalizationSettings.AssetDatabase.GetLocalizedAsset<TextAsset>("Stats", "Stats").text);
+        _availableStats.AddRange(defaultStats);
 
         // Initialize witness
-        var list2 = JsonConvert.DeserializeObject<List<Witness>>(LocalizationSettings.AssetDatabase.GetLocalizedAsset<TextAsset>("Witnesses", "Witnesses").text);
-        witnessesData.AddRange(list2);
+        var witnesses = JsonConvert.DeserializeObject<List<Witness>>(LocalizationSettings.AssetDatabase.GetLocalizedAsset<TextAsset>("Witnesses", "Witnesses").text);
+        witnessesData.AddRange(witnesses);
 
         var procWitness = GetWitness(out procWitness_Index);
         // Convert to net struct
@@ -355,8 +355,7 @@ public class GameManager : NetworkBehaviour
 
     public void SendAccusation(string defendant, string charges)
     {
-        string finalAccusation = defendant + " is accused of " + charges;
-        accusation = finalAccusation;
+        accusation = defendant + " is accused of " + charges;
     }
 
     private void UpdatedAccusation(string old, string newValue) { GameUI.instance.UpdateChargesUI(newValue); }
@@ -520,7 +519,7 @@ public class GameManager : NetworkBehaviour
 
     private void SetHighestStat(string name)
     {
-        var temp = stats.Aggregate((x, y) =>
+        var bestPlayerStats = stats.Aggregate((x, y) =>
         {
             var statX = x.stats.FirstOrDefault(stat => stat.name == name);
             var statY = y.stats.FirstOrDefault(stat => stat.name == name);
@@ -529,7 +528,7 @@ public class GameManager : NetworkBehaviour
             return statX.value > statY.value ? x : y;
         });
 
-        var stat = temp.stats.FirstOrDefault(x => x.name == name);
+        var stat = bestPlayerStats.stats.FirstOrDefault(x => x.name == name);
         if (stat != null)
             stat.higher = true;
     }
@@ -551,15 +550,15 @@ public class GameManager : NetworkBehaviour
                         stat = y
                     };
 
-                    var temp = preselectedStats.FirstOrDefault(a => a.stat.name == y.name);
+                    var existingHighlight = preselectedStats.FirstOrDefault(a => a.stat.name == y.name);
 
-                    if (temp != null) // There is a Highlight with already the same stat
+                    if (existingHighlight != null) // There is a Highlight with already the same stat
                     {
                         float randomNum = Random.Range(0f,1f);
 
                         if (randomNum > .5f) // There is less than half a chance to replace the current preselected Highlight
                         {
-                            preselectedStats.Remove(temp);
+                            preselectedStats.Remove(existingHighlight);
                             preselectedStats.Add(highlight);
                         }
                     }
@@ -597,10 +596,10 @@ public class GameManager : NetworkBehaviour
 
         isUpdatingValue = true;
         int totalVoteNumber = twitchPollDic.Count;
-        float yesPercentage = twitchPollDic.Values.Count(x => x == true);
-        float noPercentage = twitchPollDic.Values.Count(x => x == false);
+        float yesCount = twitchPollDic.Values.Count(x => x == true);
+        float noCount = twitchPollDic.Values.Count(x => x == false);
 
-        GameUI.instance.SetTwitchPollData(totalVoteNumber, yesPercentage, noPercentage);
+        GameUI.instance.SetTwitchPollData(totalVoteNumber, yesCount, noCount);
         isUpdatingValue = false;
     }
 
@@ -612,10 +611,10 @@ public class GameManager : NetworkBehaviour
 
         isUpdatingValue = true;
         int totalVoteNumber = twitchVerdicDic.Count;
-        float yesPercentage = twitchVerdicDic.Count(x => x.Value == true);
-        float noPercentage = twitchVerdicDic.Count(x => x.Value == false);
+        float yesCount = twitchVerdicDic.Count(x => x.Value == true);
+        float noCount = twitchVerdicDic.Count(x => x.Value == false);
 
-        GameUI.instance.SetTwitchVerdictData(totalVoteNumber, yesPercentage, noPercentage);
+        GameUI.instance.SetTwitchVerdictData(totalVoteNumber, yesCount, noCount);
         isUpdatingValue = false;
     }
 
@@ -646,11 +645,11 @@ public class GameManager : NetworkBehaviour
             return;
 
         bool isTwitchManagerConnected = TwitchManager.IsAuthenticated && TwitchManager.IsInitialized && TwitchManager.IsConnected;
-        var twitchManager = FindAnyObjectByType<TwitchConnection>();
+        var twitchConnection = FindAnyObjectByType<TwitchConnection>();
 
         bool isFinallyConnected = false;
-        if(twitchManager != null)
-            isFinallyConnected = twitchManager.IsOn;
+        if(twitchConnection != null)
+            isFinallyConnected = twitchConnection.IsOn;
 
         IsConnectedToTwitch = isTwitchManagerConnected && isFinallyConnected ? 1 : 0; 
     }

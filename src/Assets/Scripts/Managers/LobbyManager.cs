@@ -42,7 +42,7 @@ public class LobbyManager : NetworkBehaviour
         middleTrialParam = Random.Range(0, 2);
     }
 
-    public bool JoinLobby(NetworkConnectionToClient conn, out int j, out ERole role)
+    public bool JoinLobby(NetworkConnectionToClient conn, out int emplacementIndex, out ERole role)
     {
         if (_currentPlayerCount < maxPlayerCount)
         {
@@ -53,11 +53,11 @@ public class LobbyManager : NetworkBehaviour
             conns.Add(conn, ERole.UNDEFINED);
             _currentPlayerCount = conns.Count;
             
-            if(SelectSlot(conn, out j, out role))
+            if(SelectSlot(conn, out emplacementIndex, out role))
                 return true;
         }
 
-        j = 0;
+        emplacementIndex = 0;
         role = ERole.UNDEFINED;
         conn.Disconnect();
         return false;
@@ -77,7 +77,7 @@ public class LobbyManager : NetworkBehaviour
     
     private void UpdatedAreAllPlayersReadyStatus(bool old, bool newValue)
     {
-        LobbyUI.instance.UpdatedFullStatus(newValue);
+        LobbyUI.instance.UpdatedAllReadyStatus(newValue);
     }
 
 
@@ -309,7 +309,7 @@ public class LobbyManager : NetworkBehaviour
     #endregion
 
 
-    public bool SelectSlot(NetworkConnectionToClient conn, out int j, out ERole role)
+    public bool SelectSlot(NetworkConnectionToClient conn, out int emplacementIndex, out ERole role)
     {
         for (int i = 0; i < 10; i++)
         {
@@ -318,12 +318,12 @@ public class LobbyManager : NetworkBehaviour
                 ERole newRole = GetRoleWithLobbyIndex(i);
                 role = newRole;
                 AssignRole(conn, newRole, -1, i);
-                j = i;
+                emplacementIndex = i;
                 return true;
             }
         }
 
-        j = 0;
+        emplacementIndex = 0;
         role = ERole.UNDEFINED;
         return false;
     }

@@ -366,11 +366,11 @@ namespace Mirror
 			};
 			Writer<StatRange>.write = delegate(NetworkWriter writer, StatRange value)
 			{
-				StatRangeSerialize.WriteStat(writer, value);
+				StatRangeSerialize.WriteStatRange(writer, value);
 			};
 			Writer<StatCardContent>.write = delegate(NetworkWriter writer, StatCardContent value)
 			{
-				StatCardContentSerialize.WriteStat(writer, value);
+				StatCardContentSerialize.WriteStatCardContent(writer, value);
 			};
 			Writer<EvidenceDeck>.write = delegate(NetworkWriter writer, EvidenceDeck value)
 			{
@@ -593,8 +593,8 @@ namespace Mirror
 			Reader<ServerRequest>.read = (NetworkReader reader) => ReadServerRequest(reader);
 			Reader<ServerResponse>.read = (NetworkReader reader) => ReadServerResponse(reader);
 			Reader<Stat>.read = (NetworkReader reader) => StatSerialize.ReadStat(reader);
-			Reader<StatRange>.read = (NetworkReader reader) => StatRangeSerialize.ReadStat(reader);
-			Reader<StatCardContent>.read = (NetworkReader reader) => StatCardContentSerialize.ReadStat(reader);
+			Reader<StatRange>.read = (NetworkReader reader) => StatRangeSerialize.ReadStatRange(reader);
+			Reader<StatCardContent>.read = (NetworkReader reader) => StatCardContentSerialize.ReadStatCardContent(reader);
 			Reader<EvidenceDeck>.read = (NetworkReader reader) => EvidenceDeckSerializer.ReadItem(reader);
 			Reader<DissonanceNetworkMessage>.read = (NetworkReader reader) => DissonanceNetworkMessageExtensions.Deserialize(reader);
 			Reader<AccusedTexture>.read = (NetworkReader reader) => _Read_AccusedTexture(reader);

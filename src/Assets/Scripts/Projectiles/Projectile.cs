@@ -261,9 +261,9 @@ public class Projectile : NetworkBehaviour, Interactable, IPlayableObject, IHove
         this.currentProjectileType = EPROJECTILE_TYPE.BALL;
     }
 
-    void UpdatedOwnerData(OwnerData oldRole, OwnerData newRole)
+    void UpdatedOwnerData(OwnerData oldValue, OwnerData newValue)
     {
-        _spawner = FindObjectsByType<PaperBallSpawner>(FindObjectsSortMode.None).FirstOrDefault(x => x.role == newRole.role && x.emplacementIndex == newRole.emplacementIndex);
+        _spawner = FindObjectsByType<PaperBallSpawner>(FindObjectsSortMode.None).FirstOrDefault(x => x.role == newValue.role && x.emplacementIndex == newValue.emplacementIndex);
         isReady = true;
     }
 

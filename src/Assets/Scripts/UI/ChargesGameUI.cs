@@ -25,8 +25,7 @@ public class ChargesGameUI : MonoBehaviour
 
     void SetLockSprite(bool isLocked)
     {
-        var value = isLocked ? lockSprite : unLockSprite;
-        lockImg.sprite = value;
+        lockImg.sprite = isLocked ? lockSprite : unLockSprite;
         if(!isLocked)
         {
             Hide();

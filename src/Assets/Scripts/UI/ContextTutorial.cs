@@ -22,9 +22,8 @@ public class ContextTutorial : MonoBehaviour
     {
         instance = this;
         var assetDb = LocalizationSettings.AssetDatabase;
-        var table = assetDb.GetLocalizedAsset<TextAsset>((TableReference)"Tooltips", (TableEntryReference)"tooltips");
-        ToolTipsClass tooltipsHolder = JsonConvert.DeserializeObject<ToolTipsClass>(table.text);
-        _tooltipsHolder = tooltipsHolder;
+        var tooltipsAsset = assetDb.GetLocalizedAsset<TextAsset>((TableReference)"Tooltips", (TableEntryReference)"tooltips");
+        _tooltipsHolder = JsonConvert.DeserializeObject<ToolTipsClass>(tooltipsAsset.text);
     }
 
     public void ShowToolTip(string tooltipName)

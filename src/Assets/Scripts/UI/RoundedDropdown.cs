@@ -37,8 +37,7 @@ public class RoundedDropdown : NetworkBehaviour
     private void UpdatedSelectedDeckName(string oldValue, string newValue)
     {
         Debug.Log(newValue);
-        var dropdownName = newValue.SetSubString(13, "...");
-        dropdownText.text = dropdownName;
+        dropdownText.text = newValue.SetSubString(13, "...");
     }
 
     private void UpdatedSelectedDeckIndex(int oldValue, int newValue)
@@ -61,14 +60,14 @@ public class RoundedDropdown : NetworkBehaviour
 
         bgExpandedImage.enabled = expanded;
         if (!expanded) return;
-        var dropdownCanvas = _dropdown.transform.FindRecursive("Content");
-        var firstOptionGo = dropdownCanvas.GetChild(1);
+        var content = _dropdown.transform.FindRecursive("Content");
+        var firstOptionGo = content.GetChild(1);
         var firstOption = firstOptionGo.GetComponent<RoundedDropdownOption>();
         firstOption.SwitchSprite(firstOptionSprite);
         firstOption.SwitchTextColor(firstOptionTextColor);
 
-        var childCount = dropdownCanvas.childCount;
-        var lastOptionGo = dropdownCanvas.GetChild(childCount - 1);
+        var childCount = content.childCount;
+        var lastOptionGo = content.GetChild(childCount - 1);
         var LastOption = lastOptionGo.GetComponent<RoundedDropdownOption>();
         LastOption.SwitchBackground(lastOptionTextBackGround);
     }

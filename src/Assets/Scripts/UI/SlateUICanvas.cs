@@ -34,8 +34,8 @@ public class SlateUICanvas : MonoBehaviour, ICanvas
         StartCoroutine(drawUI.EnableDrawing());
     }
     
-    public void InitSlate(out Texture2D text)
+    public void InitSlate(out Texture2D texture)
     {
-        drawUI.InitSlate(out text);
+        drawUI.InitSlate(out texture);
     }
 }

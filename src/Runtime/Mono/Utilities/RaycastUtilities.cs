@@ -35,11 +35,11 @@ public static class RaycastUtilities
     /// </returns>
     public static bool PointerOverDrawable(Vector2 screenPos, string layerName, out RaycastResult raycastResult)
     {
-        RaycastResult? results = UIRaycast(ScreenPosToPointerData(screenPos), layerName);
+        RaycastResult? result = UIRaycast(ScreenPosToPointerData(screenPos), layerName);
 
-        if (results.HasValue)
+        if (result.HasValue)
         {
-            raycastResult = results.Value;
+            raycastResult = result.Value;
             return true;
         }
 

@@ -24,13 +24,13 @@ public class Draw : MonoBehaviour
         ResetColor();
     }
 
-    public void InitSlate(out Texture2D text)
+    public void InitSlate(out Texture2D texture)
     {
         generatedTexture = new Texture2D(TextureSize, TextureSize, TextureFormat.RGBA32, false);
         pixels = new Color32[TextureSize * TextureSize];
         drawImage.texture = generatedTexture;
         Clear();
-        text = generatedTexture;
+        texture = generatedTexture;
     }
 
     public void EnableDrawing()

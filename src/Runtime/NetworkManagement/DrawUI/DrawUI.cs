@@ -133,7 +133,7 @@ public class DrawUI : MonoBehaviour
 
     public void DisableDrawing() => _draw.DisableDrawing();
 
-    public void InitSlate(out Texture2D text) => _draw.InitSlate(out text);
+    public void InitSlate(out Texture2D texture) => _draw.InitSlate(out texture);
 
     public Texture2D GetTexture() => _draw.generatedTexture;
 

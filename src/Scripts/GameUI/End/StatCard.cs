@@ -32,10 +32,10 @@ public class StatCard : StatUI
 
     private StatCardContent GetLine(Stat data)
     {
-        int count = data.hitRanges.Count;
+        int rangeCount = data.hitRanges.Count;
         if(data.hitRanges.Count > 0)
         {
-            int id = Random.Range(0, count);
+            int id = Random.Range(0, rangeCount);
             return data.hitRanges[id];
         }
         return data.defaultCardContent;

@@ -20,10 +20,10 @@ public class CreateTwitchPollUI : MonoBehaviour, ICanvas
         pollInput.onValueChanged.AddListener(OnPollInputValueChanged);
     }
 
-    private void OnPollInputValueChanged(string arg0)
+    private void OnPollInputValueChanged(string pollText)
     {
         AudioManager.instance.PlayTyping();
-        isValid = !string.IsNullOrEmpty(arg0);
+        isValid = !string.IsNullOrEmpty(pollText);
         validImage.sprite = isValid ? validSprite : notValidSprite;
         startPollButton.interactable = isValid;
     }

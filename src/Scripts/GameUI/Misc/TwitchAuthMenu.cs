@@ -36,14 +36,14 @@ public class TwitchAuthMenu : MonoBehaviour
         _channelNameField.onValueChanged.AddListener(OnChannelFieldValueChange);
     }
 
-    private void OnUsernameFieldValueChange(string arg0)
+    private void OnUsernameFieldValueChange(string username)
     {
-        validImageUsername.sprite = !string.IsNullOrEmpty(arg0) ? validSprite : notValidSprite;
+        validImageUsername.sprite = !string.IsNullOrEmpty(username) ? validSprite : notValidSprite;
     }
 
-    private void OnChannelFieldValueChange(string arg0)
+    private void OnChannelFieldValueChange(string channelName)
     {
-        validImageChannelName.sprite = !string.IsNullOrEmpty(arg0) ? validSprite : notValidSprite;
+        validImageChannelName.sprite = !string.IsNullOrEmpty(channelName) ? validSprite : notValidSprite;
     }
 
     private void OnDisable()

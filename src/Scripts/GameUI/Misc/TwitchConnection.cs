@@ -58,8 +58,8 @@ public class TwitchConnection : MonoBehaviour
 
     public async void LoadTwitchConnectionSettings()
     {
-        var isOnBool = await SaveService.Client.Load<float>("TWITCH_ON", "0");
-        isOn = isOnBool >= 1f;
+        var savedValue = await SaveService.Client.Load<float>("TWITCH_ON", "0");
+        isOn = savedValue >= 1f;
 
         toggleImage.sprite = isOn ? onSprite : offSprite;
 

@@ -38,16 +38,16 @@ public class TwitchVerdictUI : MonoBehaviour
     {
         if (verdictVoteCount == 0) return;
 
-        var yesValue = guiltyVoteCount / verdictVoteCount;
-        var noValue = notGuiltyVoteCount / verdictVoteCount;        
+        var guiltyShare = guiltyVoteCount / verdictVoteCount;
+        var notGuiltyShare = notGuiltyVoteCount / verdictVoteCount;        
 
-        guiltyImg.fillAmount = yesValue;
-        notGuiltyImg.fillAmount = noValue;
+        guiltyImg.fillAmount = guiltyShare;
+        notGuiltyImg.fillAmount = notGuiltyShare;
     }
 
-    public void SetVerdictData(int pollVoteCount, float guiltyCount, float notGuiltyCount)
+    public void SetVerdictData(int voteCount, float guiltyCount, float notGuiltyCount)
     {
-        verdictVoteCount = pollVoteCount;
+        verdictVoteCount = voteCount;
         guiltyVoteCount = guiltyCount;
         notGuiltyVoteCount = notGuiltyCount;
 

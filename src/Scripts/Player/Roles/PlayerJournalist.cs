@@ -67,14 +67,12 @@ public class PlayerJournalist : NetworkBehaviour
 
         byte[] data = texture2D.EncodeToPNG();
         
-        TextureStruct tempStruct = new TextureStruct
+        return new TextureStruct
         {
             height = height,
             width = width,
             pngTex = data
         };
-
-        return tempStruct;
     }
     #endregion
 }

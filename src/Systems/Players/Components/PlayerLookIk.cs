@@ -79,13 +79,13 @@ public class PlayerLookIk : NetworkBehaviour
             return;
         }
 
-        Vector3 headRot = bodyTr.rotation.eulerAngles;
+        Vector3 bodyRot = bodyTr.rotation.eulerAngles;
         Vector3 camRot = Camera.main.transform.rotation.eulerAngles;
 
-        headRot = NormalizeEuler(headRot);
+        bodyRot = NormalizeEuler(bodyRot);
         camRot = NormalizeEuler(camRot);
 
-        Vector3 targetRot = new Vector3(headRot.x, Mathf.LerpAngle(initialRot.y, camRot.y, baseWeight), headRot.z);
+        Vector3 targetRot = new Vector3(bodyRot.x, Mathf.LerpAngle(initialRot.y, camRot.y, baseWeight), bodyRot.z);
         bodyTr.rotation = Quaternion.Euler(targetRot);
 
     }
@@ -132,9 +132,9 @@ public class PlayerLookIk : NetworkBehaviour
         headAim.weight = headWeight;
     }
 
-    internal void SetSpineTargetWeight(float v)
+    internal void SetSpineTargetWeight(float weight)
     {
-        baseWeight = v;
+        baseWeight = weight;
     }
 
     internal void ResetSpineTargetWeight()

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 public class BoardUI : NetworkBehaviour
 {
-    private int index;
+    private int nextNewsIndex;
     public event System.Action<bool> onActivationStatusChanged;
 
     [SerializeField] Canvas boardCanvas;
@@ -18,7 +18,7 @@ public class BoardUI : NetworkBehaviour
 
     [SerializeField, ReadOnly] bool notifStarted;
 
-    Tween t;
+    Tween notifTween;
 
     [Header("Proofs")]
     [SerializeField] List<ProofBoardUI> prosecutorProofs;
@@ -36,8 +36,8 @@ public class BoardUI : NetworkBehaviour
 
     private void Awake()
     {
-        t = notifImage.transform.DOScale(1.5f, 0.25f).SetLoops(-1, LoopType.Yoyo);
-        t.Pause();
+        notifTween = notifImage.transform.DOScale(1.5f, 0.25f).SetLoops(-1, LoopType.Yoyo);
+        notifTween.Pause();
         transform.localScale = Vector3.one;
         notifImage.enabled = false;
         toEvidenceButton.onClick.AddListener(ToEvidenceTab);
@@ -55,7 +55,7 @@ public class BoardUI : NetworkBehaviour
         notifImage.enabled = false;
         boardCanvas.enabled = enable;
         notifStarted = false;
-        t.Pause();
+        notifTween.Pause();
         transform.localScale = Vector3.one;
         if (enable)
         {
@@ -74,20 +74,20 @@ public class BoardUI : NetworkBehaviour
 
     public void RevealProof(string title, string tagline, ECardType cardType, ERole playerRole)
     {
-        int _boardIndex = -1;
+        int boardIndex = -1;
         switch (playerRole)
         {
             case ERole.PROSECUTOR:
-                ProofBoardUI pps = prosecutorProofs.Where(x => x.Revealed == false).FirstOrDefault();
-                _boardIndex = prosecutorProofs.IndexOf(pps);
-                if (pps != null)
-                    pps.RevealBoardProof(title, tagline, cardType, _boardIndex, ERole.PROSECUTOR);
+                ProofBoardUI prosecutorSlot = prosecutorProofs.Where(x => x.Revealed == false).FirstOrDefault();
+                boardIndex = prosecutorProofs.IndexOf(prosecutorSlot);
+                if (prosecutorSlot != null)
+                    prosecutorSlot.RevealBoardProof(title, tagline, cardType, boardIndex, ERole.PROSECUTOR);
                 break;
             case ERole.DEFENSE:
-                ProofBoardUI ppd = defenseProofs.Where(x => x.Revealed == false).FirstOrDefault();
-                _boardIndex = defenseProofs.IndexOf(ppd);
-                if (ppd != null)
-                    ppd.RevealBoardProof(title, tagline, cardType, _boardIndex, ERole.DEFENSE);
+                ProofBoardUI defenseSlot = defenseProofs.Where(x => x.Revealed == false).FirstOrDefault();
+                boardIndex = defenseProofs.IndexOf(defenseSlot);
+                if (defenseSlot != null)
+                    defenseSlot.RevealBoardProof(title, tagline, cardType, boardIndex, ERole.DEFENSE);
                 break;
         }
     }
@@ -102,7 +102,7 @@ public class BoardUI : NetworkBehaviour
         if (notifStarted)
             return;
 
-        t.Play();
+        notifTween.Play();
         notifImage.enabled = true;
         notifStarted = true;
     }
@@ -111,7 +111,7 @@ public class BoardUI : NetworkBehaviour
     {
         notifImage.enabled = false;
         notifStarted = false;
-        t.Pause();
+        notifTween.Pause();
         transform.localScale = Vector3.one;
     }
 
@@ -152,15 +152,15 @@ public class BoardUI : NetworkBehaviour
 
     public void ResetBoard()
     {
-        t.Kill(false);
+        notifTween.Kill(false);
     }
 
     public void UpdateNews(string articleTitle, Texture2D texture)
     {
-        if (index >= news.Length) return;
-        news[index].gameObject.SetActive(true);
-        news[index].ShowNews(articleTitle, texture);
-        index++;
+        if (nextNewsIndex >= news.Length) return;
+        news[nextNewsIndex].gameObject.SetActive(true);
+        news[nextNewsIndex].ShowNews(articleTitle, texture);
+        nextNewsIndex++;
     }
 
 

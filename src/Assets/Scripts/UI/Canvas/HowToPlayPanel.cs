@@ -54,8 +54,7 @@ public class HowToPlayPanel : MonoBehaviour, ICanvas
 
     public async Task<float> LoadLocal()
     {
-        float local = await SaveService.Client.Load<float>("LOCAL", "0");
-        return local;
+        return await SaveService.Client.Load<float>("LOCAL", "0");
     }
 
     public void Next()

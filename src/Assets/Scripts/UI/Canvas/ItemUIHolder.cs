@@ -16,13 +16,13 @@ public abstract class ItemUIHolder : MonoBehaviour
 
     protected void SetUpHolder()
     {
-        List<Transform> childern = transform.Cast<Transform>().ToList();
-        for (int i = 0; i < childern.Count; i++)
+        List<Transform> children = transform.Cast<Transform>().ToList();
+        for (int i = 0; i < children.Count; i++)
         {
-            ItemUI _itemSUI = childern[i].GetComponent<ItemUI>();
-            _itemSUI.Index = i;
-            _itemSUI.onSelectedItem += OnSelectedItem;
-            _itemsUI.Add(_itemSUI);
+            ItemUI itemUI = children[i].GetComponent<ItemUI>();
+            itemUI.Index = i;
+            itemUI.onSelectedItem += OnSelectedItem;
+            _itemsUI.Add(itemUI);
         }
     }
 

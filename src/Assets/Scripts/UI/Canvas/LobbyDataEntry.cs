@@ -31,10 +31,10 @@ public class LobbyDataEntry : MonoBehaviour
     {
         this.lobbyID = lobbyID;
 
-        string lobbyCount = SteamMatchmaking.GetLobbyData(lobbyID, "playerCount");
-        if (lobbyCount != string.Empty)
+        string playerCountData = SteamMatchmaking.GetLobbyData(lobbyID, "playerCount");
+        if (playerCountData != string.Empty)
         {
-            playerLobbyCount = int.Parse(lobbyCount);
+            playerLobbyCount = int.Parse(playerCountData);
         }
         playerLobbyCountText.text = playerLobbyCount.ToString() + "/9";
 

@@ -8,19 +8,19 @@ public class MicrophoneDropdownOptions : MonoBehaviour
     public void SetMicDropdownOptions()
     {
         _dropDown.ClearOptions();
-        var _micProp = Microphone.devices;
+        var devices = Microphone.devices;
 
         var options = new List<TMP_Dropdown.OptionData>();
 
-        for (var i = 0; i < _micProp.Length; i++)
+        for (var i = 0; i < devices.Length; i++)
         {
             var option = new TMP_Dropdown.OptionData();
-            option.text = _micProp[i];
+            option.text = devices[i];
 
             options.Add(option);
         }
 
-        if (_micProp.Length == 0)
+        if (devices.Length == 0)
         {
             var option = new TMP_Dropdown.OptionData();
             option.text = "No device";

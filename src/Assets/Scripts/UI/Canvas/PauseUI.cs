@@ -13,7 +13,7 @@ public class PauseUI : MonoBehaviour, ICanvas
     [SerializeField] private Button settingButton;
     [SerializeField] private Button leaveButton;
 
-    bool enabled;
+    bool isPaused;
     ICanvas settingsICanvas;
 
 
@@ -29,13 +29,13 @@ public class PauseUI : MonoBehaviour, ICanvas
     }
     public void ForceDisablePause()
     {
-        enabled = false;
+        isPaused = false;
         DisableCanvas();
     }
     public void ToggleUi()
     {
-        enabled = !enabled;
-        if (enabled)
+        isPaused = !isPaused;
+        if (isPaused)
         {
             EnableCanvas();
             return;

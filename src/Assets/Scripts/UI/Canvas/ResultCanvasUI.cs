@@ -48,8 +48,7 @@ public class ResultCanvasUI : MonoBehaviour, ICanvas
 
     private void Awake()
     {
-        EndPunchlineScriptable punchlineScriptable = LocalizationSettings.AssetDatabase.GetLocalizedAsset<EndPunchlineScriptable>("EndPunchlines", "punchlines");
-        _punchlineScriptable = punchlineScriptable;
+        _punchlineScriptable = LocalizationSettings.AssetDatabase.GetLocalizedAsset<EndPunchlineScriptable>("EndPunchlines", "punchlines");
         resultCanvas = GetComponent<Canvas>();
         canvasGroup = GetComponent<CanvasGroup>();
         SetupClient();

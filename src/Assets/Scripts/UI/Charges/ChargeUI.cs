@@ -137,27 +137,23 @@ public class ChargeUI : MonoBehaviour, ICanvas
 
     public AccusedTexture CreateAccusedTextureMessage()
     {
-        Texture textureToSend = loadedTexture;
+        if (loadedTexture == null) return new AccusedTexture();
 
-        if (textureToSend == null) return new AccusedTexture();
+        byte[] resizedTexBytes = Resize(loadedTexture, 256, 256).EncodeToPNG();
 
-        byte[] resizedTexBytes = Resize(textureToSend, 256, 256).EncodeToPNG();
-
-        AccusedTexture msg = new AccusedTexture
+        return new AccusedTexture
         {
             height = 256,
             width = 256,
             pngTex = resizedTexBytes
         };
-
-        return msg;
     }
 
-    private Texture2D Resize(Texture texture2D, int targetX, int targetY)
+    private Texture2D Resize(Texture source, int targetX, int targetY)
     {
         RenderTexture rt = new RenderTexture(targetX, targetY, 24);
         RenderTexture.active = rt;
-        Graphics.Blit(texture2D, rt);
+        Graphics.Blit(source, rt);
         Texture2D result = new Texture2D(targetX, targetY);
         result.ReadPixels(new Rect(0, 0, targetX, targetY), 0, 0);
         result.Apply();

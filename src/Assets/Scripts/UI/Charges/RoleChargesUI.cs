@@ -25,10 +25,10 @@ public class RoleChargesUI : MonoBehaviour
 
     public void SetRoles()
     {
-        List<PlayerData> fucklesBack = new List<PlayerData>();
-        fucklesBack.AddRange(GameManager.instance.rolesInTrial);
+        List<PlayerData> playersInTrial = new List<PlayerData>();
+        playersInTrial.AddRange(GameManager.instance.rolesInTrial);
 
-        foreach (var data in fucklesBack)
+        foreach (var data in playersInTrial)
         {
             string name = string.IsNullOrEmpty(data.playerName) ? "Unknown" : data.playerName;
 

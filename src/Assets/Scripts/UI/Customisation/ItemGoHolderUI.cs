@@ -24,25 +24,25 @@ public class ItemGoHolderUI : ItemUIHolder
 
     protected override async void LoadCurrentItem()
     {
-        float i = -1;
+        float itemIndex = -1;
 
         switch (categorie)
         {
             case ECATEGORIE.HATS:
-                i = await SaveService.Client.Load<float>("HAT_INDEX", "0");
+                itemIndex = await SaveService.Client.Load<float>("HAT_INDEX", "0");
                 break;
             case ECATEGORIE.EYES:
-                i = await SaveService.Client.Load<float>("EYE_INDEX", "0");
+                itemIndex = await SaveService.Client.Load<float>("EYE_INDEX", "0");
                 break;
             case ECATEGORIE.ACCESORIES:
-                i = await SaveService.Client.Load<float>("ACCESSORY_INDEX", "0");
+                itemIndex = await SaveService.Client.Load<float>("ACCESSORY_INDEX", "0");
                 break;
             case ECATEGORIE.SUITS:
-                i = await SaveService.Client.Load<float>("SUIT_INDEX", "1");
+                itemIndex = await SaveService.Client.Load<float>("SUIT_INDEX", "1");
                 break;
         }
 
-        _itemsUI[(int) i].SelectItem();
+        _itemsUI[(int) itemIndex].SelectItem();
     }
 
     protected override void OnSelectedItem(ItemUI item)

@@ -34,23 +34,23 @@ public class ItemShaderHolderUI : ItemUIHolder
 
     protected override async void LoadCurrentItem()
     {
-        float r = -1;
+        float colorIndex = -1;
 
         switch (categorie)
         {
             case ECATEGORIE.SUIT_COLOR:
-                float i = await SaveService.Client.Load<float>("SUIT_INDEX", "1");
-                if ((int) i == siblingIndex)
-                    r = await SaveService.Client.Load<float>("SUIT_COLOR_INDEX", "0");
+                float suitIndex = await SaveService.Client.Load<float>("SUIT_INDEX", "1");
+                if ((int) suitIndex == siblingIndex)
+                    colorIndex = await SaveService.Client.Load<float>("SUIT_COLOR_INDEX", "0");
                 else
-                    r = 0;
+                    colorIndex = 0;
                 break;
             case ECATEGORIE.SKIN:
-                r = await SaveService.Client.Load<float>("SKIN_COLOR_INDEX", "0");
+                colorIndex = await SaveService.Client.Load<float>("SKIN_COLOR_INDEX", "0");
                 break;
         }
 
-        _itemsUI[(int) r].SelectItem();
+        _itemsUI[(int) colorIndex].SelectItem();
     }
 
     protected override void OnSelectedItem(ItemUI item)

@@ -20,8 +20,8 @@ public class JudgeClothingToggle : MonoBehaviour
 
     public async void LoadJudgeClothing()
     {
-        float sean = await SaveService.Client.Load<float>("JUGES_CLOTH", "1");
-        judgeClothing = sean >= 1;
+        float savedValue = await SaveService.Client.Load<float>("JUGES_CLOTH", "1");
+        judgeClothing = savedValue >= 1;
 
         toggleImage.sprite = judgeClothing ? activatedSprite : notActivatedSprite;
         showJudgeClothObject.ShowJudgeClothUi(judgeClothing);
@@ -29,8 +29,8 @@ public class JudgeClothingToggle : MonoBehaviour
 
     public void SaveJudgeClothing()
     {
-        float sean = judgeClothing ? 1 : 0;
-        SaveService.Client.Save("JUGES_CLOTH", sean);
+        float savedValue = judgeClothing ? 1 : 0;
+        SaveService.Client.Save("JUGES_CLOTH", savedValue);
         
         showJudgeClothObject.ResetUI();
     }

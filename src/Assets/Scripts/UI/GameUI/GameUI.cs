@@ -203,36 +203,36 @@ public class GameUI : MonoBehaviour
                 if (start)
                 {
                     var startMusicInstance = AudioManager.instance.PlayMusic(FMODEvent.instance.baseStartTrialMusic);
-                    startMusicInstance.setParameterByName(songState, (float)(LobbyManager.instance.startTrialParam));
+                    startMusicInstance.setParameterByName(songState, LobbyManager.instance.startTrialParam);
                 }
                 else
                 {
                     var middleMusicInstance = AudioManager.instance.PlayMusic(FMODEvent.instance.baseMiddleTrialMusic);
-                    middleMusicInstance.setParameterByName(songState, (float)(LobbyManager.instance.startTrialParam));
+                    middleMusicInstance.setParameterByName(songState, LobbyManager.instance.startTrialParam);
                 }
                 break;
             case EMAP_TYPE.MEDIEVAL_MAP:
                 if (start)
                 {
                     var startMusicInstance = AudioManager.instance.PlayMusic(FMODEvent.instance.medievalStartTrialMusic);
-                    startMusicInstance.setParameterByName(songState, (float)(LobbyManager.instance.startTrialParam));
+                    startMusicInstance.setParameterByName(songState, LobbyManager.instance.startTrialParam);
                 }
                 else
                 {
                     var middleMusicInstance = AudioManager.instance.PlayMusic(FMODEvent.instance.medievalMiddleTrialMusic);
-                    middleMusicInstance.setParameterByName(songState, (float)(LobbyManager.instance.startTrialParam));
+                    middleMusicInstance.setParameterByName(songState, LobbyManager.instance.startTrialParam);
                 }
                 break;
             case EMAP_TYPE.SPACE_MAP:
                 if (start)
                 {
                     var startMusicInstance = AudioManager.instance.PlayMusic(FMODEvent.instance.spaceStartTrialMusic);
-                    startMusicInstance.setParameterByName(songState, (float)(LobbyManager.instance.startTrialParam));
+                    startMusicInstance.setParameterByName(songState, LobbyManager.instance.startTrialParam);
                 }
                 else
                 {
                     var middleMusicInstance = AudioManager.instance.PlayMusic(FMODEvent.instance.spaceMiddleTrialMusic);
-                    middleMusicInstance.setParameterByName(songState, (float)(LobbyManager.instance.startTrialParam));
+                    middleMusicInstance.setParameterByName(songState, LobbyManager.instance.startTrialParam);
                 }
                 break;
             default:
@@ -375,9 +375,9 @@ public class GameUI : MonoBehaviour
         slateCanvas.DisableCanvas();
     }
 
-    public void InitSlate(out Texture2D text)
+    public void InitSlate(out Texture2D texture)
     {
-        slateCanvas.InitSlate(out text);
+        slateCanvas.InitSlate(out texture);
     }
     #endregion
 
@@ -414,14 +414,14 @@ public class GameUI : MonoBehaviour
         emoteWheelCanvas.enabled = false;
     }
 
-    public void ShowEmote(bool b)
+    public void ShowEmote(bool show)
     {
-        if (!b)
+        if (!show)
         {
             CastSelectedEmote();
         }
 
-        emoteWheelCanvas.enabled = b;
+        emoteWheelCanvas.enabled = show;
     }
 
     private void CastSelectedEmote()
@@ -500,11 +500,11 @@ public class GameUI : MonoBehaviour
     #region Tips
     public void ShowToolTip(Tooltip tooltip)
     {
-        string toolTip = tooltip.Content;
+        string content = tooltip.Content;
 
         if (tooltip.IsOverride)
         {
-            toolTipContent.text = toolTip;
+            toolTipContent.text = content;
             toolTipTimer.gameObject.SetActive(true);
             if (toolTipCo != null)
             {
@@ -519,7 +519,7 @@ public class GameUI : MonoBehaviour
         }
         else if (currentToolTip == null || !currentToolTip.IsOverride)
         {
-            toolTipContent.text = toolTip;
+            toolTipContent.text = content;
             currentToolTip = tooltip;
 
             if (fadeCo != null)
@@ -693,15 +693,15 @@ public class GameUI : MonoBehaviour
 
             case ERole.BAILIFF:
 
-                Stunner S = Player.LocalPlayer.Stunner;
+                Stunner stunner = Player.LocalPlayer.Stunner;
 
-                if (S.roleStunned.Count >= 9)
+                if (stunner.roleStunned.Count >= 9)
                     SteamAchievement.instance.FindAndUnlockAchievement("achievement_24"); // SEEKPEACE
 
-                if (S.roleStunned.Contains(7) && S.roleStunned.Contains(8) && S.roleStunned.Contains(9))
+                if (stunner.roleStunned.Contains(7) && stunner.roleStunned.Contains(8) && stunner.roleStunned.Contains(9))
                     SteamAchievement.instance.FindAndUnlockAchievement("achievement_28"); // PEACEMAKER
 
-                if (S.roleStunned.Contains(1) && S.roleStunned.Contains(2))
+                if (stunner.roleStunned.Contains(1) && stunner.roleStunned.Contains(2))
                     SteamAchievement.instance.FindAndUnlockAchievement("achievement_31"); // IFYOUWANTPEACE
                 break;
 

@@ -120,7 +120,7 @@ public class SelectRoleUI : MonoBehaviour, ICanvas
         readyButton.Interactable = false;
         SetReady(false);
         UpdateJurorCount(0);
-        UpdatedFullStatus(false);
+        UpdatedAllReadyStatus(false);
         occupiedSlot.Clear();
 
         UpdateAvailableEmplacement();
@@ -358,9 +358,9 @@ public class SelectRoleUI : MonoBehaviour, ICanvas
         UpdateAvailableEmplacement();
     }
 
-    public void UpdatePlayerCount(int instanceCurrentPlayerCount)
+    public void UpdatePlayerCount(int currentPlayerCount)
     {
-        playerInRoom = instanceCurrentPlayerCount;
+        playerInRoom = currentPlayerCount;
         
         int playerCount = Mathf.Clamp(playerInRoom, 3, 9);
         playerCountText.text = string.Format("/{0}", playerCount);
@@ -378,7 +378,7 @@ public class SelectRoleUI : MonoBehaviour, ICanvas
         playerReadyCountText.text = string.Format("{0}", readyCount);
     }
 
-    public void UpdatedFullStatus(bool areAllPlayerReady)
+    public void UpdatedAllReadyStatus(bool areAllPlayerReady)
     {
         if (_isHost)
         {

@@ -93,10 +93,10 @@ public class JudgeHammer : NetworkBehaviour, Interactable, IPlayableObject, IHov
 
     private void Start()
     {
-        List<Material> mats = ((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).sharedMaterials.ToList();
+        List<Material> mats = gameObject.GetComponentInChildren<MeshRenderer>().sharedMaterials.ToList();
         hammerMat = Instantiate(mats[1]);
         mats[1] = hammerMat;
-        ((MeshRenderer)gameObject.GetComponentInChildren<MeshRenderer>()).materials = mats.ToArray();
+        gameObject.GetComponentInChildren<MeshRenderer>().materials = mats.ToArray();
     }
     private void InitHammer()
     {

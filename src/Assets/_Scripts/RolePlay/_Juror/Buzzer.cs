@@ -148,8 +148,8 @@ public class Buzzer : NetworkBehaviour, Interactable, IHoverable, IOwnable
         {
             if (isOwned)
             {
-                string n = this.vote == ERole.DEFENSE ? "BlueOn" : "RedOn";
-                networkAnimator.SetTrigger(n);
+                string trigger = this.vote == ERole.DEFENSE ? "BlueOn" : "RedOn";
+                networkAnimator.SetTrigger(trigger);
             }
 
             active = true;
@@ -159,8 +159,8 @@ public class Buzzer : NetworkBehaviour, Interactable, IHoverable, IOwnable
         {
             if (active && isOwned)
             {
-                string n = this.vote == ERole.DEFENSE ? "BlueOn" : "RedOn";
-                networkAnimator.SetTrigger(n);
+                string trigger = this.vote == ERole.DEFENSE ? "BlueOn" : "RedOn";
+                networkAnimator.SetTrigger(trigger);
             }
 
             active = false;
@@ -176,9 +176,9 @@ public class Buzzer : NetworkBehaviour, Interactable, IHoverable, IOwnable
 
 
         int attorney = vote == ERole.DEFENSE ? 1 : 0;
-        int v = vote == ERole.NONE ? 0 : 1;
+        int hasVote = vote == ERole.NONE ? 0 : 1;
 
-        flagRenderer.materials[0].SetInt(_Vote, v);
+        flagRenderer.materials[0].SetInt(_Vote, hasVote);
         flagRenderer.materials[0].SetInt(_Attorney, attorney);
         
     }

@@ -9,7 +9,7 @@ public class HandCardUI : ProofUI, IPointerEnterHandler, IPointerExitHandler, IP
     [SerializeField] float _yOffset = 80;
 
     Vector3 _initialPos;
-    Tween t;
+    Tween moveTween;
     private int _sortingOrder;
 
     public event System.Action<HandCardUI> onCardUsed;
@@ -71,10 +71,10 @@ public class HandCardUI : ProofUI, IPointerEnterHandler, IPointerExitHandler, IP
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (t != null)
+        if (moveTween != null)
         {
-            t.Kill();
-            t = null;
+            moveTween.Kill();
+            moveTween = null;
         }
 
         if (!disabled)
@@ -102,7 +102,7 @@ public class HandCardUI : ProofUI, IPointerEnterHandler, IPointerExitHandler, IP
         }
 
         transform.SetAsLastSibling();
-        t = transform.DOLocalMove(_initialPos + _yOffset * transform.up.normalized, 0.2f);
+        moveTween = transform.DOLocalMove(_initialPos + _yOffset * transform.up.normalized, 0.2f);
     }
 
     public void OnPointerExit(PointerEventData eventData)
@@ -112,10 +112,10 @@ public class HandCardUI : ProofUI, IPointerEnterHandler, IPointerExitHandler, IP
 
     private void PointerExit()
     {
-        if (t != null)
+        if (moveTween != null)
         {
-            t.Kill();
-            t = null;
+            moveTween.Kill();
+            moveTween = null;
         }
         if (!disabled)
         {
@@ -142,7 +142,7 @@ public class HandCardUI : ProofUI, IPointerEnterHandler, IPointerExitHandler, IP
         }
 
         transform.SetSiblingIndex(_sortingOrder);
-        t = transform.DOLocalMove(_initialPos, 0.2f);
+        moveTween = transform.DOLocalMove(_initialPos, 0.2f);
     }
 
     public void SetProofData(ProofStruct proofData, ERole playerRole)
