@@ -32,23 +32,23 @@ namespace FMOD.Studio
 
     public struct EventInstance
     {
-        internal EventState s;
+        internal EventState eventState;
 
         internal EventInstance(string path)
         {
-            s = new EventState { path = path };
+            eventState = new EventState { path = path };
         }
 
-        public bool isValid() => s != null && !s.released;
+        public bool isValid() => eventState != null && !eventState.released;
 
         public RESULT start()
         {
             if (!isValid())
                 return RESULT.ERR_INVALID_HANDLE;
-            if (s.playing)
-                FMODUnity.RuntimeManager.Log("stop", s.path);
-            s.playing = true;
-            FMODUnity.RuntimeManager.Started(s);
+            if (eventState.playing)
+                FMODUnity.RuntimeManager.Log("stop", eventState.path);
+            eventState.playing = true;
+            FMODUnity.RuntimeManager.Started(eventState);
             return RESULT.OK;
         }
 
@@ -56,10 +56,10 @@ namespace FMOD.Studio
         {
             if (!isValid())
                 return RESULT.ERR_INVALID_HANDLE;
-            if (s.playing)
+            if (eventState.playing)
             {
-                s.playing = false;
-                FMODUnity.RuntimeManager.Log("stop", s.path);
+                eventState.playing = false;
+                FMODUnity.RuntimeManager.Log("stop", eventState.path);
             }
             return RESULT.OK;
         }
@@ -68,7 +68,7 @@ namespace FMOD.Studio
         {
             if (!isValid())
                 return RESULT.ERR_INVALID_HANDLE;
-            s.released = true;
+            eventState.released = true;
             return RESULT.OK;
         }
 
@@ -76,13 +76,13 @@ namespace FMOD.Studio
         {
             if (!isValid())
                 return RESULT.ERR_INVALID_HANDLE;
-            s.paused = paused;
+            eventState.paused = paused;
             return RESULT.OK;
         }
 
         public RESULT getPaused(out bool paused)
         {
-            paused = isValid() && s.paused;
+            paused = isValid() && eventState.paused;
             return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 
@@ -90,19 +90,19 @@ namespace FMOD.Studio
         {
             if (!isValid())
                 return RESULT.ERR_INVALID_HANDLE;
-            s.parameters[name] = value;
+            eventState.parameters[name] = value;
             return RESULT.OK;
         }
 
         public RESULT getParameterByName(string name, out float value)
         {
             value = 0f;
-            return isValid() && s.parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+            return isValid() && eventState.parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 
         public RESULT getPlaybackState(out PLAYBACK_STATE state)
         {
-            state = isValid() && s.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
+            state = isValid() && eventState.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
             return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 
@@ -110,7 +110,7 @@ namespace FMOD.Studio
         {
             if (!isValid())
                 return RESULT.ERR_INVALID_HANDLE;
-            s.attributes = attributes;
+            eventState.attributes = attributes;
             return RESULT.OK;
         }
     }
@@ -122,22 +122,22 @@ namespace FMOD.Studio
 
     public struct VCA
     {
-        internal Fader f;
+        internal Fader fader;
 
-        public bool isValid() => f != null;
+        public bool isValid() => fader != null;
 
         public RESULT setVolume(float volume)
         {
-            if (f == null)
+            if (fader == null)
                 return RESULT.ERR_INVALID_HANDLE;
-            f.volume = volume;
+            fader.volume = volume;
             return RESULT.OK;
         }
 
         public RESULT getVolume(out float volume)
         {
-            volume = f?.volume ?? 0f;
-            return f == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+            volume = fader?.volume ?? 0f;
+            return fader == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
     }
 }

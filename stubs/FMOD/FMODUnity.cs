@@ -105,7 +105,7 @@ namespace FMODUnity
             instance.set3DAttributes(gameObject.To3DAttributes());
         }
 
-        public static VCA GetVCA(string path) => new VCA { f = GetFader(path) };
+        public static VCA GetVCA(string path) => new VCA { fader = GetFader(path) };
 
         static Fader GetFader(string key)
         {

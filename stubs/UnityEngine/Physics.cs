@@ -73,7 +73,7 @@ namespace UnityEngine
         public ContactPoint GetContact(int i) => contacts[i];
     }
 
-    public partial class Collider
+    public class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
@@ -133,7 +133,7 @@ namespace UnityEngine
         public bool convex;
     }
 
-    public partial class Rigidbody
+    public class Rigidbody : Component
     {
         public Vector3 linearVelocity, angularVelocity;
         public float mass = 1, linearDamping, angularDamping = 0.05f;

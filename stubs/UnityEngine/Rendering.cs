@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public partial class Camera
+    public class Camera : Behaviour
     {
         public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
         public int cullingMask = -1;
@@ -52,7 +52,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
     }
 
-    public partial class Renderer
+    public class Renderer : Component
     {
         public bool enabled = true;
         Material[] mats = { new Material() };
@@ -137,7 +137,7 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
     }
 
-    public partial class Material
+    public class Material : Object
     {
         readonly Dictionary<int, object> props = new Dictionary<int, object>();
         readonly HashSet<string> keywords = new HashSet<string>();

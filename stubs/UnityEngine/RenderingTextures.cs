@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
-    public partial class Texture
+    public class Texture : Object
     {
         internal Color32[] px = new Color32[0];
         internal int w, h;
@@ -49,7 +49,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Texture2D
+    public class Texture2D : Texture
     {
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public Texture2D() : this(2, 2) { }
@@ -143,7 +143,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Sprite
+    public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }

@@ -15,13 +15,13 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             if (loaded.TryGetValue((path, type), out var o) && o) return o;
-            string f = Path.Combine(Root, path);
-            string text = Array.Find(new[] { ".txt", ".json", ".bytes" }, e => File.Exists(f + e));
-            if (type == typeof(TextAsset) && text != null) o = new TextAsset(File.ReadAllText(f + text));
-            else if ((type == typeof(Texture2D) || type == typeof(Sprite)) && File.Exists(f + ".png"))
+            string basePath = Path.Combine(Root, path);
+            string textExtension = Array.Find(new[] { ".txt", ".json", ".bytes" }, e => File.Exists(basePath + e));
+            if (type == typeof(TextAsset) && textExtension != null) o = new TextAsset(File.ReadAllText(basePath + textExtension));
+            else if ((type == typeof(Texture2D) || type == typeof(Sprite)) && File.Exists(basePath + ".png"))
             {
                 var t = new Texture2D(2, 2);
-                t.LoadImage(File.ReadAllBytes(f + ".png"));
+                t.LoadImage(File.ReadAllBytes(basePath + ".png"));
                 o = type == typeof(Texture2D) ? t : Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
             }
             else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);

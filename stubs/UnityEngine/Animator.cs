@@ -32,13 +32,13 @@ namespace UnityEngine
         public bool IsName(string name) => Animator.StringToHash(name) is var h && (h == shortNameHash || h == fullPathHash);
     }
 
-    public partial class Animator
+    public class Animator : Behaviour
     {
         const float Length = 1, DefaultTransition = 0.25f;
         static readonly List<Animator> all = new List<Animator>();
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 
-        readonly Dictionary<int, (AnimatorControllerParameterType type, float v)> prm = new Dictionary<int, (AnimatorControllerParameterType, float)>();
+        readonly Dictionary<int, (AnimatorControllerParameterType type, float v)> parameterValues = new Dictionary<int, (AnimatorControllerParameterType, float)>();
         readonly Dictionary<int, float> layers = new Dictionary<int, float>();
         (int shortHash, int full) state, next;
         float time, fade, clock;
@@ -51,7 +51,7 @@ namespace UnityEngine
         public Animator()
         {
             all.Add(this);
-            state = next = Names("Entry");
+            state = next = StateHashes("Entry");
         }
 
         public static int StringToHash(string name)
@@ -61,10 +61,10 @@ namespace UnityEngine
             return h;
         }
 
-        static (int, int) Names(string s)
+        static (int, int) StateHashes(string stateName)
         {
-            int dot = s.LastIndexOf('.');
-            return (StringToHash(s.Substring(dot + 1)), StringToHash(dot < 0 ? "Base Layer." + s : s));
+            int dot = stateName.LastIndexOf('.');
+            return (StringToHash(stateName.Substring(dot + 1)), StringToHash(dot < 0 ? "Base Layer." + stateName : stateName));
         }
 
         static void Tick()
@@ -76,9 +76,9 @@ namespace UnityEngine
 
         void Advance(float dt)
         {
-            foreach (var k in prm.Where(p => p.Value.type == AnimatorControllerParameterType.Trigger && p.Value.v != 0).Select(p => p.Key).ToList())
+            foreach (var k in parameterValues.Where(p => p.Value.type == AnimatorControllerParameterType.Trigger && p.Value.v != 0).Select(p => p.Key).ToList())
             {
-                prm[k] = (AnimatorControllerParameterType.Trigger, 0);
+                parameterValues[k] = (AnimatorControllerParameterType.Trigger, 0);
                 StartTransition(state, DefaultTransition);
             }
             time += dt / Length;
@@ -108,13 +108,13 @@ namespace UnityEngine
 
         void Set(int id, AnimatorControllerParameterType type, float v)
         {
-            bool changed = !prm.TryGetValue(id, out var old) || old.v != v;
-            prm[id] = (type, v);
+            bool changed = !parameterValues.TryGetValue(id, out var old) || old.v != v;
+            parameterValues[id] = (type, v);
             if (changed && type is AnimatorControllerParameterType.Bool or AnimatorControllerParameterType.Int) StartTransition(state, DefaultTransition);
         }
-        float Get(int id) => prm.TryGetValue(id, out var p) ? p.v : 0;
+        float Get(int id) => parameterValues.TryGetValue(id, out var p) ? p.v : 0;
 
-        public AnimatorControllerParameter[] parameters => prm.Select(p => new AnimatorControllerParameter
+        public AnimatorControllerParameter[] parameters => parameterValues.Select(p => new AnimatorControllerParameter
         {
             name = names.GetValueOrDefault(p.Key, p.Key.ToString()),
             type = p.Value.type,
@@ -122,7 +122,7 @@ namespace UnityEngine
             defaultInt = p.Value.type == AnimatorControllerParameterType.Int ? (int)p.Value.v : 0,
             defaultBool = p.Value.type == AnimatorControllerParameterType.Bool && p.Value.v != 0,
         }).ToArray();
-        public int parameterCount => prm.Count;
+        public int parameterCount => parameterValues.Count;
         public AnimatorControllerParameter GetParameter(int index) => parameters[index];
 
         public void SetBool(string n, bool v) => SetBool(StringToHash(n), v);
@@ -151,16 +151,16 @@ namespace UnityEngine
         public void SetLayerWeight(int layer, float w) => layers[layer] = w;
         public float GetLayerWeight(int layer) => layers.TryGetValue(layer, out var w) ? w : layer == 0 ? 1 : 0;
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(Names(stateName), normalizedTime);
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StateHashes(stateName), normalizedTime);
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play((stateNameHash, stateNameHash), normalizedTime);
         void Play((int, int) s, float t)
         {
             StartTransition(s, 0);
             if (!float.IsNegativeInfinity(t)) time = t;
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => StartTransition(Names(stateName), normalizedTransitionDuration * Length);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => StartTransition(StateHashes(stateName), normalizedTransitionDuration * Length);
         public void CrossFade(int stateHash, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => StartTransition((stateHash, stateHash), normalizedTransitionDuration * Length);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0) => StartTransition(Names(stateName), fixedTransitionDuration);
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0) => StartTransition(StateHashes(stateName), fixedTransitionDuration);
         public void CrossFadeInFixedTime(int stateHash, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0) => StartTransition((stateHash, stateHash), fixedTransitionDuration);
 
         public bool IsInTransition(int layer) => fade > 0;
@@ -169,8 +169,8 @@ namespace UnityEngine
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => fade > 0 ? Info(next, 0) : default;
         public void Rebind()
         {
-            prm.Clear();
-            state = next = Names("Entry");
+            parameterValues.Clear();
+            state = next = StateHashes("Entry");
             time = fade = 0;
         }
     }
