@@ -59,9 +59,9 @@ public class Commands
                 break;
             case "as":
                 var remote = remotes[rest[0]];
-                var part = rest[1].Split('.');
-                object target = part.Length > 1 ? remote.Player.GetComponents<Component>().First(c => c.GetType().Name == part[0]) : remote.Player;
-                remote.connection.Run(() => Call(target, part[^1], rest.Skip(2).ToArray()));
+                var parts = rest[1].Split('.');
+                object target = parts.Length > 1 ? remote.Player.GetComponents<Component>().First(c => c.GetType().Name == parts[0]) : remote.Player;
+                remote.connection.Run(() => Call(target, parts[^1], rest.Skip(2).ToArray()));
                 break;
             case "speak":
                 var comms = UnityEngine.Object.FindAnyObjectByType<DissonanceComms>();
@@ -138,9 +138,9 @@ public class Commands
     // "Type", or "Type:Name" (or "Type@Name") for the one whose object is named so or shows that text (`_` for a space).
     private static Component Find(string typeName)
     {
-        var name = typeName.Split(':', '@');
+        var parts = typeName.Split(':', '@');
         bool Named(Component c, string n) => c.name == n || c.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == n);
-        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == name[0] && (name.Length == 1 || Named(c, name[1]) || Named(c, name[1].Replace('_', ' ')))).ToList();
+        var found = UnityEngine.Object.FindObjectsByType<Component>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(c => c.GetType().Name == parts[0] && (parts.Length == 1 || Named(c, parts[1]) || Named(c, parts[1].Replace('_', ' ')))).ToList();
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled)) ?? found.FirstOrDefault() ?? throw new ArgumentException("no " + typeName);
     }
 

@@ -12,7 +12,7 @@ using static SceneKit;
 
 public static class CourtScene
 {
-    private static readonly (string name, ERole role, int index, Vector3 at, float yaw)[] seats =
+    private static readonly (string name, ERole role, int index, Vector3 position, float yaw)[] seats =
     {
         ("Prosecutor", ERole.PROSECUTOR, 1, new Vector3(-3, 0, 3), 0),
         ("Defense", ERole.DEFENSE, 2, new Vector3(3, 0, 3), 0),
@@ -31,7 +31,7 @@ public static class CourtScene
         foreach (var s in seats)
         {
             var seat = at[s.name] = Obj("Puppet_Rig_" + s.name);
-            seat.transform.SetPositionAndRotation(s.at, Quaternion.Euler(0, s.yaw, 0));
+            seat.transform.SetPositionAndRotation(s.position, Quaternion.Euler(0, s.yaw, 0));
             Prop<NotePad>(s.name + "_NotePad", seat, -1.2f).Set("_role", s.role).Set("emplacementIndex", s.index);
             Prop<RuleBook>(s.name + "_RuleBook", seat, 1.2f).Set("_role", s.role);
             var spawner = Networked<PaperBallSpawner>("PaperBallSpawner", seat);

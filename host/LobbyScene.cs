@@ -70,14 +70,14 @@ public static partial class Prefabs
             go.AddComponent(t);
         foreach (var b in go.GetComponents<MonoBehaviour>().Where(b => b is PlayerAttorney or PlayerJudge or PlayerJuror or PlayerJournalist or PlayerWitness or PlayerBailiff or Stunner or StudioListener)) b.enabled = false;
         var player = go.GetComponent<Player>();
-        var animator = Animated(Obj("Puppet", go));
-        var puppet = animator.gameObject;
+        var networkAnimator = Animated(Obj("Puppet", go));
+        var puppet = networkAnimator.gameObject;
         puppet.Add<PlayerAnimationEvent>().Set("fileNetworkAnimator", Animated(Obj("File", puppet))).Set("witnessPancarteNetworkAnimator", Animated(Obj("Pancarte", puppet)));
-        player.Set("_networkAnimator", animator);
-        animator.animator.runtimeAnimatorController = new RuntimeAnimatorController { events = { ("Pet_Dog_Trigger", 0.5f, "PlayDogPetted"), ("Pet_Dog_Trigger", 1.5f, "DogPettedInteractionDone") } };
-        go.GetComponent<PlayerEmote>().Set("_animator", animator.animator).Set("_networkAnimator", animator)
-            .Set("emoteNameList", new[] { ("RaiseHand", 12), ("Pointing", 8), ("Nope", 10), ("Taunt", 11), ("HitDesk", 7), ("Sleep", 13), ("Panic", 33), ("Chockbar", 9), ("Fart", 6), ("MiddleFinger", 5) }
-                .Select(e => new EmoteStruct { name = e.Item1, holdTime = 2, fx = Add<ParticleSystem>(e.Item1 + " FX", puppet), fxDelay = 0.2f, sfx = EventReference.Find("event:/SFX/Emotes/" + e.Item1), achievementID = $"achievement_{e.Item2:00}" }).ToList());
+        player.Set("_networkAnimator", networkAnimator);
+        networkAnimator.animator.runtimeAnimatorController = new RuntimeAnimatorController { events = { ("Pet_Dog_Trigger", 0.5f, "PlayDogPetted"), ("Pet_Dog_Trigger", 1.5f, "DogPettedInteractionDone") } };
+        go.GetComponent<PlayerEmote>().Set("_animator", networkAnimator.animator).Set("_networkAnimator", networkAnimator)
+            .Set("emoteNameList", new (string name, string achievement)[] { ("RaiseHand", Const.ACHIEVEMENT_EMOTE_RAISEHAND), ("Pointing", Const.ACHIEVEMENT_EMOTE_POINTING), ("Nope", Const.ACHIEVEMENT_EMOTE_NOPE), ("Taunt", Const.ACHIEVEMENT_EMOTE_TAUNT), ("HitDesk", Const.ACHIEVEMENT_EMOTE_HITDESK), ("Sleep", Const.ACHIEVEMENT_EMOTE_SLEEP), ("Panic", Const.ACHIEVEMENT_EMOTE_PANIC), ("Chockbar", Const.ACHIEVEMENT_EMOTE_CHOCKBAR), ("Fart", Const.ACHIEVEMENT_EMOTE_FART), ("MiddleFinger", Const.ACHIEVEMENT_EMOTE_MIDDLEFINGER) }
+                .Select(e => new EmoteStruct { name = e.name, holdTime = 2, fx = Add<ParticleSystem>(e.name + " FX", puppet), fxDelay = 0.2f, sfx = EventReference.Find("event:/SFX/Emotes/" + e.name), achievementID = e.achievement }).ToList());
         player.Set("customPlayerCameraFPS", Cam("FPS Camera", go, typeof(CinemachinePanTilt)).Set("isFPS", true).Set("zoomSpeed", 4f).Set("zoomedFov", 30f));
         player.Set("customPlayerCameraTPS", Cam("TPS Camera", go, typeof(CinemachineOrbitalFollow)));
         player.Set("playerUiPrefab", PlayerLobbyUI).Set("voicePlayerUiPrefab", VoicePlayerUI);

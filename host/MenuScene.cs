@@ -46,7 +46,7 @@ public static class MenuScene
         rules.Set("panels", Enumerable.Range(1, 3).Select(i => Obj("Page " + i, rules)).ToList());
         rules.nextButton = Button("Next", rules, rules.Next).gameObject;
         rules.prevButton = Button("Previous", rules, rules.Previous).gameObject;
-        rules.quitButton = Button("Quit", rules, () => menu.StartMenu(0)).gameObject;
+        rules.quitButton = Button("Quit", rules, () => menu.StartMenu((int)MENU_TYPE.MAIN)).gameObject;
         rules.quitButton.SetActive(false);
         rules.Set("localsDropdown", Languages("RulesLanguage", rules));
         menu.Set("rulesCanvas", rules.GetComponent<Canvas>());

@@ -33,9 +33,9 @@ public class LobbyTests : Trial
         Assert.Equal(("Seat 1", "Seat 0"), (Seat("host"), Seat("Alice")));
         Type("as Alice SelectRole 9", "as Bob SelectRandomRole");
         Assert.Equal((ERole.JURORS, "Seat 9"), (Of("Alice").playerRole, Seat("Alice")));
-        var bob = Of("Bob").emplacementIndex;
-        Assert.True(bob is > 1 and < 9, "random seat " + bob);
-        Assert.Equal(LobbyManager.instance.GetRoleWithLobbyIndex(bob), Of("Bob").playerRole);
+        var bobSeat = Of("Bob").emplacementIndex;
+        Assert.True(bobSeat is > 1 and < 9, "random seat " + bobSeat);
+        Assert.Equal(LobbyManager.instance.GetRoleWithLobbyIndex(bobSeat), Of("Bob").playerRole);
         Assert.False(SeatButton(9).Interactable);
         Type("as Bob SelectRole 3", "as Alice SelectRole 2");
         Assert.Equal(freeSeat, SeatButton(9).Image.color);
@@ -58,9 +58,9 @@ public class LobbyTests : Trial
         Assert.False(Shown("baseCourtText"));
         Assert.Equal(new[] { "Base deck", "Office" }, ((TMP_Dropdown)Get(Roles, "customCardDropdown")).options.Select(o => o.text));
         Assert.Equal("Office", ((EvidenceDeck)Get(Roles, "currentSelectedDeck")).deckName);
-        var alice = input.remotes["Alice"].connection.received;
-        Assert.Contains(alice, r => r.name == "MAP_TYPE" && (EMAP_TYPE)r.args[0] == EMAP_TYPE.MEDIEVAL_MAP);
-        Assert.Contains(alice, r => r.name == "selectedDeckName" && (string)r.args[0] == "Office");
+        var aliceReceived = input.remotes["Alice"].connection.received;
+        Assert.Contains(aliceReceived, r => r.name == "MAP_TYPE" && (EMAP_TYPE)r.args[0] == EMAP_TYPE.MEDIEVAL_MAP);
+        Assert.Contains(aliceReceived, r => r.name == "selectedDeckName" && (string)r.args[0] == "Office");
         Type("call TMP_Dropdown:Deck set_value 0");
         Assert.NotEmpty(((EvidenceDeck)Get(Roles, "currentSelectedDeck")).proofs);
         Assert.Empty(EngineLoop.Exceptions);

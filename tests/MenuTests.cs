@@ -19,9 +19,9 @@ public class MenuTests : Play
     {
         Assert.Equal("event:/Music/Main_Menu", RuntimeManager.Played.Single());
         Assert.True(AuthenticationService.Instance.IsSignedIn);
-        foreach (var (type, field) in new[] { (2, "findCanvas"), (3, "rulesCanvas"), (4, "settingsCanvas"), (7, "customCanvas"), (6, "creditsCanvas") })
+        foreach (var (type, field) in new[] { (MENU_TYPE.FIND, "findCanvas"), (MENU_TYPE.RULES, "rulesCanvas"), (MENU_TYPE.SETTINGS, "settingsCanvas"), (MENU_TYPE.CUSTOM, "customCanvas"), (MENU_TYPE.CREDITS, "creditsCanvas") })
         {
-            Type("call MainMenu StartMenu " + type, "wait 0.5");
+            Type("call MainMenu StartMenu " + (int)type, "wait 0.5");
             Assert.True(Canvas(field).enabled && !Canvas("mainCanvas").enabled, field);
             Type("call MainMenu StartMenu 0", "wait 0.5");
             Assert.True(!Canvas(field).enabled && Canvas("mainCanvas").enabled, field);
@@ -94,7 +94,7 @@ public class MenuTests : Play
         Assert.Equal(new[] { SteamUser.GetSteamID().ToString(), "Host", "1", "0", "0", "1" }, data);
         Assert.Matches("^[A-Z0-9]{6}$", SteamMatchmaking.GetLobbyData(lobby, "ID"));
         Assert.True(NetworkServer.active);
-        Assert.Equal("Seat 0", ((GameObject)Player.LocalPlayer.playerUiGo).GetComponent<PlayerLobbyUI>().transform.parent.name);
+        Assert.Equal("Seat 0", Player.LocalPlayer.playerUiGo.GetComponent<PlayerLobbyUI>().transform.parent.name);
         Assert.Equal("event:/Music/Lobby", RuntimeManager.Played.Last());
         Assert.Empty(EngineLoop.Exceptions);
     }

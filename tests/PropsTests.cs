@@ -33,7 +33,7 @@ public class PropsTests : Trial
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    private const string Alice = "Player:Player_[connId=1]";
+    private const string AliceTarget = "Player:Player_[connId=1]";
 
     [Fact]
     public void J21_the_bailiffs_baton_handcuffs_and_wand_stun_a_player_but_not_the_judge()
@@ -44,7 +44,7 @@ public class PropsTests : Trial
         var stun = alice.PlayerStun;
         Assert.True(alice.PlayerAttorney.myTurn);
         Pick("Baton");
-        Use(Alice);
+        Use(AliceTarget);
         Assert.Equal(ESTUN_TYPE.ACTION_SPEECH_TIMED, stun.stunData.stunType);
         Assert.True(alice.isMuted && ((ParticleSystem)Get(stun, "hitFx")).isPlaying && ((UnityEngine.UI.Image)Get(Get(stun, "_playerCanvas"), "micMutedImg")).enabled);
         Assert.False(alice.PlayerAttorney.myTurn);
@@ -54,7 +54,7 @@ public class PropsTests : Trial
         Assert.False(alice.isMuted || stun.stunData.stunType != ESTUN_TYPE.NONE);
         Type("press Cancel", "release Cancel");
         Pick("Handcuff");
-        Use(Alice);
+        Use(AliceTarget);
         Assert.Equal((ESTUN_TYPE.ACTION, Vector3.one), (stun.stunData.stunType, ((GameObject)Get(stun, "handcuff")).transform.localScale));
         Use("StunDummy");
         var dummy = Object.FindAnyObjectByType<StunDummy>();
@@ -63,11 +63,11 @@ public class PropsTests : Trial
         Pick("Wand");
         Use("Player:Player_[connId=3]");
         Assert.Equal(ESTUN_TYPE.NONE, Of("Carol").PlayerStun.stunData.stunType);
-        Use(Alice);
+        Use(AliceTarget);
         Assert.Equal(ESTUN_TYPE.ACTION_SPEECH_NOT_TIMED, stun.stunData.stunType);
         Type("wait 5");
         Assert.True(alice.isMuted);
-        Use(Alice);
+        Use(AliceTarget);
         Assert.False(alice.isMuted || stun.stunData.stunType != ESTUN_TYPE.NONE);
         Assert.Empty(EngineLoop.Exceptions);
     }
@@ -80,7 +80,7 @@ public class PropsTests : Trial
         Pick("JudgeHammer");
         foreach (var (hold, time) in new[] { (0f, 3f), (1.5f, 5f) })
         {
-            Use(Alice, hold);
+            Use(AliceTarget, hold);
             Type("wait " + (time - 0.6f));
             Assert.Equal((ESTUN_TYPE.ACTION_SPEECH_TIMED, hold > 0), (stun.stunData.stunType, stun.stunData.loaded));
             Type("wait 0.5");

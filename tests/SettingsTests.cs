@@ -73,8 +73,8 @@ public class SettingsTests : Trial
         Type("call TMP_InputField:Channel set_text alicetv", "call TwitchAuthMenu OnAuthenticateButtonClicked", "call TwitchConnection ToggleTooltip", "call MainMenu StartMenu 0", "wait 0.5");
         Assert.Equal("Successfully authenticated Twitch account!", status.text);
         Assert.True(TwitchManager.IsConnected);
-        var shown = Object.FindAnyObjectByType<TwitchConnectionStatus>();
-        Assert.True(((GameObject)Get(shown, "connectedText")).activeSelf && !((GameObject)Get(shown, "notconnectedText")).activeSelf);
+        var connectionStatus = Object.FindAnyObjectByType<TwitchConnectionStatus>();
+        Assert.True(((GameObject)Get(connectionStatus, "connectedText")).activeSelf && !((GameObject)Get(connectionStatus, "notconnectedText")).activeSelf);
         Assert.Equal(1, Saved("TWITCH_ON"));
         Assert.Empty(EngineLoop.Exceptions);
     }

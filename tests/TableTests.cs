@@ -8,12 +8,12 @@ using static SceneKit;
 // The props at each seat and the player's own means: the typewriter, paper balls, notepad, rule book, camera, voice and emotes.
 public class TableTests : Trial
 {
-    private void Journalist() => Start(5, ("Alice", 1), ("Bob", 2), ("Carol", 3));
+    private void StartAsJournalist() => Start(5, ("Alice", 1), ("Bob", 2), ("Carol", 3));
 
     [Fact]
     public void J25_the_journalist_publishes_an_article_onto_every_board()
     {
-        Journalist();
+        StartAsJournalist();
         Pick("Typewritter");
         Assert.True(Shown<ArticleCreationUICanvas>());
         Type("call TMP_InputField:titleInput set_text Judge_Sleeps_In_Court", "call ArticleCreationUICanvas Publish", "wait 3");
@@ -30,7 +30,7 @@ public class TableTests : Trial
     [Fact]
     public void An_article_needs_a_title_and_the_journalist_publishes_three_at_most()
     {
-        Journalist();
+        StartAsJournalist();
         Pick("Typewritter");
         Type("call ArticleCreationUICanvas Publish");
         Assert.Equal("0/3", Text(Ui<ArticleCreationUICanvas>(), "publishedCountText"));
@@ -50,7 +50,7 @@ public class TableTests : Trial
     [Fact]
     public void Another_seats_notepad_and_rule_book_do_not_open()
     {
-        Journalist();
+        StartAsJournalist();
         Pick("NotePad:Defense_NotePad");
         Pick("RuleBook:Jury_1_RuleBook");
         Assert.False(Shown<NotePadUI>() || Shown<RuleBookUI>());
@@ -61,7 +61,7 @@ public class TableTests : Trial
     [Fact]
     public void J26_a_paper_ball_folded_into_a_plane_hits_a_player_on_every_client_and_is_used_up()
     {
-        Journalist();
+        StartAsJournalist();
         Pick("Projectile");
         var plane = (Projectile)Of("host").PlayerInteraction.currentInteraction;
         Type("value Select 0 1", "value Select 0 0", "wait 0.5");
@@ -79,7 +79,7 @@ public class TableTests : Trial
     [Fact]
     public void J27_the_notepad_keeps_the_notes_and_counts_them_and_the_rule_book_opens_and_closes()
     {
-        Journalist();
+        StartAsJournalist();
         Pick("NotePad:Journalist_NotePad");
         Assert.True(Shown<NotePadUI>());
         Type("call TMP_InputField:notePadInputField set_text the_butler_lies", "press Cancel", "release Cancel", "wait 1");
@@ -100,7 +100,7 @@ public class TableTests : Trial
     [Fact]
     public void J28_looking_turns_the_camera_using_a_prop_goes_third_person_and_zoom_narrows_the_view()
     {
-        Journalist();
+        StartAsJournalist();
         var cam = Of("host").CustomPlayerCameraFPS;
         var pan = cam.GetComponent<CinemachinePanTilt>();
         float from = pan.PanAxis.Value, gain = cam.GetComponent<CinemachineInputAxisController>().Controllers[0].Input.Gain;
@@ -166,7 +166,7 @@ public class TableTests : Trial
     [Fact]
     public void J30_an_emote_from_the_wheel_or_a_key_plays_on_every_client_and_the_250th_unlocks_its_achievement()
     {
-        Journalist();
+        StartAsJournalist();
         var host = Of("host");
         Type("press Emote", "call WheelUIButton:Emote_3 OnPointerEnter", "release Emote", "wait 0.5");
         Assert.True(host.PlayerEmote.InEmote && host.GetComponentsInChildren<ParticleSystem>().Single(p => p.name == "Taunt FX").isPlaying);
